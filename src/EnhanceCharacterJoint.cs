@@ -1,0 +1,7 @@
+using UnityEngine;
+
+[RequireComponent(typeof (CharacterJoint))]
+public class EnhanceCharacterJoint : MonoBehaviour
+{
+	
+}

@@ -1,0 +1,185 @@
+// Stands in for LeanTween's LTDescr (the LeanTween tweening library): one running tween and the setters the game chains on it.
+using System;
+using UnityEngine;
+
+/// <summary>
+/// One tween of a transform value, made by a LeanTween call and advanced each frame by LeanTween's runner.
+/// </summary>
+public class LTDescr
+{
+	internal enum Kind { Move, MoveLocal, MoveY, MoveLocalX, MoveLocalY, Rotate, RotateLocal, RotateY, Scale }
+
+	/// <summary>Id to cancel this tween alone with LeanTween.cancel(gameObject, uniqueId).</summary>
+	public int uniqueId;
+
+	internal GameObject gameObject;
+	internal Transform trans;
+	internal Kind kind;
+	internal Vector3 from, to;
+	internal float time, delay, passed;
+	internal bool started, unscaled, pingPong, cancelled;
+	internal LeanTweenType ease = LeanTweenType.linear;
+	Action onComplete;
+	Action<object> onCompleteParam;
+	object completeParam;
+
+	public LTDescr setEase(LeanTweenType easeType) { ease = easeType; return this; }
+
+	public LTDescr setDelay(float seconds) { delay = seconds; return this; }
+
+	/// <summary>Runs the tween on unscaled time, so it moves while Time.timeScale is 0.</summary>
+	public LTDescr setIgnoreTimeScale(bool useUnScaledTime) { unscaled = useUnScaledTime; return this; }
+
+	/// <summary>Goes to the target and back again, without end.</summary>
+	public LTDescr setLoopPingPong() { pingPong = true; return this; }
+
+	public LTDescr setOnComplete(Action onComplete) { this.onComplete = onComplete; return this; }
+
+	public LTDescr setOnComplete(Action<object> onComplete, object onCompleteParam)
+	{
+		this.onCompleteParam = onComplete;
+		completeParam = onCompleteParam;
+		return this;
+	}
+
+	/// <summary>
+	/// Advances the tween by one frame; true when it has ended.
+	/// </summary>
+	internal bool Advance()
+	{
+		if (trans == null)
+			return true;
+		float dt = unscaled ? Time.unscaledDeltaTime : Time.deltaTime;
+		if (!started)
+		{
+			delay -= dt;
+			if (delay > 0f)
+				return false;
+			started = true;
+			Begin();
+		}
+		passed += dt;
+		if (passed < time - 0.0001f)
+		{
+			Apply(Ease(ease, passed / time));
+			return false;
+		}
+		Apply(1f);
+		if (pingPong)
+		{
+			passed = Mathf.Max(passed - time, 0f);
+			Vector3 turn = from;
+			from = to;
+			to = turn;
+			return false;
+		}
+		return true;
+	}
+
+	internal void Complete()
+	{
+		if (onComplete != null)
+			onComplete();
+		if (onCompleteParam != null)
+			onCompleteParam(completeParam);
+	}
+
+	/// <summary>Takes the start value from the transform when the delay is over; rotations turn the short way.</summary>
+	void Begin()
+	{
+		switch (kind)
+		{
+			case Kind.Move: from = trans.position; break;
+			case Kind.MoveLocal: from = trans.localPosition; break;
+			case Kind.MoveY: from = new Vector3(trans.position.y, 0f, 0f); break;
+			case Kind.MoveLocalX: from = new Vector3(trans.localPosition.x, 0f, 0f); break;
+			case Kind.MoveLocalY: from = new Vector3(trans.localPosition.y, 0f, 0f); break;
+			case Kind.Rotate: from = trans.eulerAngles; break;
+			case Kind.RotateLocal: from = trans.localEulerAngles; break;
+			case Kind.RotateY: from = new Vector3(trans.eulerAngles.y, 0f, 0f); break;
+			case Kind.Scale: from = trans.localScale; break;
+		}
+		if (kind == Kind.Rotate || kind == Kind.RotateLocal || kind == Kind.RotateY)
+			to = new Vector3(Closest(from.x, to.x), Closest(from.y, to.y), Closest(from.z, to.z));
+	}
+
+	void Apply(float e)
+	{
+		Vector3 v = from + (to - from) * e;
+		Vector3 p;
+		switch (kind)
+		{
+			case Kind.Move: trans.position = v; break;
+			case Kind.MoveLocal: trans.localPosition = v; break;
+			case Kind.MoveY: p = trans.position; p.y = v.x; trans.position = p; break;
+			case Kind.MoveLocalX: p = trans.localPosition; p.x = v.x; trans.localPosition = p; break;
+			case Kind.MoveLocalY: p = trans.localPosition; p.y = v.x; trans.localPosition = p; break;
+			case Kind.Rotate: trans.eulerAngles = v; break;
+			case Kind.RotateLocal: trans.localEulerAngles = v; break;
+			case Kind.RotateY: p = trans.eulerAngles; p.y = v.x; trans.eulerAngles = p; break;
+			case Kind.Scale: trans.localScale = v; break;
+		}
+	}
+
+	static float Closest(float from, float to)
+	{
+		float d = (to - from) % 360f;
+		if (d > 180f) d -= 360f;
+		else if (d < -180f) d += 360f;
+		return from + d;
+	}
+
+	/// <summary>
+	/// The easing curves, Penner's equations on t from 0 to 1. Each "in" curve is mirrored for "out"
+	/// and joined for "in-out".
+	/// </summary>
+	internal static float Ease(LeanTweenType type, float t)
+	{
+		switch (type)
+		{
+			case LeanTweenType.easeInQuad: return Quad(t);
+			case LeanTweenType.easeOutQuad: return Out(Quad, t);
+			case LeanTweenType.easeInOutQuad: return InOut(Quad, t);
+			case LeanTweenType.easeInCubic: return Cubic(t);
+			case LeanTweenType.easeOutCubic: return Out(Cubic, t);
+			case LeanTweenType.easeInOutCubic: return InOut(Cubic, t);
+			case LeanTweenType.easeOutQuart: return Out(Quart, t);
+			case LeanTweenType.easeInOutQuart: return InOut(Quart, t);
+			case LeanTweenType.easeInExpo: return Expo(t);
+			case LeanTweenType.easeOutExpo: return Out(Expo, t);
+			case LeanTweenType.easeInOutExpo: return InOut(Expo, t);
+			case LeanTweenType.easeOutCirc: return Out(Circ, t);
+			case LeanTweenType.easeInOutCirc: return InOut(Circ, t);
+			case LeanTweenType.easeInBack: return Back(t);
+			case LeanTweenType.easeOutBack: return Out(Back, t);
+			case LeanTweenType.easeOutBounce: return Out(Bounce, t);
+			case LeanTweenType.easeInOutBounce: return InOut(Bounce, t);
+			case LeanTweenType.easeSpring: return Spring(t);
+			default: return t;
+		}
+	}
+
+	static float Out(Func<float, float> easeIn, float t) { return 1f - easeIn(1f - t); }
+	static float InOut(Func<float, float> easeIn, float t) { return t < 0.5f ? easeIn(2f * t) / 2f : 1f - easeIn(2f - 2f * t) / 2f; }
+	static float Quad(float t) { return t * t; }
+	static float Cubic(float t) { return t * t * t; }
+	static float Quart(float t) { return t * t * t * t; }
+	static float Expo(float t) { return t <= 0f ? 0f : Mathf.Pow(2f, 10f * t - 10f); }
+	static float Circ(float t) { return 1f - Mathf.Sqrt(1f - t * t); }
+	static float Back(float t) { return 2.70158f * t * t * t - 1.70158f * t * t; }
+
+	/// <summary>Bounce in: the mirror of the four falling parabolas of bounce out.</summary>
+	static float Bounce(float t)
+	{
+		t = 1f - t;
+		float b;
+		if (t < 1f / 2.75f) b = 7.5625f * t * t;
+		else if (t < 2f / 2.75f) { t -= 1.5f / 2.75f; b = 7.5625f * t * t + 0.75f; }
+		else if (t < 2.5f / 2.75f) { t -= 2.25f / 2.75f; b = 7.5625f * t * t + 0.9375f; }
+		else { t -= 2.625f / 2.75f; b = 7.5625f * t * t + 0.984375f; }
+		return 1f - b;
+	}
+
+	/// <summary>Overshoots the target and settles on it in a damped swing.</summary>
+	static float Spring(float t) { return 1f - Mathf.Pow(1f - t, 3f) * Mathf.Cos(3f * Mathf.PI * t); }
+}

@@ -53,12 +53,15 @@ public class LTDescr
 		if (!started)
 		{
 			delay -= dt;
-			if (delay > 0f)
+			if (delay > 0.0001f)
 				return false;
 			started = true;
 			Begin();
+			// The part of this frame after the delay.
+			passed = -delay;
 		}
-		passed += dt;
+		else
+			passed += dt;
 		if (passed < time - 0.0001f)
 		{
 			Apply(Ease(ease, passed / time));

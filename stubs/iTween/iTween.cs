@@ -414,7 +414,7 @@ public static class iTween
 				if (!t.started)
 				{
 					t.delay -= dt;
-					if (t.delay > 0f)
+					if (t.delay > 0.0001f)
 						continue;
 					t.started = true;
 					foreach (Tween other in tweens)
@@ -422,8 +422,11 @@ public static class iTween
 							other.stopped = true;
 					tweens.RemoveAll(o => o.stopped);
 					t.Begin();
+					// The part of this frame after the delay.
+					t.elapsed = -t.delay;
 				}
-				t.elapsed += dt;
+				else
+					t.elapsed += dt;
 				if (t.elapsed < t.time - 0.0001f)
 				{
 					t.Apply(Ease(t.ease, t.elapsed / t.time));

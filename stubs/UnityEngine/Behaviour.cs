@@ -1,0 +1,25 @@
+// Stands in for UnityEngine.Behaviour: a component that can be enabled and disabled.
+namespace UnityEngine
+{
+	public class Behaviour : Component
+	{
+		internal bool enabledFlag = true;
+
+		public bool enabled
+		{
+			get { return enabledFlag; }
+			set
+			{
+				if (enabledFlag == value)
+					return;
+				enabledFlag = value;
+				EngineHost.Refresh(this);
+			}
+		}
+
+		public bool isActiveAndEnabled
+		{
+			get { return enabledFlag && owner != null && owner.activeInHierarchy; }
+		}
+	}
+}

@@ -1,0 +1,69 @@
+// Stands in for UnityEngine.Debug: log lines go to the console (EngineHost.output); drawing does nothing.
+using System;
+
+namespace UnityEngine
+{
+	public static class Debug
+	{
+		public static bool isDebugBuild
+		{
+			get { return false; }
+		}
+
+		public static void Log(object message)
+		{
+			EngineHost.Show(message == null ? "Null" : message.ToString());
+		}
+
+		public static void Log(object message, Object context)
+		{
+			Log(message);
+		}
+
+		public static void LogWarning(object message)
+		{
+			EngineHost.Show("Warning: " + message);
+		}
+
+		public static void LogWarning(object message, Object context)
+		{
+			LogWarning(message);
+		}
+
+		public static void LogError(object message)
+		{
+			EngineHost.Show("Error: " + message);
+		}
+
+		public static void LogError(object message, Object context)
+		{
+			LogError(message);
+		}
+
+		public static void LogException(Exception exception)
+		{
+			EngineHost.Show(exception.ToString());
+		}
+
+		public static void LogException(Exception exception, Object context)
+		{
+			LogException(exception);
+		}
+
+		public static void DrawLine(Vector3 start, Vector3 end)
+		{
+		}
+
+		public static void DrawLine(Vector3 start, Vector3 end, Color color, float duration = 0f, bool depthTest = true)
+		{
+		}
+
+		public static void DrawRay(Vector3 start, Vector3 dir)
+		{
+		}
+
+		public static void DrawRay(Vector3 start, Vector3 dir, Color color, float duration = 0f, bool depthTest = true)
+		{
+		}
+	}
+}

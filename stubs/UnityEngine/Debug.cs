@@ -1,5 +1,6 @@
 // Stands in for UnityEngine.Debug: log lines go to the console (EngineHost.output); drawing does nothing.
 using System;
+using System.Collections.Generic;
 
 namespace UnityEngine
 {
@@ -40,9 +41,14 @@ namespace UnityEngine
 			LogError(message);
 		}
 
+		/// <summary>The exception and its stack trace, without the reflection frames that called the script.</summary>
 		public static void LogException(Exception exception)
 		{
-			EngineHost.Show(exception.ToString());
+			List<string> lines = new List<string>();
+			foreach (string line in exception.ToString().Split('\n'))
+				if (!line.Contains(" System.Reflection."))
+					lines.Add(line.TrimEnd('\r'));
+			EngineHost.Show(string.Join("\n", lines));
 		}
 
 		public static void LogException(Exception exception, Object context)

@@ -22,7 +22,7 @@ namespace UnityEngine
 			List<FieldInfo> list = new List<FieldInfo>();
 			for (Type t = type; t != null && t != typeof(MonoBehaviour) && t != typeof(object); t = t.BaseType)
 				foreach (FieldInfo f in t.GetFields(Declared))
-					if ((f.IsPublic || f.IsDefined(typeof(SerializeField), false)) && !f.IsNotSerialized && !f.IsInitOnly && !f.IsLiteral)
+					if ((f.IsPublic || f.IsDefined(typeof(SerializeField), false)) && !f.IsDefined(typeof(NonSerializedAttribute), false) && !f.IsInitOnly && !f.IsLiteral)
 						list.Add(f);
 			fields = list.ToArray();
 			fieldCache[type] = fields;
@@ -32,7 +32,7 @@ namespace UnityEngine
 		/// <summary>A plain [Serializable] class of the game or the stand-ins (not a system type).</summary>
 		internal static bool IsSerializableClass(Type t)
 		{
-			return t.IsClass && !t.IsAbstract && !t.IsGenericType && t.IsSerializable && t.Assembly != typeof(object).Assembly
+			return t.IsClass && !t.IsAbstract && !t.IsGenericType && t.IsDefined(typeof(SerializableAttribute), false) && t.Assembly != typeof(object).Assembly
 				&& !typeof(Object).IsAssignableFrom(t) && !typeof(Delegate).IsAssignableFrom(t);
 		}
 

@@ -12,10 +12,18 @@ namespace UnityEngine
 		public AnimationClip clip { get; set; }
 		public WrapMode wrapMode { get; set; }
 
+		// After Instantiate copied this component its states are still the original's: take copies of them.
+		void Own()
+		{
+			foreach (string key in new List<string>(states.Keys))
+				if (states[key].owner != this) states[key] = states[key].CopyFor(this);
+		}
+
 		public AnimationState this[string name]
 		{
 			get
 			{
+				Own();
 				AnimationState s;
 				if (!states.TryGetValue(name, out s))
 				{
@@ -32,12 +40,14 @@ namespace UnityEngine
 		{
 			get
 			{
+				Own();
 				foreach (AnimationState s in states.Values) if (s.Playing) return true;
 				return false;
 			}
 		}
 		public bool IsPlaying(string name)
 		{
+			Own();
 			AnimationState s;
 			return states.TryGetValue(name, out s) && s.Playing;
 		}
@@ -55,8 +65,8 @@ namespace UnityEngine
 		}
 		public void CrossFade(string animation) { Play(animation); }
 		public void CrossFade(string animation, float fadeLength) { Play(animation); }
-		public void Stop() { foreach (AnimationState s in states.Values) s.Stop(); }
-		public void Stop(string name) { AnimationState s; if (states.TryGetValue(name, out s)) s.Stop(); }
-		public void Rewind() { foreach (AnimationState s in states.Values) s.time = 0f; }
+		public void Stop() { Own(); foreach (AnimationState s in states.Values) s.Stop(); }
+		public void Stop(string name) { Own(); AnimationState s; if (states.TryGetValue(name, out s)) s.Stop(); }
+		public void Rewind() { Own(); foreach (AnimationState s in states.Values) s.time = 0f; }
 	}
 }

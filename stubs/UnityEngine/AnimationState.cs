@@ -4,10 +4,10 @@ namespace UnityEngine
 {
 	public class AnimationState
 	{
-		readonly Animation owner;
+		internal Animation owner;
 		bool m_Enabled;
 		float m_Time;
-		float m_Stamp;
+		double m_Stamp;
 		float m_Speed = 1f;
 
 		internal AnimationState(Animation owner, AnimationClip clip, string name)
@@ -15,6 +15,13 @@ namespace UnityEngine
 			this.owner = owner;
 			this.clip = clip;
 			this.name = name;
+		}
+
+		internal AnimationState CopyFor(Animation animation)
+		{
+			AnimationState copy = (AnimationState)MemberwiseClone();
+			copy.owner = animation;
+			return copy;
 		}
 
 		public AnimationClip clip { get; private set; }
@@ -35,8 +42,8 @@ namespace UnityEngine
 
 		void Advance()
 		{
-			float now = Time.time;
-			if (m_Enabled) m_Time += (now - m_Stamp) * m_Speed;
+			double now = Time.now;
+			if (m_Enabled) m_Time += (float)(now - m_Stamp) * m_Speed;
 			m_Stamp = now;
 			WrapMode mode = Mode;
 			if (m_Enabled && (mode == WrapMode.Once || mode == WrapMode.Default) && (m_Time >= length || m_Time < 0f && m_Speed < 0f))
@@ -52,7 +59,7 @@ namespace UnityEngine
 			Advance();
 			if (!m_Enabled && m_Speed < 0f && m_Time == 0f) m_Time = length;
 			m_Enabled = true;
-			m_Stamp = Time.time;
+			m_Stamp = Time.now;
 		}
 		internal void Stop()
 		{

@@ -7,18 +7,14 @@ namespace UnityEngine
 {
 	public class Animator : Behaviour
 	{
-		class State
-		{
-			public string name = "";
-			public float time;      // seconds in the state, at stamp
-			public float stamp;     // Time.time when time was taken
-		}
-
 		readonly Dictionary<string, float> floats = new Dictionary<string, float>();
 		readonly Dictionary<string, int> ints = new Dictionary<string, int>();
 		readonly Dictionary<string, bool> bools = new Dictionary<string, bool>();
 		readonly Dictionary<int, float> layerWeights = new Dictionary<int, float>();
-		readonly Dictionary<int, State> states = new Dictionary<int, State>();
+		// each layer's state: its name, and its time in seconds as it stood at a moment of scaled time
+		readonly Dictionary<int, string> stateNames = new Dictionary<int, string>();
+		readonly Dictionary<int, float> stateTimes = new Dictionary<int, float>();
+		readonly Dictionary<int, double> stateStamps = new Dictionary<int, double>();
 		float m_Speed = 1f;
 
 		public RuntimeAnimatorController runtimeAnimatorController { get; set; }
@@ -27,7 +23,7 @@ namespace UnityEngine
 		public float speed
 		{
 			get { return m_Speed; }
-			set { foreach (State s in states.Values) Advance(s); m_Speed = value; }
+			set { foreach (int layer in new List<int>(stateTimes.Keys)) Advance(layer); m_Speed = value; }
 		}
 
 		/// <summary>The base layer and every layer that a weight was set for.</summary>
@@ -71,33 +67,26 @@ namespace UnityEngine
 			return layerIndex == 0 ? 1f : 0f;
 		}
 
-		State GetState(int layer)
+		// The layer's time in its state, brought up to now.
+		float Advance(int layer)
 		{
-			State s;
-			if (!states.TryGetValue(layer, out s))
-			{
-				s = new State();
-				s.stamp = Time.time;
-				states[layer] = s;
-			}
-			return s;
-		}
-
-		void Advance(State s)
-		{
-			float now = Time.time;
-			if (enabled) s.time += (now - s.stamp) * m_Speed;
-			s.stamp = now;
+			float t;
+			double stamp;
+			stateTimes.TryGetValue(layer, out t);
+			if (stateStamps.TryGetValue(layer, out stamp) && enabled) t += (float)(Time.now - stamp) * m_Speed;
+			stateTimes[layer] = t;
+			stateStamps[layer] = Time.now;
+			return t;
 		}
 
 		public void Play(string stateName) { Play(stateName, -1, 0f); }
 		public void Play(string stateName, int layer) { Play(stateName, layer, 0f); }
 		public void Play(string stateName, int layer, float normalizedTime)
 		{
-			State s = GetState(layer < 0 ? 0 : layer);
-			s.name = stateName;
-			s.time = float.IsNegativeInfinity(normalizedTime) ? 0f : normalizedTime * AnimatorStateInfo.BlankLength;
-			s.stamp = Time.time;
+			if (layer < 0) layer = 0;
+			stateNames[layer] = stateName;
+			stateTimes[layer] = float.IsNegativeInfinity(normalizedTime) ? 0f : normalizedTime * AnimatorStateInfo.BlankLength;
+			stateStamps[layer] = Time.now;
 		}
 		public void CrossFade(string stateName, float transitionDuration) { Play(stateName, -1, 0f); }
 		public void CrossFade(string stateName, float transitionDuration, int layer) { Play(stateName, layer, 0f); }
@@ -106,19 +95,16 @@ namespace UnityEngine
 		/// <summary>Moves the animation on by deltaTime seconds.</summary>
 		public void Update(float deltaTime)
 		{
-			foreach (State s in states.Values)
-			{
-				Advance(s);
-				s.time += deltaTime * m_Speed;
-			}
+			foreach (int layer in new List<int>(stateTimes.Keys))
+				stateTimes[layer] = Advance(layer) + deltaTime * m_Speed;
 		}
 
 		public AnimatorStateInfo GetCurrentAnimatorStateInfo(int layerIndex)
 		{
-			State s = GetState(layerIndex);
-			Advance(s);
+			string name;
+			if (!stateNames.TryGetValue(layerIndex, out name)) name = "";
 			string layerName = layerIndex == 0 ? "Base Layer" : "Layer " + layerIndex;
-			return new AnimatorStateInfo(s.name, layerName, s.time, m_Speed);
+			return new AnimatorStateInfo(name, layerName, Advance(layerIndex), m_Speed);
 		}
 		/// <summary>No transitions run here, so there is never a next state.</summary>
 		public AnimatorStateInfo GetNextAnimatorStateInfo(int layerIndex) { return new AnimatorStateInfo(); }

@@ -28,11 +28,11 @@ namespace UnityEngine
 		/// <summary>The blank states carry no tags.</summary>
 		public bool IsTag(string tag) { return false; }
 
-		public int fullPathHash { get { return m_Name == null ? 0 : Animator.StringToHash(m_FullPath); } }
+		public int fullPathHash { get { return string.IsNullOrEmpty(m_Name) ? 0 : Animator.StringToHash(m_FullPath); } }
 		public int nameHash { get { return fullPathHash; } }
-		public int shortNameHash { get { return m_Name == null ? 0 : Animator.StringToHash(m_Name); } }
+		public int shortNameHash { get { return string.IsNullOrEmpty(m_Name) ? 0 : Animator.StringToHash(m_Name); } }
 		public float normalizedTime { get { return m_Time / BlankLength; } }
-		public float length { get { return m_Name == null ? 0f : BlankLength; } }
+		public float length { get { return string.IsNullOrEmpty(m_Name) ? 0f : BlankLength; } }
 		public float speed { get { return m_Speed; } }
 	}
 }

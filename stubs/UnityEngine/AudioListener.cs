@@ -3,6 +3,11 @@ namespace UnityEngine
 {
 	public class AudioListener : Behaviour
 	{
+		static AudioListener()
+		{
+			EngineHost.resetting += () => { volume = 1f; pause = false; };
+		}
+
 		public static float volume { get; set; } = 1f;
 		public static bool pause { get; set; }
 

@@ -5,20 +5,19 @@ namespace UnityEngine
 	public class Collider : Component
 	{
 		PhysicMaterial m_Material;
-		bool m_MaterialInstanced;
 
 		public Collider() { Physics.Hook(); }
 
 		public bool enabled { get; set; } = true;
 		public bool isTrigger { get; set; }
 
-		public PhysicMaterial sharedMaterial { get { return m_Material; } set { m_Material = value; m_MaterialInstanced = false; } }
+		public PhysicMaterial sharedMaterial { get { return m_Material; } set { m_Material = value; } }
 		/// <summary>This collider's own copy of its material, made on first read as in Unity.</summary>
 		public PhysicMaterial material
 		{
 			get
 			{
-				if (!m_MaterialInstanced)
+				if (m_Material == null || m_Material.owner != this)
 				{
 					PhysicMaterial copy = new PhysicMaterial();
 					if (m_Material != null)
@@ -27,12 +26,16 @@ namespace UnityEngine
 						copy.dynamicFriction = m_Material.dynamicFriction;
 						copy.bounciness = m_Material.bounciness;
 					}
+					copy.owner = this;
 					m_Material = copy;
-					m_MaterialInstanced = true;
 				}
 				return m_Material;
 			}
-			set { m_Material = value; m_MaterialInstanced = true; }
+			set
+			{
+				m_Material = value;
+				if (value != null && value.owner == null) value.owner = this;
+			}
 		}
 
 		/// <summary>The nearest Rigidbody on this object or above it.</summary>

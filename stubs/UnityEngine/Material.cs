@@ -12,6 +12,8 @@ namespace UnityEngine
 		readonly Dictionary<string, Vector2> offsets = new Dictionary<string, Vector2>();
 		readonly Dictionary<string, Vector2> scales = new Dictionary<string, Vector2>();
 		readonly Dictionary<string, Vector4> vectors = new Dictionary<string, Vector4>();
+		/// <summary>The renderer this material is the own copy of (see Renderer.material).</summary>
+		internal Renderer owner;
 
 		/// <summary>A blank material (for the engine's placeholders).</summary>
 		internal Material() { name = ""; }

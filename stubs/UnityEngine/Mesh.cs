@@ -6,6 +6,8 @@ namespace UnityEngine
 		Vector3[] m_Vertices = new Vector3[0];
 		int[] m_Triangles = new int[0];
 		Vector2[] m_Uv = new Vector2[0];
+		/// <summary>The mesh filter this mesh is the own copy of (see MeshFilter.mesh).</summary>
+		internal MeshFilter owner;
 
 		public Mesh() { name = ""; }
 

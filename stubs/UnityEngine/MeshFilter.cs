@@ -4,14 +4,13 @@ namespace UnityEngine
 	public class MeshFilter : Component
 	{
 		Mesh m_Mesh;
-		bool m_Instanced;
 
 		internal Mesh sharedMesh { get { return m_Mesh; } }
 		public Mesh mesh
 		{
 			get
 			{
-				if (!m_Instanced)
+				if (m_Mesh == null || m_Mesh.owner != this)
 				{
 					Mesh copy = new Mesh();
 					if (m_Mesh != null)
@@ -21,12 +20,16 @@ namespace UnityEngine
 						copy.uv = m_Mesh.uv;
 						copy.triangles = m_Mesh.triangles;
 					}
+					copy.owner = this;
 					m_Mesh = copy;
-					m_Instanced = true;
 				}
 				return m_Mesh;
 			}
-			set { m_Mesh = value; m_Instanced = true; }
+			set
+			{
+				m_Mesh = value;
+				if (value != null && value.owner == null) value.owner = this;
+			}
 		}
 	}
 }

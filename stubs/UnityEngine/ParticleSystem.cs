@@ -8,8 +8,8 @@ namespace UnityEngine
 	{
 		bool m_Playing;
 		bool m_Paused;
-		float m_PlayStart;
-		readonly List<float> deaths = new List<float>();
+		double m_PlayStart;
+		readonly List<double> deaths = new List<double>();
 
 		public float duration { get; set; } = 5f;
 		public bool loop { get; set; } = true;
@@ -26,8 +26,8 @@ namespace UnityEngine
 		{
 			get
 			{
-				if (!m_Playing || m_Paused) return false;
-				return loop || Time.time < m_PlayStart + duration + startLifetime;
+				if (!Live() || !m_Playing || m_Paused) return false;
+				return loop || Time.now < m_PlayStart + duration + startLifetime;
 			}
 		}
 
@@ -35,7 +35,8 @@ namespace UnityEngine
 		{
 			get
 			{
-				float now = Time.time;
+				double now = Time.now;
+				if (!Live()) return 0;
 				deaths.RemoveAll(d => d <= now);
 				return deaths.Count;
 			}
@@ -54,7 +55,7 @@ namespace UnityEngine
 		{
 			foreach (ParticleSystem ps in Systems(withChildren))
 			{
-				if (!ps.isPlaying && !ps.m_Paused) ps.m_PlayStart = Time.time;
+				if (!ps.isPlaying && !ps.m_Paused) ps.m_PlayStart = Time.now;
 				ps.m_Playing = true;
 				ps.m_Paused = false;
 			}
@@ -78,7 +79,7 @@ namespace UnityEngine
 		/// <summary>Makes count particles that live startLifetime seconds.</summary>
 		public void Emit(int count)
 		{
-			for (int i = 0; i < count; i++) deaths.Add(Time.time + startLifetime);
+			for (int i = 0; i < count; i++) deaths.Add(Time.now + startLifetime);
 		}
 		/// <summary>Restarts the system (and its children) t seconds in, and leaves it paused there, as Unity does.</summary>
 		public void Simulate(float t)
@@ -88,11 +89,18 @@ namespace UnityEngine
 				ps.deaths.Clear();
 				ps.m_Playing = true;
 				ps.m_Paused = true;
-				ps.m_PlayStart = Time.time - t;
+				ps.m_PlayStart = Time.now - t;
 			}
 		}
 
 		// As in Unity, a system whose object is deactivated stops and loses its particles.
-		void OnDisable() { m_Playing = false; m_Paused = false; deaths.Clear(); }
+		bool Live()
+		{
+			if (gameObject.activeInHierarchy) return true;
+			m_Playing = false;
+			m_Paused = false;
+			deaths.Clear();
+			return false;
+		}
 	}
 }

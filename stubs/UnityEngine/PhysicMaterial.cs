@@ -5,6 +5,9 @@ namespace UnityEngine
 	{
 		public PhysicMaterial() { name = ""; }
 
+		/// <summary>The collider this material is the own copy of (see Collider.material).</summary>
+		internal Collider owner;
+
 		public float dynamicFriction { get; set; } = 0.6f;
 		public float bounciness { get; set; }
 	}

@@ -25,6 +25,7 @@ namespace UnityEngine
 			if (hooked) return;
 			hooked = true;
 			EngineHost.physicsStep += Step;
+			EngineHost.resetting += () => { touching.Clear(); gravity = new Vector3(0f, -9.81f, 0f); };
 		}
 
 		// An unordered pair of colliders.

@@ -1,5 +1,5 @@
 // Stands in for UnityEngine.Random: Unity's seedable random numbers (xorshift128), as Unity documents them.
-// It starts from a fixed seed, so a run repeats unless the game or the host seeds it otherwise.
+// It starts from a fixed seed (again at EngineHost.Reset), so a run repeats unless the game or the host seeds it otherwise.
 namespace UnityEngine
 {
 	public static class Random
@@ -7,7 +7,11 @@ namespace UnityEngine
 		static uint s0, s1, s2, s3;
 		static int m_Seed;
 
-		static Random() { InitState(0); }
+		static Random()
+		{
+			InitState(0);
+			EngineHost.resetting += () => InitState(0);
+		}
 
 		public static void InitState(int seed)
 		{

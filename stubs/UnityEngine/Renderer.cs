@@ -5,7 +5,6 @@ namespace UnityEngine
 	public class Renderer : Component
 	{
 		Material[] m_Materials;
-		bool m_Instanced;
 
 		public bool enabled { get; set; } = true;
 		public bool receiveShadows { get; set; } = true;
@@ -29,38 +28,47 @@ namespace UnityEngine
 				Material[] m = Shared();
 				if (m.Length == 0) m_Materials = new Material[] { value };
 				else m[0] = value;
-				m_Instanced = false;
 			}
 		}
 		public Material[] sharedMaterials
 		{
 			get { return (Material[])Shared().Clone(); }
-			set { m_Materials = value == null ? new Material[0] : (Material[])value.Clone(); m_Instanced = false; }
+			set { m_Materials = value == null ? new Material[0] : (Material[])value.Clone(); }
 		}
 
+		// Copies each material that is not yet this renderer's own.
 		void Instance()
 		{
-			if (m_Instanced) return;
 			Material[] m = Shared();
 			for (int i = 0; i < m.Length; i++)
 			{
-				if (m[i] == null) continue;
+				if (m[i] == null || m[i].owner == this) continue;
 				Material copy = new Material(m[i]);
 				copy.name = m[i].name + " (Instance)";
+				copy.owner = this;
 				m[i] = copy;
 			}
-			m_Instanced = true;
+		}
+
+		// A material given through material/materials is used as it is, as this renderer's own.
+		void Own(Material m)
+		{
+			if (m != null && m.owner == null) m.owner = this;
 		}
 
 		public Material material
 		{
 			get { Instance(); Material[] m = Shared(); return m.Length > 0 ? m[0] : null; }
-			set { sharedMaterial = value; m_Instanced = true; }
+			set { sharedMaterial = value; Own(value); }
 		}
 		public Material[] materials
 		{
 			get { Instance(); return (Material[])Shared().Clone(); }
-			set { sharedMaterials = value; m_Instanced = true; }
+			set
+			{
+				sharedMaterials = value;
+				foreach (Material m in Shared()) Own(m);
+			}
 		}
 
 		/// <summary>The world box of the mesh it shows (a unit cube where it has none).</summary>

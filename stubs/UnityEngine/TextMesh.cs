@@ -6,7 +6,6 @@ namespace UnityEngine
 	public class TextMesh : Component
 	{
 		string m_Text = "";
-		string m_Shown;
 
 		public Color color { get; set; } = Color.white;
 		public float characterSize { get; set; } = 1f;
@@ -19,21 +18,19 @@ namespace UnityEngine
 			get { return m_Text; }
 			set
 			{
+				string old = m_Text;
 				m_Text = value ?? "";
-				if (gameObject != null && gameObject.activeInHierarchy) Show();
+				if (m_Text != old && gameObject.activeInHierarchy) Show();
 			}
 		}
 
 		void Show()
 		{
-			if (m_Text == m_Shown) return;
-			m_Shown = m_Text;
 			string line = m_Text.Replace("\r", "").Replace("\n", " ").Trim();
 			if (line.Length > 0) EngineHost.Show(line);
 		}
 
-		void OnEnable() { Show(); }
-		void OnDisable() { m_Shown = null; }
+		internal override void OnHostActivated() { Show(); }
 	}
 
 	public enum TextAnchor { UpperLeft, UpperCenter, UpperRight, MiddleLeft, MiddleCenter, MiddleRight, LowerLeft, LowerCenter, LowerRight }

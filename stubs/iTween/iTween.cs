@@ -8,7 +8,8 @@ using UnityEngine;
 /// Tweens described by a Hashtable of named arguments (see Hash). A hidden runner object advances them
 /// once a frame; a tween waits while its object is inactive and is dropped with it. A tween that starts
 /// stops the older tweens of the same method on its object. Callbacks go by SendMessage.
-/// Defaults: "time" 1 s, "easetype" easeOutExpo, world space, "movetopath" true.
+/// Defaults: "time" 1 s, "easetype" easeOutExpo (shakes and punches die away linearly), world space,
+/// "movetopath" true (a path starts from where the object is).
 /// </summary>
 public static class iTween
 {
@@ -131,16 +132,19 @@ public static class iTween
 			UnityEngine.Object.DontDestroyOnLoad(holder);
 			runner = holder.AddComponent<Runner>();
 		}
-		bool shake = method >= Method.ShakePosition;
 		Tween t = new Tween();
 		t.gameObject = target;
 		t.tr = target.transform;
 		t.method = method;
 		t.args = args;
 		t.delay = Number(args, "delay", 0f);
-		t.ease = !args.Contains("easetype") ? (shake ? EaseType.linear : EaseType.easeOutExpo)
-			: args["easetype"] is string ? (EaseType)Enum.Parse(typeof(EaseType), (string)args["easetype"], true)
-			: (EaseType)args["easetype"];
+		object ease = args["easetype"];
+		if (ease is string)
+			t.ease = (EaseType)Enum.Parse(typeof(EaseType), (string)ease, true);
+		else if (ease is EaseType)
+			t.ease = (EaseType)ease;
+		else
+			t.ease = method >= Method.ShakePosition ? EaseType.linear : EaseType.easeOutExpo;
 		t.pingPong = args["looptype"] is LoopType && (LoopType)args["looptype"] == LoopType.pingPong;
 		t.unscaled = Flag(args, "ignoretimescale", false);
 		t.local = Flag(args, "islocal", false);

@@ -22,6 +22,8 @@ namespace UnityEngine
 		float Length { get { return clip != null ? clip.length : 0f; } }
 
 		// As in Unity, a source stops when it or its object is disabled.
+		internal override void OnHostActivated() { Stop(); }
+
 		bool Live()
 		{
 			if (isActiveAndEnabled) return true;

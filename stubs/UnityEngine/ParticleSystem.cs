@@ -94,6 +94,8 @@ namespace UnityEngine
 		}
 
 		// As in Unity, a system whose object is deactivated stops and loses its particles.
+		internal override void OnHostActivated() { Stop(false); Clear(false); }
+
 		bool Live()
 		{
 			if (gameObject.activeInHierarchy) return true;

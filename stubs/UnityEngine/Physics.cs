@@ -108,7 +108,7 @@ namespace UnityEngine
 				bool stay = touching.ContainsKey(p) && touching[p] == c.trigger;
 				now[p] = c.trigger;
 				if (c.trigger) SendTrigger(c.a, c.b, stay ? "OnTriggerStay" : "OnTriggerEnter");
-				else SendCollision(c, stay ? "OnCollisionStay" : "OnCollisionEnter");
+				else if (!stay || !Asleep(c.a) || !Asleep(c.b)) SendCollision(c, stay ? "OnCollisionStay" : "OnCollisionEnter");
 			}
 			foreach (KeyValuePair<Pair, bool> old in touching)
 			{
@@ -161,6 +161,13 @@ namespace UnityEngine
 			if (db) bb.Push(normal * depth * ib / sum, dvb);
 			if (da && ba.IsSleeping() && dva != Vector3.zero) ba.WakeUp();
 			if (db && bb.IsSleeping() && dvb != Vector3.zero) bb.WakeUp();
+		}
+
+		// As in Unity, bodies at rest are not told that they still touch.
+		static bool Asleep(Collider c)
+		{
+			Rigidbody body = c.attachedRigidbody;
+			return !Dynamic(body) || body.IsSleeping();
 		}
 
 		static float Bounciness(Collider c) { PhysicMaterial m = c.sharedMaterial; return m != null ? m.bounciness : 0f; }

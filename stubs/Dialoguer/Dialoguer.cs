@@ -45,8 +45,14 @@ public static class Dialoguer
 	static bool windowOpen;
 	static float waitUntil;
 
+	/// <summary>
+	/// Reads the dialogues; a fresh start: no dialogue running, every global at its default.
+	/// </summary>
 	public static void Initialize()
 	{
+		EngineHost.frameStarted -= Tick;
+		phases = null;
+		globals.Clear();
 		dialogues = new Dictionary<int, List<XmlElement>>();
 		dialogueIds = new Dictionary<string, int>();
 

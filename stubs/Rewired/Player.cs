@@ -85,6 +85,15 @@ namespace Rewired
 			axes[actionName] = Mathf.Clamp(value, actionName == "LT" || actionName == "RT" ? 0f : -1f, 1f);
 		}
 
+		internal void Release()
+		{
+			held.Clear();
+			current.Clear();
+			previous.Clear();
+			axes.Clear();
+			frame = -1;
+		}
+
 		HashSet<string> Read(string actionName)
 		{
 			Check(actionName);

@@ -19,6 +19,14 @@ namespace Rewired
 				{
 					list[i] = new Player(i);
 				}
+				// A fresh engine (a new test) starts with every controller let go.
+				UnityEngine.EngineHost.resetting += delegate
+				{
+					foreach(Player player in list)
+					{
+						player.Release();
+					}
+				};
 			}
 
 			public int playerCount { get { return list.Length; } }

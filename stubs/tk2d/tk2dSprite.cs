@@ -7,17 +7,21 @@ public class tk2dSprite : MonoBehaviour
 	public Color color = Color.white;
 	public Vector3 scale = Vector3.one;
 
-	tk2dSpriteDefinition current = new tk2dSpriteDefinition();
+	[SerializeField] string spriteName = "";
 
 	public tk2dSpriteDefinition CurrentSprite
 	{
-		get { return current; }
+		get
+		{
+			tk2dSpriteDefinition definition = new tk2dSpriteDefinition();
+			definition.name = spriteName;
+			return definition;
+		}
 	}
 
-	public void SetSprite(string spriteName)
+	public void SetSprite(string name)
 	{
-		current = new tk2dSpriteDefinition();
-		current.name = spriteName;
+		spriteName = name ?? "";
 	}
 
 	/// <summary>

@@ -85,9 +85,10 @@ public class tk2dTextMesh : MonoBehaviour
 		}
 		shown = true;
 		shownText = formatted;
-		if(formatted.Length > 0)
+		string line = formatted.Replace("\r", "").Replace('\n', ' ').Trim();
+		if(line.Length > 0)
 		{
-			EngineHost.Show(formatted.Replace("\r", "").Replace('\n', ' '));
+			EngineHost.Show(line);
 		}
 	}
 

@@ -92,7 +92,12 @@ public static class Dialoguer
 	public static int GetDialougeID(string dialogueName)
 	{
 		int id;
-		return dialogueIds.TryGetValue(dialogueName, out id) ? id : -1;
+		if(dialogueIds.TryGetValue(dialogueName, out id))
+		{
+			return id;
+		}
+		Debug.LogWarning("Dialoguer: no dialogue named " + dialogueName);
+		return -1;
 	}
 
 	public static void SetGlobalFloat(int globalId, float value)
@@ -123,7 +128,11 @@ public static class Dialoguer
 		List<XmlElement> list;
 		if(!dialogues.TryGetValue(dialogueId, out list))
 		{
-			Debug.LogWarning("Dialoguer: no dialogue " + dialogueId);
+			// -1 is GetDialougeID's answer for a name it did not find, which it reported.
+			if(dialogueId != -1)
+			{
+				Debug.LogWarning("Dialoguer: no dialogue " + dialogueId);
+			}
 			list = new List<XmlElement>();
 		}
 		phases = list;

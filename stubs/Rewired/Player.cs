@@ -10,20 +10,14 @@ namespace Rewired
 		static readonly HashSet<string> buttonActions = new HashSet<string> { "A", "B", "X", "Y", "Start", "Back", "LB", "RB" };
 		static readonly HashSet<string> axisActions = new HashSet<string> { "LSH", "LSV", "RSH", "RSV", "LT", "RT", "DPadH", "DPadV" };
 
-		public readonly int id;
-
-		// What the host holds down now, and the buttons as read in this frame and the one before.
-		// A frame reads the state the host set before it began, so "down" and "up" last one frame.
+		// What the host holds down now, and the buttons as this frame reads them and as the last
+		// frame that looked read them. A frame reads what the host held when it first looked, so
+		// "down" and "up" last one frame.
 		readonly HashSet<string> held = new HashSet<string>();
 		HashSet<string> current = new HashSet<string>();
 		HashSet<string> previous = new HashSet<string>();
 		int frame = -1;
 		readonly Dictionary<string, float> axes = new Dictionary<string, float>();
-
-		internal Player(int id)
-		{
-			this.id = id;
-		}
 
 		public bool GetButton(string actionName)
 		{

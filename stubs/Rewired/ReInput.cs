@@ -17,7 +17,7 @@ namespace Rewired
 				list = new Player[8];
 				for(int i = 0; i < list.Length; i++)
 				{
-					list[i] = new Player(i);
+					list[i] = new Player();
 				}
 				// A fresh engine (a new test) starts with every controller let go.
 				UnityEngine.EngineHost.resetting += delegate

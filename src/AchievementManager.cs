@@ -77,7 +77,10 @@ public class AchievementManager : MonoBehaviour {
 
 		public override System.Type BindToType(string assemblyName, string typeName){
 			System.Type type;
-			if (typeName != null && allowedTypes.TryGetValue(typeName, out type)) {
+			// The file names framework types by the assembly they were forwarded from (mscorlib), so
+			// the name is resolved before it is looked up.
+			System.Type named = typeName != null ? System.Type.GetType(typeName + ", " + assemblyName) : null;
+			if (named != null && allowedTypes.TryGetValue(named.FullName, out type)) {
 				return type;
 			}
 			throw new SerializationException("Unexpected type in achievement data");

@@ -90,11 +90,19 @@ public class BaseAnimator : MonoBehaviour
 		return expressionVectors[(int)expression];
 	}
 
+	/// <summary>
+	/// A new head is a new character, whose standard expression is then the one timed expressions
+	/// go back to.
+	/// </summary>
 	public void SetHeadAndFace (GameObject newHead, GameObject newFace)
 	{
 		head = newHead;
 		headSkinned = newHead.GetComponent<SkinnedMeshRenderer>();
 		faceSkinned = newFace.GetComponent<SkinnedMeshRenderer>();
+
+		PlayerVisuals visuals = GetComponent<PlayerVisuals>();
+		if (visuals && visuals.character != null)
+			standingExpression = visuals.character.standardExpression;
 	}
 
 	/// <summary>

@@ -2,6 +2,7 @@ using UnityEngine;
 using System.IO;
 using System.Runtime.Serialization;
 using System.Runtime.Serialization.Formatters.Binary;
+using System.Text.RegularExpressions;
 using System.Collections;
 using System.Collections.Generic;
 
@@ -757,6 +758,9 @@ public class MenuManager : MonoBehaviour {
 
 	/// <summary>
 	/// Only the types of the progression may be read from the file; any other type name throws.
+	/// Generic arguments are written with the name of their assembly, which differs between
+	/// runtimes (mscorlib on one, another name on the next), so types are matched by their names
+	/// alone.
 	/// </summary>
 	sealed class GameProgressionBinder : SerializationBinder {
 		static readonly Dictionary<string, System.Type> allowedTypes = new Dictionary<string, System.Type>();
@@ -772,13 +776,17 @@ public class MenuManager : MonoBehaviour {
 				typeof(BaseChallenge.ChallengeDifficulty)
 			};
 			foreach (System.Type type in types) {
-				allowedTypes[type.FullName] = type;
+				allowedTypes[PlainName(type.FullName)] = type;
 			}
+		}
+
+		static string PlainName(string typeName) {
+			return Regex.Replace(typeName, @",[^\[\]]*\]", "]");
 		}
 
 		public override System.Type BindToType(string assemblyName, string typeName) {
 			System.Type type;
-			if (typeName != null && allowedTypes.TryGetValue(typeName, out type)) {
+			if (typeName != null && allowedTypes.TryGetValue(PlainName(typeName), out type)) {
 				return type;
 			}
 			throw new SerializationException("Unexpected type in game progression");

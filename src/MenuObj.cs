@@ -62,7 +62,8 @@ public class MenuObj : MonoBehaviour {
 
 	/// <summary>
 	/// Builds a link for every menuNames entry, stepping each one menuLinkDistance further from
-	/// the anchor: down for a vertical menu, right for a horizontal one.
+	/// the anchor: down for a vertical menu, right for a horizontal one. The first link is the
+	/// active one.
 	/// </summary>
 	public virtual void InstantiateMenu() {
 		for (int i = 0; i < menuNames.Count; i++) {
@@ -70,6 +71,10 @@ public class MenuObj : MonoBehaviour {
 			if (link) {
 				link.transform.localPosition += menuOrientation == MenuOrientation.VERTICAL ? new Vector3(0f, -menuLinkDistance * i, 0f) : new Vector3(menuLinkDistance * i, 0f, 0f);
 			}
+		}
+
+		if (menuLinks.Count > 0) {
+			activeLink = menuLinks[0];
 		}
 	}
 
@@ -199,8 +204,8 @@ public class MenuObj : MonoBehaviour {
 	}
 
 	/// <summary>
-	/// Returns the index of the link under the mouse: a menu link by its rectangle, else a mouse
-	/// control link by its own index; -1 when there is none.
+	/// Returns the index of the link under the mouse: a menu link by its rectangle, else a link of
+	/// the mouse control, while it is shown, by its own index; -1 when there is none.
 	/// </summary>
 	public virtual int UpdateMouse(Vector3 mouseInput) {
 		for (int i = 0; i < mouseRects.Count; i++) {
@@ -209,7 +214,7 @@ public class MenuObj : MonoBehaviour {
 			}
 		}
 
-		if (mouseControl) {
+		if (mouseControl && mouseControl.gameObject.activeInHierarchy) {
 			for (int i = 0; i < mouseControl.mouseLinks.Count; i++) {
 				if (mouseControl.mouseLinks[i].rect.Contains(mouseInput)) {
 					return mouseControl.mouseLinks[i].index;

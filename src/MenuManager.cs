@@ -2,7 +2,6 @@ using UnityEngine;
 using System.IO;
 using System.Runtime.Serialization;
 using System.Runtime.Serialization.Formatters.Binary;
-using System.Text.RegularExpressions;
 using System.Collections;
 using System.Collections.Generic;
 
@@ -758,9 +757,6 @@ public class MenuManager : MonoBehaviour {
 
 	/// <summary>
 	/// Only the types of the progression may be read from the file; any other type name throws.
-	/// Generic arguments are written with the name of their assembly, which differs between
-	/// runtimes (mscorlib on one, another name on the next), so types are matched by their names
-	/// alone.
 	/// </summary>
 	sealed class GameProgressionBinder : SerializationBinder {
 		static readonly Dictionary<string, System.Type> allowedTypes = new Dictionary<string, System.Type>();
@@ -776,17 +772,16 @@ public class MenuManager : MonoBehaviour {
 				typeof(BaseChallenge.ChallengeDifficulty)
 			};
 			foreach (System.Type type in types) {
-				allowedTypes[PlainName(type.FullName)] = type;
+				allowedTypes[type.FullName] = type;
 			}
-		}
-
-		static string PlainName(string typeName) {
-			return Regex.Replace(typeName, @",[^\[\]]*\]", "]");
 		}
 
 		public override System.Type BindToType(string assemblyName, string typeName) {
 			System.Type type;
-			if (typeName != null && allowedTypes.TryGetValue(PlainName(typeName), out type)) {
+			// As in the achievements: framework types are named by the assembly they were forwarded
+			// from (mscorlib), so the name is resolved before it is looked up.
+			System.Type named = typeName != null ? System.Type.GetType(typeName + ", " + assemblyName) : null;
+			if (named != null && allowedTypes.TryGetValue(named.FullName, out type)) {
 				return type;
 			}
 			throw new SerializationException("Unexpected type in game progression");

@@ -26,8 +26,8 @@ public class MenuManager : MonoBehaviour {
 	/// </summary>
 	public static float mouseScale = 1;
 	/// <summary>
-	/// The share the cameras' zoom adds to mouseScale; CameraAspectRatio keeps every camera at its
-	/// size, so it stays 1.
+	/// What the cameras' aspect and zoom add to mouseScale; CameraAspectRatio leaves every camera
+	/// at its size, so it stays 1.
 	/// </summary>
 	public static float mouseRatio = 1;
 

@@ -994,6 +994,31 @@ public partial class AIScript : MonoBehaviour {
 
 	private void DodgeFromPosition() {
 	}
+
+	/// <summary>
+	/// towards slides onto the ball to reach it first. Otherwise the bot slides across the ball's
+	/// flight line, to the side it already stands on, or straight away from a ball that is not
+	/// moving.
+	/// </summary>
+	private void DodgeForBall(GameObject ball, bool towards) {
+		Vector2 toBall = new Vector2(ball.transform.position.x - transform.position.x, ball.transform.position.z - transform.position.z);
+
+		if (towards) {
+			DodgeDirection(toBall);
+			return;
+		}
+
+		Vector3 velocity = ball.GetComponent<Rigidbody>().velocity;
+		Vector2 side = new Vector2(-velocity.z, velocity.x);
+
+		if (side == Vector2.zero) {
+			side = -toBall;
+		} else if (Vector2.Dot(side, -toBall) < 0) {
+			side = -side;
+		}
+
+		DodgeDirection(side);
+	}
 	
 	/// <summary>
 	/// Steers straight towards a point and returns the flat distance to it. The stop distance only

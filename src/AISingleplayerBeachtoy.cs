@@ -18,7 +18,7 @@ public class AISingleplayerBeachtoy : AIExtension {
     {
         base.StartExtension();
         aiScript.isSinglePlayerStory = true;
-        if (GameManager.gameManager.storyDifficulty == GameManager.StoryDifficulty.Easy)
+        if (GameManager.gameManager.storyDifficulty == BaseChallenge.ChallengeDifficulty.CASUAL)
         {
             aiScript.difficulty = AIDifficultyManager.instance.difficulties[28];
         }

@@ -85,7 +85,7 @@ public class BallManager : MonoBehaviour {
 	/// <summary>
 	/// Beehive uses the rock sound. Jellyfish plays the jelly sound with a 0.075 argument.
 	/// </summary>
-	public void PlayBallHit (string ballType, bool powerBall)
+	public void PlayBallHit (string ballType = "", bool powerBall = false)
 	{
 		switch (ballType) {
 		case "" :
@@ -191,13 +191,13 @@ public class BallManager : MonoBehaviour {
 	}
 	
 	/// <summary>
-	/// A Sky spawn drops from 19.9 height. Any other method launches the ball upward at 10 with a
+	/// A Fall spawn drops from 19.9 height. Any other method launches the ball upward at 10 with a
 	/// random sideways speed of up to 5.
 	/// </summary>
-	public GameObject SpawnBall (bool customPosition, Vector3 pos) {
+	public GameObject SpawnBall (bool customPosition, Vector3 pos = default(Vector3)) {
 		GameObject ball;
 
-		if (playermanager.currentLevel.ballSpawnMethod == GameManager.Level.BallSpawnMethod.Sky) {
+		if (playermanager.currentLevel.ballSpawnMethod == Level.BallSpawnMethod.Fall) {
 			ball = ObjectPool.instance.GetObjectForType ("Ball", false);
 			ball.transform.position = customPosition ? pos : new Vector3 (0, 19.90231f, 0);
 			ball.GetComponent<BallScript>().InitializeBall(0f, Vector3.zero, null, null, 0, null);

@@ -164,7 +164,7 @@ public class BallScript : MonoBehaviour
         critQualify = false;
     }
 
-    public void InitializeBall(float initialSpeed, Vector3 direction, Color? trailColor, PlayerMove c, float critical, PlayerMove ballReceiver = null)
+    public void InitializeBall(float initialSpeed, Vector3 direction, Color? trailColor, PlayerMove c = null, float critical = 0, PlayerMove ballReceiver = null)
     {        
         // The reset runs before registering and setting up. It also restores the crit tuning
         // values that CheckCrit depends on.

@@ -346,7 +346,7 @@ public class BeachBall : MonoBehaviour
             StartCoroutine("Squeeze", dir);
         }
     }
-    public void Push(Vector3 pos, Vector3 direction, bool smoke)
+    public void Push(Vector3 pos, Vector3 direction, bool smoke = false)
     {
         Initialize();
         // Returns after death, because BallDie destroys the rigidbody.

@@ -42,7 +42,7 @@ public class CameraAspectRatio : MonoBehaviour
     {
     }
 
-    public static void SetAllAspectRatio(float width, float height, bool changeResolution)
+    public static void SetAllAspectRatio(float width, float height, bool changeResolution = true)
     {
         
     }

@@ -55,7 +55,7 @@ public class ChallengeG02MatchHippie : BaseChallenge
         base.SetChallengeDifficulty(d);
         // The difficulties indices select preset AI profiles; opponent 2 gets a different profile
         // than 3 and 4.
-        if (challengeDifficulty == ChallengeDifficulty.EASY)
+        if (challengeDifficulty == ChallengeDifficulty.CASUAL)
         {
             GameManager.gameManager.Characters[2].AIscript.SetAIDifficulty(AIDifficultyManager.instance.difficulties[4]);
             GameManager.gameManager.Characters[3].AIscript.SetAIDifficulty(AIDifficultyManager.instance.difficulties[18]);

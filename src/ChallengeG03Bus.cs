@@ -109,7 +109,7 @@ public class ChallengeG03Bus : BaseChallenge {
 	
 	public override void SetChallengeDifficulty(ChallengeDifficulty d){
 		base.SetChallengeDifficulty(d);
-		if(challengeDifficulty == ChallengeDifficulty.EASY){
+		if(challengeDifficulty == ChallengeDifficulty.CASUAL){
 			busAnimationSpeed = 0.5f;
 		}else{
 			busAnimationSpeed = 0.7f;
@@ -151,9 +151,9 @@ public class ChallengeG03Bus : BaseChallenge {
 		int faceNumber = Random.Range(0, hippieFaces.Count);
 
 		// The outfit index depends on difficulty.
-		int outfit = challengeDifficulty == ChallengeDifficulty.EASY ? 19 : 12;
+		int outfit = challengeDifficulty == ChallengeDifficulty.CASUAL ? 19 : 12;
 
-		PlayerMove hippie = GameManager.gameManager.SpawnPlayer((int)Player.CharacterArchetype.ZANY, true, 2, hippieFaces[faceNumber], outfit).GetComponent<PlayerMove>();
+		PlayerMove hippie = GameManager.gameManager.SpawnPlayer((int)AIScript.AIMindset.RandomRunning, true, 2, hippieFaces[faceNumber], outfit).GetComponent<PlayerMove>();
 		// Helpers appear 11 units behind the bus, with up to 2 units of random offset.
 		hippie.transform.position = busBoss.transform.position + -busBoss.transform.forward * 11f + new Vector3(Random.Range(-2f, 2f), 0, Random.Range(-2f, 2f));
 		hippie.transform.parent = transform;
@@ -737,7 +737,7 @@ public class ChallengeG03Bus : BaseChallenge {
 		yield return new WaitForSeconds(0.3f);
 		SpawnHippie(false);
 
-		if(hits >= breakeDown2 && challengeDifficulty != ChallengeDifficulty.EASY){
+		if(hits >= breakeDown2 && challengeDifficulty != ChallengeDifficulty.CASUAL){
 			yield return new WaitForSeconds(0.3f);
 			SpawnHippie(false);
 		}

@@ -60,9 +60,9 @@ public class ChallengeG04MatchBikers : BaseChallenge {
 
     public override void SetChallengeDifficulty(ChallengeDifficulty d) {
         base.SetChallengeDifficulty(d);
-        // GODLIKE uses difficulty entry 20 for the three opponents; every other level uses entry
+        // ALLSTAR uses difficulty entry 20 for the three opponents; every other level uses entry
         // 6.
-        if (challengeDifficulty == BaseChallenge.ChallengeDifficulty.GODLIKE) {
+        if (challengeDifficulty == BaseChallenge.ChallengeDifficulty.ALLSTAR) {
 
             GameManager.gameManager.Characters[2].AIscript.SetAIDifficulty(AIDifficultyManager.instance.difficulties[20]);
             GameManager.gameManager.Characters[3].AIscript.SetAIDifficulty(AIDifficultyManager.instance.difficulties[20]);

@@ -94,9 +94,9 @@ public class ChallengeG05Beachtoy : BaseChallenge {
 	}
 
 	public override void DuringStartTransaction() {
-		// Miguel is spawned with a different value on BABY difficulty. He is then moved out of the
+		// Miguel is spawned with a different value on CASUAL difficulty. He is then moved out of the
 		// player AIs' enemy lists until a fight starts.
-		miguel = GameManager.gameManager.SpawnPlayer(3, true, 2, 2, challengeDifficulty == Difficulty.BABY ? 21 : 1, -1).GetComponent<PlayerMove>();
+		miguel = GameManager.gameManager.SpawnPlayer(3, true, 2, 2, challengeDifficulty == ChallengeDifficulty.CASUAL ? 21 : 1, -1).GetComponent<PlayerMove>();
 		
 		miguel.transform.parent = this.transform;
 
@@ -117,7 +117,7 @@ public class ChallengeG05Beachtoy : BaseChallenge {
 		miguel.storyInvulnerable = true;
 		miguel.AIscript.defensiveThreshold = -10; // otherwise he will throw the ball back at the Players
 
-		if(challengeDifficulty != Difficulty.BABY)
+		if(challengeDifficulty != ChallengeDifficulty.CASUAL)
 			miguel.SetSpecialSpeed(1.1f);
 
 		miguel.canUseBalls = false;
@@ -219,7 +219,7 @@ public class ChallengeG05Beachtoy : BaseChallenge {
 		if(wave == 1){
 			spawnCharacter = true;
 
-			if(challengeDifficulty == Difficulty.BABY) {
+			if(challengeDifficulty == ChallengeDifficulty.CASUAL) {
 				AddToSpawnList(1, 0, 3, 0.5f, true);
 				AddToSpawnList(1, 0, 3, 0.5f, true);
 				AddToSpawnList(2, 0, 3, 0.5f, false);
@@ -273,7 +273,7 @@ public class ChallengeG05Beachtoy : BaseChallenge {
 
 			spawnCharacter = true;
 			
-			if(challengeDifficulty == Difficulty.BABY) {
+			if(challengeDifficulty == ChallengeDifficulty.CASUAL) {
 				AddToSpawnList(0, 0, 3, 0, false);
 				AddToSpawnList(2, 2, 2, 0.5f, false);
 				

@@ -85,9 +85,9 @@ public class ChallengeG06MatchCaptain : BaseChallenge
     public override void SetChallengeDifficulty(ChallengeDifficulty d)
     {
         base.SetChallengeDifficulty(d);
-        // SIMPLE uses two activists, no water hoses and the spawn character 9. Other difficulties
+        // CASUAL uses two activists, no water hoses and the spawn character 9. Other difficulties
         // use three activists, and ALLSTAR also sets achievement 1 from the start.
-        if (challengeDifficulty == ChallengeDifficulty.SIMPLE)
+        if (challengeDifficulty == ChallengeDifficulty.CASUAL)
         {
             maxActivists = 2;
             GameManager.gameManager.Characters[2].AIscript.SetAIDifficulty(AIDifficultyManager.instance.difficulties[22]);
@@ -111,7 +111,7 @@ public class ChallengeG06MatchCaptain : BaseChallenge
 
     public override void StartUp()
     {
-        if (challengeDifficulty != ChallengeDifficulty.SIMPLE)
+        if (challengeDifficulty != ChallengeDifficulty.CASUAL)
         {
             StartCoroutine(SpawnWaterhoses());
         }
@@ -242,7 +242,7 @@ public class ChallengeG06MatchCaptain : BaseChallenge
     {
         GameObject spawnedActivistInstnace;
         int characterFace = RandomActivistFace();
-        spawnedActivistInstnace = GameManager.gameManager.SpawnPlayer(7, true, 1, characterFace, challengeDifficulty == ChallengeDifficulty.SIMPLE ? 9 : 23);
+        spawnedActivistInstnace = GameManager.gameManager.SpawnPlayer(7, true, 1, characterFace, challengeDifficulty == ChallengeDifficulty.CASUAL ? 9 : 23);
         spawnedActivistInstnace.GetComponent<PlayerMove>().moveOutObject.transform.parent = transform;
         spawnedActivistInstnace.GetComponent<PlayerMove>().crossHair.transform.parent = transform;
 

@@ -105,13 +105,13 @@ public class ChallengeG07Whale : BaseChallenge {
 	}
 
 	/// <summary>
-	/// Normal difficulty makes jumps slower (speed 2 maps to 0.68 instead of 0.6 in WhaleJumpTo)
+	/// Casual difficulty makes jumps slower (speed 2 maps to 0.68 instead of 0.6 in WhaleJumpTo)
 	/// and gives a longer suction window (7s instead of 5s).
 	/// </summary>
 	public override void SetChallengeDifficulty(BaseChallenge.ChallengeDifficulty d){
 		base.SetChallengeDifficulty(d);
 
-		if(challengeDifficulty == ChallengeDifficulty.Normal){
+		if(challengeDifficulty == ChallengeDifficulty.CASUAL){
 			whaleJumpSpeed = 2;
 			suctionTime = 7;
 		}
@@ -938,7 +938,7 @@ public class ChallengeG07Whale : BaseChallenge {
 
 	/// <summary>
 	/// Climbers spawn 20 units below and 30 out from the origin at a random bearing of 125 to 269
-	/// degrees, facing inward; normal difficulty passes 23 where other difficulties pass 9.
+	/// degrees, facing inward; casual difficulty passes 23 where other difficulties pass 9.
 	/// </summary>
 	void SpawnActivist(){
 		if(failed || whaleDead){
@@ -947,7 +947,7 @@ public class ChallengeG07Whale : BaseChallenge {
 
 		GameObject newActivist;
 		int face = RandomActivistFace();
-		newActivist = GameManager.gameManager.SpawnPlayer(7, true, 1, face, challengeDifficulty == ChallengeDifficulty.Normal ? 23 : 9);
+		newActivist = GameManager.gameManager.SpawnPlayer(7, true, 1, face, challengeDifficulty == ChallengeDifficulty.CASUAL ? 23 : 9);
 		PlayerMove playMove;
 
 		var dirFromCenter = Random.Range(150, 295) - 25;
@@ -1248,7 +1248,7 @@ public class ChallengeG07Whale : BaseChallenge {
 	void SetHealthBar(){
 		hits = Mathf.Clamp(hits, 0, maxHits);
 		if(hits > 150){
-			if(challengeDifficulty == ChallengeDifficulty.Normal){
+			if(challengeDifficulty == ChallengeDifficulty.CASUAL){
 				maxBalls = 2;
 				maxActivists = 2;
 				maxJumps = 3;
@@ -1260,7 +1260,7 @@ public class ChallengeG07Whale : BaseChallenge {
 			}
 		}
 		else if(hits > 100){
-			if(challengeDifficulty == ChallengeDifficulty.Normal){
+			if(challengeDifficulty == ChallengeDifficulty.CASUAL){
 				maxBalls = 2;
 				maxActivists = 2;
 				maxJumps = 3;
@@ -1272,7 +1272,7 @@ public class ChallengeG07Whale : BaseChallenge {
 			lightningOn = true;
 		}
 		else if(hits > 35){
-			if(challengeDifficulty == ChallengeDifficulty.Normal){
+			if(challengeDifficulty == ChallengeDifficulty.CASUAL){
 				maxBalls = 1;
 				maxActivists = 1;
 				maxJumps = 3;

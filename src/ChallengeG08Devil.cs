@@ -52,7 +52,7 @@ public class ChallengeG08Devil : BaseChallenge {
 
 	public override void SetChallengeDifficulty(ChallengeDifficulty d) {
 		base.SetChallengeDifficulty(d);
-		if(challengeDifficulty == ChallengeDifficulty.EASY){
+		if(challengeDifficulty == ChallengeDifficulty.CASUAL){
 			devilSkeletonAmount = 1;
 			devilSpawnTime = 2f;
 			devilBallRadius = 7f;

@@ -229,7 +229,7 @@ public class ChallengeG09DemonCoach : BaseChallenge
 	public override void SetChallengeDifficulty(BaseChallenge.ChallengeDifficulty d)
 	{
 		base.SetChallengeDifficulty(d);
-		if (challengeDifficulty == BaseChallenge.ChallengeDifficulty.Easy)
+		if (challengeDifficulty == BaseChallenge.ChallengeDifficulty.CASUAL)
 		{
 			// Easy gives fewer, slower shotgun shots and one extra rock per throw.
 			shotgunShots = 6;
@@ -921,7 +921,7 @@ public class ChallengeG09DemonCoach : BaseChallenge
 		{
 			num = 0f;
 		}
-		if (challengeDifficulty == BaseChallenge.ChallengeDifficulty.Easy)
+		if (challengeDifficulty == BaseChallenge.ChallengeDifficulty.CASUAL)
 		{
 			num *= 1.44f;
 		}
@@ -937,7 +937,7 @@ public class ChallengeG09DemonCoach : BaseChallenge
 		{
 			mineCount = 1;
 		}
-		else if (coachHealth < 60f && mineCount == 1 && challengeDifficulty != BaseChallenge.ChallengeDifficulty.Easy)
+		else if (coachHealth < 60f && mineCount == 1 && challengeDifficulty != BaseChallenge.ChallengeDifficulty.CASUAL)
 		{
 			mineCount = 2;
 		}

@@ -212,7 +212,7 @@ public class ChallengeG10SuperDemon : BaseChallenge {
 		base.SetChallengeDifficulty(d);
 		// Easy gives more damage per hit, fewer skeletons, slower hands, and a slower, shorter
 		// laser. Every other difficulty uses the default values listed in the field initialisers.
-		if(challengeDifficulty == BaseChallenge.ChallengeDifficulty.EASY)
+		if(challengeDifficulty == BaseChallenge.ChallengeDifficulty.CASUAL)
 		{
 			handsDamage = 6f;
 			eyesDamage = 15f;
@@ -352,7 +352,7 @@ public class ChallengeG10SuperDemon : BaseChallenge {
 		spawnEffect.SetActive(true);
 		yield return new WaitForSeconds(0.5f);
 		// Passed to SpawnPlayer as the AI difficulty: 24 on easy, 11 otherwise.
-		int difficulty = challengeDifficulty == ChallengeDifficulty.EASY ? 24 : 11;
+		int difficulty = challengeDifficulty == ChallengeDifficulty.CASUAL ? 24 : 11;
 		GameObject skeletonInstance = GameManager.gameManager.SpawnPlayer(7, true, 2, 55, difficulty, -1);
 		skeletonInstance.transform.position = position;
 		PlayerMove skeletonPM = skeletonInstance.GetComponent<PlayerMove>();

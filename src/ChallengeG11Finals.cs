@@ -21,7 +21,7 @@ public class ChallengeG11Finals : BaseChallenge
         base.DuringStartTransaction();
         // Character 7 is spawned once and reused as the template for every hazard; its face is
         // swapped before each spawn.
-        spawnCharacter = GameManager.gameManager.SpawnPlayer(7, true).GetComponent<PlayerMove>();
+        spawnCharacter = GameManager.gameManager.SpawnPlayer(7, true, 2, 0).GetComponent<PlayerMove>();
         crossHair.transform.GetChild(0).GetComponent<Renderer>().material.color = PlayerPublic.playerPublic.clothesColorTeam[2];
         crossHair.SetActive(false);
         if (GameManager.gameManager.singlePlayer)
@@ -52,7 +52,7 @@ public class ChallengeG11Finals : BaseChallenge
     public override void SetChallengeDifficulty(ChallengeDifficulty d)
     {
         base.SetChallengeDifficulty(d);
-        if (challengeDifficulty == ChallengeDifficulty.Easy)
+        if (challengeDifficulty == ChallengeDifficulty.CASUAL)
         {
             minRandom = 5;
             maxRandom = 10;

@@ -33,7 +33,7 @@ public class ChallengeG12Showdown : BaseChallenge
     public override void SetChallengeDifficulty(ChallengeDifficulty d)
     {
         base.SetChallengeDifficulty(d);
-        if (challengeDifficulty == ChallengeDifficulty.Easy)
+        if (challengeDifficulty == ChallengeDifficulty.CASUAL)
         {
             if (GameManager.gameManager.singlePlayer)
             {

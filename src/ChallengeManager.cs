@@ -161,7 +161,7 @@ public class ChallengeManager : MonoBehaviour
 	/// index. For example, challenge 4, slot 2 is id 14. Achievements already saved are never
 	/// changed, and an unchanged state is ignored.
 	/// </summary>
-	public void SetChallengeAchievement(int index, bool set, bool show = true)
+	public void SetChallengeAchievement(int index, bool set = true, bool show = true)
 	{
 		if (!MenuManager.menuManager.gameProgression.slots[GameManager.gameManager.currentGameProgression].HasAchievement(currentChallengeIndex * 3 + index) 
             && currentChallenge.objectives[index].archived != set)

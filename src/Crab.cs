@@ -70,7 +70,7 @@ public class Crab : MonoBehaviour
     /// Entry point after spawning; registers the crab, randomises its lob and speeds, then either
     /// throws it or lets it emerge in place and start after one second.
     /// </summary>
-    public void Instantiate(Vector3 targetPos, bool throwCrab)
+    public void Instantiate(Vector3 targetPos, bool throwCrab = false)
     {
         crabs.Add(this);
 

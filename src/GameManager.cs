@@ -1726,7 +1726,7 @@ public class GameManager : MonoBehaviour {
     bool isRestarting;
     public MediaPlayer mediaPlayer;
 
-    public void RestartToMain(bool replayActive) {
+    public void RestartToMain(bool replayActive = false) {
         // Repeated calls while a restart is underway are ignored, so saving and scene loading
         // happen once.
         if (isRestarting) {

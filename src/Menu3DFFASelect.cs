@@ -148,7 +148,7 @@ public class Menu3DFFASelect : Menu3D
 				tempCharacterObj = characterObjs[l];
 				characterObjs[l] = skeletonAnimator;
 			}
-			characterObjs[l].GetComponent<PlayerVisuals>().UpdateColor(PlayerPublic.playerPublic.characters[characterSelect.characterOrder[characterSelect.activeCharacters[l]]], -1, hasJersey: true);
+			characterObjs[l].GetComponent<PlayerVisuals>().UpdateColor(PlayerPublic.playerPublic.characters[characterSelect.characterOrder[characterSelect.activeCharacters[l]]], -1, addAccessory: true);
 			// The Contains check keeps a player from being added twice across repeated
 			// activations.
 			if (characterSelect.playerJoined[l] && !activePlayers.Contains(l))
@@ -192,11 +192,11 @@ public class Menu3DFFASelect : Menu3D
 				int num = IsBot(activePlayers[i]);
 				if (num == -1)
 				{
-					characterObjs[activePlayers[i]].GetComponent<PlayerVisuals>().UpdateColor(PlayerPublic.playerPublic.characters[characterSelect.characterOrder[characterSelect.activeCharacters[activePlayers[i]]]], -1, hasJersey: true);
+					characterObjs[activePlayers[i]].GetComponent<PlayerVisuals>().UpdateColor(PlayerPublic.playerPublic.characters[characterSelect.characterOrder[characterSelect.activeCharacters[activePlayers[i]]]], -1, addAccessory: true);
 				}
 				else
 				{
-					characterObjs[activePlayers[i]].GetComponent<PlayerVisuals>().UpdateColor(PlayerPublic.playerPublic.characters[bots[num].face], -1, hasJersey: true);
+					characterObjs[activePlayers[i]].GetComponent<PlayerVisuals>().UpdateColor(PlayerPublic.playerPublic.characters[bots[num].face], -1, addAccessory: true);
 				}
 			}
 			// The row index is activePlayers.Count - 1, so activePlayers must never exceed six
@@ -484,16 +484,16 @@ public class Menu3DFFASelect : Menu3D
 		{
 			if (set)
 			{
-				characterObjs[i].GetComponent<PlayerVisuals>().SetDecal("menuFadeOut", 1f, -1f, forced: true, 0f);
+				characterObjs[i].GetComponent<PlayerVisuals>().SetDecal("menuFadeOut", 1f, -1f, withAccessory: true, 0f);
 			}
 			else
 			{
-				characterObjs[i].GetComponent<PlayerVisuals>().SetDecal(string.Empty, 1f, -1f, forced: true, 0f);
+				characterObjs[i].GetComponent<PlayerVisuals>().SetDecal(string.Empty, 1f, -1f, withAccessory: true, 0f);
 			}
 		}
 		if (removeBot != null)
 		{
-			characterObjs[removeBot.botIndex].GetComponent<PlayerVisuals>().SetDecal(string.Empty, 1f, -1f, forced: true, 0f);
+			characterObjs[removeBot.botIndex].GetComponent<PlayerVisuals>().SetDecal(string.Empty, 1f, -1f, withAccessory: true, 0f);
 		}
 	}
 

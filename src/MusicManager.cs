@@ -170,7 +170,7 @@ public class MusicManager : MonoBehaviour
 		}
 	}
 
-	public void PlayDialogMusic(int level, float wait)
+	public void PlayDialogMusic(int level, float wait = 0)
 	{
 		// Restarts only when the clip changes or has stopped, so calling again with the same level
 		// does not restart the track.
@@ -332,7 +332,7 @@ public class MusicManager : MonoBehaviour
 		levelAudio2.pitch = 1;
 	}
 	
-	public void PlayLevelEnd (int index)
+	public void PlayLevelEnd (int index = 0)
 	{
 		if (mute)
 			return;

@@ -42,7 +42,7 @@ public class OptionsVideo : MenuOptions
     public override void InstantiateOptions()
     {
         base.InstantiateOptions();
-        InstantiateHeadline("Video").transform.position += new Vector3(0, 0, 20);
+        InstantiateHeadline("Video", 0).transform.position += new Vector3(0, 0, 20);
 
         SpawnGameplayOptions(0);
 

@@ -306,7 +306,7 @@ public class PlayerEvent_Frisbee : PlayerEvent
 			this.frisbeeShadow.localScale = new Vector3(4.8f, 4.8f, 4.8f) * (1f + base.transform.position.y / 50f);
 		}
 	}
-	public void HitPlayer(bool playerSound, bool largeTurn)
+	public void HitPlayer(bool playerSound = true, bool largeTurn = false)
 	{
 		if (!this.hitGround)
 		{

@@ -1020,7 +1020,7 @@ public class PlayerMove : MonoBehaviour, AutoAimable {
 		}
 	}
 
-	public void ShowColorIndicator(float time, float delay, bool moveToCrosshair) {
+	public void ShowColorIndicator(float time, float delay = 0, bool moveToCrosshair = false) {
 		if (IsAI) {
 			colorIndicator.SetActive(false);
 			return;
@@ -1746,7 +1746,7 @@ public class PlayerMove : MonoBehaviour, AutoAimable {
 		dodgeAnimation = true;
 
 
-		int anim = playerAnimator.StartDodge(dodgeDirFloat);
+		int anim = playerAnimator.StartDodge(dodgeDirFloat, true);
 
 
 		//Normal animation
@@ -2096,7 +2096,7 @@ public class PlayerMove : MonoBehaviour, AutoAimable {
 								if (other.gameObject.name == "PushTriggerStalag") {
 									PlayerEvent_Stalag script = other.transform.parent.parent.parent.GetComponent<PlayerEvent_Stalag>();
 									if (script.sender && !script.sender.IsAI) {
-										AchievementManager.achievementManager.SetAchievement(AchievementManager.Achievements.TAKETHINGSINTOYOUROWNHANDS);
+										AchievementManager.achievementManager.SetAchievement(40);
 									}
 								}
 							}

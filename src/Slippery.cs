@@ -169,7 +169,7 @@ public class Slippery : MonoBehaviour {
 		}
 	}
 	
-	public void Ignite (Slippery igniteFrom) {
+	public void Ignite (Slippery igniteFrom = null) {
 		if (!ignited) {
 			if (!removed)  {
 				StartCoroutine("StartIgnite");

@@ -100,5 +100,5 @@ public class Story : MonoBehaviour {
 	}
 
 	public enum StoryEventType {Dialog, Challenge, Game, AddPlayer, Special}
-	public enum SpecialEventType {RunIn, SetFreeForAll, SetTeamMode, SetLevel, RemoveAllBots, CameraZoomIn, CameraZoomOut, PlayTrailer, GetGameAchievements, ToMainMenu}
+	public enum SpecialEventType {RunIn, SetFreeForAll, SetTeamMode, SetLevel, RemoveAllBots, CameraZoomIn, CameraZoomOut, PlayTrailer, GetGameAchievements, ToMainMenu, PlayChallenge}
 }

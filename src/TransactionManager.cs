@@ -963,7 +963,7 @@ public class TransactionManager : MonoBehaviour {
 			
 			string winString = LanguageManager.languageManager.l.gamedone1 + "\n\n" + LanguageManager.languageManager.l.gamedone2 + " ";
 			
-			if (GameManager.gameManager.storyDifficulty == BaseChallenge.ChallengeDifficulty.NORMAL)
+			if (GameManager.gameManager.storyDifficulty == BaseChallenge.ChallengeDifficulty.CASUAL)
 				winString += LanguageManager.languageManager.l.d_1 + "\n\n^" + LanguageManager.languageManager.l.d_3 + " " + LanguageManager.languageManager.l.gamedone3;
 			else if (GameManager.gameManager.storyDifficulty == BaseChallenge.ChallengeDifficulty.PROFESSIONAL)
 				winString += LanguageManager.languageManager.l.d_2 + "\n\n^" + LanguageManager.languageManager.l.d_3 + " " + LanguageManager.languageManager.l.gamedone3;

@@ -6,8 +6,8 @@ using System.Collections.Generic;
 
 /// <summary>
 /// Keeps the player's options and the quick match options in options.dat under
-/// persistentDataPath. Sits in every scene that shows text: Awake loads the file and starts the
-/// scene's language manager with the chosen language, before any screen reads its texts.
+/// persistentDataPath. Sits in the splash scene and in the main scene: Awake loads the file and
+/// starts the scene's language manager with the chosen language, before any screen reads its texts.
 /// </summary>
 public class Options : MonoBehaviour {
 

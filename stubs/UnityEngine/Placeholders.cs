@@ -11,7 +11,7 @@ namespace UnityEngine
 {
 	internal static class Placeholders
 	{
-		/// <summary>Which concrete stand-in type an abstract engine type is made as.</summary>
+		/// <summary>Which stand-in type an engine base type (abstract in Unity) is made as.</summary>
 		static readonly Dictionary<string, string> preferred = new Dictionary<string, string>
 		{
 			{ "Renderer", "MeshRenderer" },
@@ -30,20 +30,14 @@ namespace UnityEngine
 				return found;
 			if (t.IsInterface || t == typeof(MonoBehaviour) || t == typeof(Behaviour) || t == typeof(Component) || t == typeof(Object))
 				found = null;
+			else if (t.Assembly == Serialization.stubs && preferred.TryGetValue(t.Name, out string name))
+				found = Serialization.stubs.GetType("UnityEngine." + name);
 			else if (!t.IsAbstract)
 				found = t;
 			else
-			{
-				if (preferred.TryGetValue(t.Name, out string name))
-					found = Serialization.stubs.GetType("UnityEngine." + name);
-				if (found == null || found.IsAbstract || !t.IsAssignableFrom(found))
-				{
-					found = null;
-					foreach (Type s in Serialization.stubs.GetTypes())
-						if (!s.IsAbstract && t.IsAssignableFrom(s) && (found == null || string.CompareOrdinal(s.FullName, found.FullName) < 0))
-							found = s;
-				}
-			}
+				foreach (Type s in Serialization.stubs.GetTypes())
+					if (!s.IsAbstract && t.IsAssignableFrom(s) && (found == null || string.CompareOrdinal(s.FullName, found.FullName) < 0))
+						found = s;
 			concreteCache[t] = found;
 			return found;
 		}

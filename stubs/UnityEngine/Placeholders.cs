@@ -130,8 +130,26 @@ namespace UnityEngine
 			}
 		}
 
-		/// <summary>What a missing reference of that type is filled with.</summary>
+		static int nesting;
+
+		/// <summary>What a missing reference of that type is filled with; nesting stops a script whose
+		/// fields name its own kind from making blanks without end.</summary>
 		static Object MakeReference(Type type, string fieldName, GameObject owner)
+		{
+			if (nesting > 8)
+				return null;
+			nesting++;
+			try
+			{
+				return Make(type, fieldName, owner);
+			}
+			finally
+			{
+				nesting--;
+			}
+		}
+
+		static Object Make(Type type, string fieldName, GameObject owner)
 		{
 			if (type == typeof(GameObject) || type == typeof(Object))
 				return NewObject(fieldName, owner);

@@ -6,19 +6,9 @@ namespace UnityEngine
 {
 	public static class Debug
 	{
-		public static bool isDebugBuild
-		{
-			get { return false; }
-		}
-
 		public static void Log(object message)
 		{
 			EngineHost.Show(message == null ? "Null" : message.ToString());
-		}
-
-		public static void Log(object message, Object context)
-		{
-			Log(message);
 		}
 
 		public static void LogWarning(object message)
@@ -26,19 +16,9 @@ namespace UnityEngine
 			EngineHost.Show("Warning: " + message);
 		}
 
-		public static void LogWarning(object message, Object context)
-		{
-			LogWarning(message);
-		}
-
 		public static void LogError(object message)
 		{
 			EngineHost.Show("Error: " + message);
-		}
-
-		public static void LogError(object message, Object context)
-		{
-			LogError(message);
 		}
 
 		/// <summary>The exception and its stack trace, without the reflection frames that called the script.</summary>
@@ -56,19 +36,11 @@ namespace UnityEngine
 			LogException(exception);
 		}
 
-		public static void DrawLine(Vector3 start, Vector3 end)
+		public static void DrawLine(Vector3 start, Vector3 end, Color color, float duration = 0f)
 		{
 		}
 
-		public static void DrawLine(Vector3 start, Vector3 end, Color color, float duration = 0f, bool depthTest = true)
-		{
-		}
-
-		public static void DrawRay(Vector3 start, Vector3 dir)
-		{
-		}
-
-		public static void DrawRay(Vector3 start, Vector3 dir, Color color, float duration = 0f, bool depthTest = true)
+		public static void DrawRay(Vector3 start, Vector3 dir, Color color, float duration = 0f)
 		{
 		}
 	}

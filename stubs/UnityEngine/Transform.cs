@@ -119,11 +119,6 @@ namespace UnityEngine
 			position += relativeTo == Space.Self ? TransformDirection(translation) : translation;
 		}
 
-		public void Translate(float x, float y, float z, Space relativeTo = Space.Self)
-		{
-			Translate(new Vector3(x, y, z), relativeTo);
-		}
-
 		public void Rotate(Vector3 eulerAngles, Space relativeTo = Space.Self)
 		{
 			Quaternion turn = Quaternion.Euler(eulerAngles);
@@ -131,11 +126,6 @@ namespace UnityEngine
 				localRot = localRot * turn;
 			else
 				rotation = turn * rotation;
-		}
-
-		public void Rotate(float xAngle, float yAngle, float zAngle, Space relativeTo = Space.Self)
-		{
-			Rotate(new Vector3(xAngle, yAngle, zAngle), relativeTo);
 		}
 
 		public void Rotate(Vector3 axis, float angle, Space relativeTo = Space.Self)

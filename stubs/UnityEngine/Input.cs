@@ -1,5 +1,5 @@
-// Stands in for UnityEngine.Input (keys, mouse buttons, mouse position) and KeyCode. There is no
-// device: the host sets the state through SetKey, SetMouseButton and SetMousePosition.
+// Stands in for UnityEngine.Input (keys, mouse buttons, mouse position, named axes) and KeyCode. There is
+// no device: the host sets the state through SetKey, SetMouseButton, SetMousePosition and SetAxis.
 using System.Collections.Generic;
 
 namespace UnityEngine
@@ -8,6 +8,7 @@ namespace UnityEngine
 	{
 		static readonly HashSet<KeyCode> keys = new HashSet<KeyCode>(), keysBefore = new HashSet<KeyCode>();
 		static readonly bool[] buttons = new bool[3], buttonsBefore = new bool[3];
+		static readonly Dictionary<string, float> axes = new Dictionary<string, float>();
 
 		public static Vector3 mousePosition { get; private set; }
 
@@ -31,6 +32,12 @@ namespace UnityEngine
 			mousePosition = position;
 		}
 
+		/// <summary>Sets a named axis (such as "Mouse ScrollWheel") until the host sets it again.</summary>
+		public static void SetAxis(string axisName, float value)
+		{
+			axes[axisName] = value;
+		}
+
 		/// <summary>End of a frame: what is held now is what was held "before" for the next frame.</summary>
 		internal static void EndFrame()
 		{
@@ -42,6 +49,7 @@ namespace UnityEngine
 		internal static void Reset()
 		{
 			keys.Clear();
+			axes.Clear();
 			System.Array.Clear(buttons, 0, buttons.Length);
 			EndFrame();
 			mousePosition = Vector3.zero;
@@ -62,6 +70,11 @@ namespace UnityEngine
 		public static bool GetKeyUp(KeyCode key)
 		{
 			return !keys.Contains(key) && keysBefore.Contains(key);
+		}
+
+		public static float GetAxis(string axisName)
+		{
+			return axes.TryGetValue(axisName, out float value) ? value : 0f;
 		}
 
 		public static bool GetMouseButton(int button)

@@ -67,7 +67,9 @@ namespace UnityEngine
 
 	public class AsyncOperation : YieldInstruction
 	{
-		internal bool immediate;
+		/// <summary>The load it stands for; immediate for LoadLevel (no progress frames).</summary>
+		internal int buildIndex;
+		internal bool additive, immediate;
 
 		public AsyncOperation()
 		{

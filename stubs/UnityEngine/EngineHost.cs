@@ -17,7 +17,6 @@ namespace UnityEngine
 		static readonly List<Object> destroyQueue = new List<Object>();
 		static readonly List<KeyValuePair<Object, double>> delayedDestroys = new List<KeyValuePair<Object, double>>();
 		static readonly List<AsyncOperation> loads = new List<AsyncOperation>();
-		static readonly Dictionary<AsyncOperation, KeyValuePair<int, bool>> loadTargets = new Dictionary<AsyncOperation, KeyValuePair<int, bool>>();
 		static int deferDepth;
 		static int buildDepth;
 		static double fixedAccumulator;
@@ -155,7 +154,6 @@ namespace UnityEngine
 			destroyQueue.Clear();
 			delayedDestroys.Clear();
 			loads.Clear();
-			loadTargets.Clear();
 			Coroutines.running.Clear();
 			Invokes.Clear();
 			deferDepth = buildDepth = 0;
@@ -418,8 +416,9 @@ namespace UnityEngine
 				op.progress = 1f;
 				return op;
 			}
+			op.buildIndex = buildIndex;
+			op.additive = additive;
 			loads.Add(op);
-			loadTargets[op] = new KeyValuePair<int, bool>(buildIndex, additive);
 			return op;
 		}
 
@@ -437,9 +436,7 @@ namespace UnityEngine
 				if (!op.allowSceneActivation && !op.immediate)
 					continue;
 				loads.Remove(op);
-				KeyValuePair<int, bool> target = loadTargets[op];
-				loadTargets.Remove(op);
-				LoadNow(target.Key, target.Value);
+				LoadNow(op.buildIndex, op.additive);
 				op.progress = 1f;
 				op.isDone = true;
 			}

@@ -280,6 +280,13 @@ public class AchievementManager : MonoBehaviour {
 		}
 	}
 	
+	/// <summary>
+	/// Achievement indexes that are set by name.
+	/// </summary>
+	public static class Achievements {
+		public const int TAKETHINGSINTOYOUROWNHANDS = 40;
+	}
+
 	public bool HasAchievement( int index){
 		return data.archievements [index].HasArchivement ();
 	}

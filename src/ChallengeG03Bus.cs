@@ -153,7 +153,7 @@ public class ChallengeG03Bus : BaseChallenge {
 		// The outfit index depends on difficulty.
 		int outfit = challengeDifficulty == ChallengeDifficulty.CASUAL ? 19 : 12;
 
-		PlayerMove hippie = GameManager.gameManager.SpawnPlayer((int)AIScript.AIMindset.RandomRunning, true, 2, hippieFaces[faceNumber], outfit).GetComponent<PlayerMove>();
+		PlayerMove hippie = GameManager.gameManager.SpawnPlayer((int)Player.CharacterArchetype.ZANY, true, 2, hippieFaces[faceNumber], outfit).GetComponent<PlayerMove>();
 		// Helpers appear 11 units behind the bus, with up to 2 units of random offset.
 		hippie.transform.position = busBoss.transform.position + -busBoss.transform.forward * 11f + new Vector3(Random.Range(-2f, 2f), 0, Random.Range(-2f, 2f));
 		hippie.transform.parent = transform;

@@ -8,7 +8,7 @@ using Rewired;
 /// </summary>
 public static class Controls {
 
-	static Player GetPlayer(int controller) {
+	static Rewired.Player GetPlayer(int controller) {
 		return ReInput.players.GetPlayer(controller - 1);
 	}
 
@@ -37,7 +37,7 @@ public static class Controls {
 	}
 
 	public static bool GetAnyButton(int controller) {
-		Player player = GetPlayer(controller);
+		Rewired.Player player = GetPlayer(controller);
 		return player.GetButton("A") || player.GetButton("B") || player.GetButton("X") || player.GetButton("Y") ||
 			player.GetButton("Start") || player.GetButton("Back") || player.GetButton("LB") || player.GetButton("RB");
 	}

@@ -2096,7 +2096,7 @@ public class PlayerMove : MonoBehaviour, AutoAimable {
 								if (other.gameObject.name == "PushTriggerStalag") {
 									PlayerEvent_Stalag script = other.transform.parent.parent.parent.GetComponent<PlayerEvent_Stalag>();
 									if (script.sender && !script.sender.IsAI) {
-										AchievementManager.achievementManager.SetAchievement(40);
+										AchievementManager.achievementManager.SetAchievement(AchievementManager.Achievements.TAKETHINGSINTOYOUROWNHANDS);
 									}
 								}
 							}

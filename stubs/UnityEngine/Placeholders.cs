@@ -72,10 +72,12 @@ namespace UnityEngine
 			if (mb.fieldsCompleted)
 				return;
 			mb.fieldsCompleted = true;
-			CompleteFields(mb, mb.gameObject, 0);
+			CompleteFields(mb, mb.gameObject, 0, true);
 		}
 
-		static void CompleteFields(object target, GameObject owner, int depth)
+		/// <summary>References are filled only where the scene table gave nothing: in the entries of a
+		/// list it filled, a null reference is the scene's "None" and stays.</summary>
+		static void CompleteFields(object target, GameObject owner, int depth, bool fillReferences)
 		{
 			foreach (FieldInfo f in Serialization.SerializedFields(target.GetType()))
 			{
@@ -102,7 +104,7 @@ namespace UnityEngine
 				}
 				else if (typeof(Object).IsAssignableFrom(type))
 				{
-					if (value == null)
+					if (value == null && fillReferences)
 						f.SetValue(target, MakeReference(type, f.Name, owner));
 				}
 				else if (Serialization.IsSerializableClass(type) && depth < 7)
@@ -112,12 +114,13 @@ namespace UnityEngine
 						value = Serialization.New(type);
 						f.SetValue(target, value);
 					}
-					CompleteFields(value, owner, depth + 1);
+					CompleteFields(value, owner, depth + 1, fillReferences);
 				}
 			}
 		}
 
-		/// <summary>The [Serializable] entries of a list the scene table filled are completed too.</summary>
+		/// <summary>The [Serializable] entries of a list the scene table filled are completed too, but for
+		/// their references.</summary>
 		static void CompleteElements(IList list, Type elementType, GameObject owner, int depth)
 		{
 			if (!Serialization.IsSerializableClass(elementType) || depth >= 7)
@@ -126,7 +129,7 @@ namespace UnityEngine
 			{
 				if (list[i] == null)
 					list[i] = Serialization.New(elementType);
-				CompleteFields(list[i], owner, depth + 1);
+				CompleteFields(list[i], owner, depth + 1, false);
 			}
 		}
 

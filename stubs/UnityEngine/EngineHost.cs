@@ -66,6 +66,18 @@ namespace UnityEngine
 			LoadNow(buildIndex, false);
 		}
 
+		/// <summary>For a scene builder: these reference fields of the script stay empty (the scene's
+		/// "None", such as a field the game fills at run time) instead of getting placeholders.</summary>
+		public static void LeaveEmpty(MonoBehaviour script, params string[] fields)
+		{
+			foreach (string field in fields)
+				if (Array.Find(Serialization.SerializedFields(script.GetType()), f => f.Name == field) == null)
+					throw new ArgumentException(script.GetType().Name + " has no serialized field " + field);
+			if (script.leftEmpty == null)
+				script.leftEmpty = new HashSet<string>();
+			script.leftEmpty.UnionWith(fields);
+		}
+
 		/// <summary>Marks an object and its children as a stand-in for missing scene content.</summary>
 		public static void MarkStandIn(GameObject go)
 		{

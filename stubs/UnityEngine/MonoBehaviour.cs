@@ -7,6 +7,8 @@ namespace UnityEngine
 	public class MonoBehaviour : Behaviour
 	{
 		internal bool awoken, started, onEnableCalled, fieldsCompleted, awakePending;
+		/// <summary>Reference fields a scene builder left empty (EngineHost.LeaveEmpty).</summary>
+		internal System.Collections.Generic.HashSet<string> leftEmpty;
 
 		public bool useGUILayout { get; set; } = true;
 

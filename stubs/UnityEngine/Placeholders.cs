@@ -104,7 +104,7 @@ namespace UnityEngine
 				}
 				else if (typeof(Object).IsAssignableFrom(type))
 				{
-					if (value == null && fillReferences)
+					if (value == null && fillReferences && !(target is MonoBehaviour mb && mb.leftEmpty != null && mb.leftEmpty.Contains(f.Name)))
 						f.SetValue(target, MakeReference(type, f.Name, owner));
 				}
 				else if (Serialization.IsSerializableClass(type) && depth < 7)

@@ -14,6 +14,7 @@ public static class Program
 		EngineHost.dataPath = Path.Combine (AppContext.BaseDirectory, "data");
 		Directory.CreateDirectory (EngineHost.dataPath);
 		SceneTable.Register ();
+		ConsoleScreen.Attach ();
 		EngineHost.LoadScene (0);
 		ConsoleController.Run (Console.In);
 		return 0;

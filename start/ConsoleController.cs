@@ -60,6 +60,8 @@ public static class ConsoleController
 			player.SetAxis (axis, 0f);
 		else
 			player.SetButton (button, false);
+		// Released for a frame, so the same button on the next line is a new press.
+		EngineHost.Step ();
 		return true;
 	}
 }

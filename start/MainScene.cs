@@ -14,6 +14,7 @@ public static class MainScene
 		// The game manager's parent holds the cameras CameraScript gathers.
 		Transform root = Scene.Object ("Main").transform;
 		GameManager game = Scene.Add<GameManager> ("GameManager", root);
+		game.playerPrefab = Player ();
 		game.musicManagerPrefab = Scene.AddMusic (Scene.Prefab ("MusicManager")).gameObject;
 		for (int level = 0; level < 5; level++)
 			game.levels.Add (Level (level));
@@ -29,20 +30,31 @@ public static class MainScene
 		Scene.Add<StoryFunctions> ("StoryFunctions");
 		Scene.Add<Announcements> ("Announcements");
 		EngineHost.LeaveEmpty (Scene.Add<ChallengeManager> ("ChallengeManager"), "currentChallenge");
-		EngineHost.LeaveEmpty (Scene.Add<StoryManager> ("StoryManager"), "currentStory");
 		Scene.Add<TutorialControls> ("TutorialControls").controllerPrefabs = Prefabs ("Controller", 7);
+		AddStories ();
 		AddPlayerPublic ();
 		AddDifficulties ();
 		AddMenus ();
 
 		TransactionManager transaction = Scene.Add<TransactionManager> ("TransactionManager");
-		CustomAnimator skeleton = Scene.Add<CustomAnimator> ("Skeleton", transaction.transform);
-		skeleton.customRenderers = Renderers (3, skeleton.transform);
-		transaction.skeletonAnimator = skeleton.gameObject;
+		transaction.skeletonAnimator = Skeleton (transaction.transform);
 
 		DialogManager dialog = Scene.Add<DialogManager> ("DialogManager");
 		dialog.spiralText = Scene.Object ("SpiralText", dialog.transform);
 		dialog.dialogFace = Rig (Scene.Object ("DialogFace", dialog.transform));
+
+		ObjectPool pool = Scene.Add<ObjectPool> ("ObjectPool");
+		List<ObjectPool.ObjectPoolEntry> entries = new List<ObjectPool.ObjectPoolEntry> { Pooled (Ball ()) };
+		foreach (string name in new[] { "BallHit", "BallSmoke", "BallSmoke2", "Skeleton" })
+			entries.Add (Pooled (Scene.Prefab (name)));
+		entries.Add (Pooled (Scene.Prefab<BloodInstance> ("BloodInstance").gameObject));
+		entries.Add (Pooled (Scene.Prefab<TextInstance> ("TextInstance").gameObject));
+		entries.Add (Pooled (Scene.Prefab<TextInstance> ("TextInstanceSmall").gameObject));
+		entries.Add (Pooled (Scene.Prefab<StunSphere> ("StunSphere").gameObject));
+		foreach (LevelOptions level in game.levels)
+			foreach (GameObject spawn in level.spawnInstances)
+				entries.Add (Pooled (spawn.GetComponent<InstanceSpawnScript> ().prefabIcon));
+		pool.entries = entries.ToArray ();
 
 		WorldMap map = Scene.Add<WorldMap> ("WorldMap");
 		map.levelPositions = Transforms ("LevelPosition", 5, map.transform);
@@ -51,14 +63,92 @@ public static class MainScene
 		map.menuStartPositions = Transforms ("MenuStart", 1, map.transform);
 	}
 
+	static ObjectPool.ObjectPoolEntry Pooled (GameObject prefab)
+	{
+		return new ObjectPool.ObjectPoolEntry { prefab = prefab };
+	}
+
+	/// <summary>
+	/// The ball: its script with its own transform and body, and its info.
+	/// </summary>
+	static GameObject Ball ()
+	{
+		BallScript ball = Scene.Prefab<BallScript> ("Ball");
+		ball._transform = ball.transform;
+		ball._rigidbody = ball.gameObject.AddComponent<Rigidbody> ();
+		ball.gameObject.AddComponent<SphereCollider> ();
+		ball.gameObject.AddComponent<BallInfo> ();
+		EngineHost.LeaveEmpty (ball, "sender", "receiver", "overlayGraphics");
+		return ball.gameObject;
+	}
+
+	/// <summary>
+	/// A player: moving, shooting and pushing on the root; the animated character and the
+	/// ragdoll (its spline two levels down); the AI, off until the player is a bot, leading its
+	/// path unit; the crosshair. Fields the game fills while playing stay empty.
+	/// </summary>
+	static GameObject Player ()
+	{
+		PlayerMove player = Scene.Prefab<PlayerMove> ("Player");
+		player.playerShoot = player.gameObject.AddComponent<PlayerShoot> ();
+		player.playerPush = player.gameObject.AddComponent<PlayerPush> ();
+		player.gameObject.AddComponent<PlayerStatistics> ();
+		player.gameObject.AddComponent<Rigidbody> ();
+		player.gameObject.AddComponent<CapsuleCollider> ();
+		EngineHost.LeaveEmpty (player, "closestBall", "pushedBy", "ball", "lookAtCharacter");
+		player.playerShoot.playerMove = player;
+		EngineHost.LeaveEmpty (player.playerShoot, "target", "ballPrefab");
+		Transform arrows = Scene.Object ("AimArrows", player.transform).transform;
+		player.playerShoot.aimArrow1 = Scene.Object ("Arrow1", arrows);
+		player.playerShoot.aimArrow2 = Scene.Object ("Arrow2", arrows);
+		player.playerShoot.aimArrow3 = Scene.Object ("Arrow3", arrows);
+		player.playerShoot.aimArrow4 = Scene.Object ("Arrow4", arrows);
+		player.playerPush.playerMove = player;
+
+		player.animatorObj = Scene.Object ("Animator", player.transform);
+		player.playerAnimator = player.animatorObj.AddComponent<PlayerAnimator> ();
+		player.playerAnimator.playerVisuals = Rig (player.animatorObj);
+		player.ragdollObj = Scene.Object ("Ragdoll", player.transform);
+		Rig (player.ragdollObj);
+		player.ragdollSpline = Scene.Object ("Spline", Scene.Object ("Hips", player.ragdollObj.transform).transform).transform;
+
+		GameObject ai = Scene.Object ("AI", player.transform);
+		ai.SetActive (false);
+		player.AIscript = ai.AddComponent<AIScript> ();
+		ai.AddComponent<SphereCollider> ();
+		player.AIscript.playerMove = player;
+		player.AIscript.playerApex = Scene.Add<PlayerApex> ("Apex", ai.transform);
+		player.AIscript.playerApex.gameObject.AddComponent<MeshRenderer> ();
+		EngineHost.LeaveEmpty (player.AIscript, "lastHitPlayer", "moveToPickup", "thrownBall", "thrownBallTarget", "challengeG09");
+
+		player.crossHair = Scene.Object ("Crosshair", player.transform);
+		player.crossHair.AddComponent<CrosshairScript> ().playerMove = player;
+		return player.gameObject;
+	}
+
 	/// <summary>
 	/// A character rig: its visuals, with the head under a neck (the head tilts with its parent).
 	/// </summary>
 	static PlayerVisuals Rig (GameObject go)
 	{
 		PlayerVisuals visuals = go.AddComponent<PlayerVisuals> ();
+		EngineHost.LeaveEmpty (visuals, "playerMaterial", "playerTexture", "head", "face", "hair", "glasses");
 		visuals.headObj = Scene.Object ("HeadObj", Scene.Object ("Neck", go.transform).transform);
 		return visuals;
+	}
+
+	/// <summary>
+	/// The skeleton the characters with a custom animator share: its own renderers, the last
+	/// three its team band.
+	/// </summary>
+	static GameObject Skeleton (Transform parent)
+	{
+		GameObject skeleton = Scene.Object ("Skeleton", parent);
+		skeleton.AddComponent<CustomAnimator> ().customRenderers = Renderers (4, skeleton.transform);
+		PlayerVisuals visuals = skeleton.AddComponent<PlayerVisuals> ();
+		visuals.isCustomAnimator = true;
+		EngineHost.LeaveEmpty (visuals, "playerMaterial");
+		return skeleton;
 	}
 
 	static List<Renderer> Renderers (int count, Transform parent)
@@ -101,6 +191,22 @@ public static class MainScene
 		return options;
 	}
 
+	/// <summary>
+	/// The twelve chapters, each on the level its challenge is played on.
+	/// </summary>
+	static void AddStories ()
+	{
+		int[] levels = { 0, 1, 1, 2, 2, 3, 3, 4, 4, 4, 0, 0 };
+		StoryManager stories = Scene.Add<StoryManager> ("StoryManager");
+		EngineHost.LeaveEmpty (stories, "currentStory");
+		stories.stories = new List<Story> ();
+		for (int i = 0; i < levels.Length; i++) {
+			Story story = Scene.Add<Story> ("Chapter" + (i + 1), stories.transform);
+			story.menuLevelCamera = levels [i];
+			stories.stories.Add (story);
+		}
+	}
+
 	static List<GameObject> Prefabs (string name, int count)
 	{
 		List<GameObject> prefabs = new List<GameObject> ();
@@ -110,8 +216,8 @@ public static class MainScene
 	}
 
 	/// <summary>
-	/// The characters (54, each with a face and a head, team clothes for three teams), the
-	/// controller and team colours, the accessories and the head parts they name.
+	/// The characters (54, each with a face and a head, team clothes for three teams, the first
+	/// six open), the controller and team colours, the accessories and the head parts they name.
 	/// </summary>
 	static void AddPlayerPublic ()
 	{
@@ -125,6 +231,8 @@ public static class MainScene
 			c.additionalRenders = new List<string> ();
 			c.teamClothes = new List<Texture2D> { null, null, null };
 			c.teamNude = new List<Texture2D> { null, null, null };
+			// Bots are picked among the open characters: the six open from the start.
+			c.locked = i >= 6;
 			players.characters.Add (c);
 		}
 		players.controllerColors = new List<Color> { Color.red, Color.blue, Color.green, Color.yellow, Color.magenta, Color.cyan };
@@ -171,6 +279,17 @@ public static class MainScene
 	}
 
 	/// <summary>
+	/// The characters of the players and bots in a menu, one per slot.
+	/// </summary>
+	static List<GameObject> Dancers (int count, MenuObj menu)
+	{
+		List<GameObject> dancers = new List<GameObject> ();
+		for (int i = 0; i < count; i++)
+			dancers.Add (Dancer ("Player" + (i + 1), menu.gameObject));
+		return dancers;
+	}
+
+	/// <summary>
 	/// The title's character, hit by the logo's ball: the character and its ragdoll, and the hand
 	/// holding the yoyo's string.
 	/// </summary>
@@ -194,8 +313,45 @@ public static class MainScene
 		Menu2DAreYouSure areYouSure = Menu<Menu2DAreYouSure> ("AreYouSure");
 		areYouSure.menuNames = new List<MenuObj.MenuLink> { Link ("Yes"), Link ("No") };
 
+		Menu2DChapterSelect chapters = Menu<Menu2DChapterSelect> ("ChapterSelect");
+		menus.chapterSelect = chapters;
+		Menu2DSelectDifficulty difficulty = Menu<Menu2DSelectDifficulty> ("SelectDifficulty");
+		difficulty.menuNames = new List<MenuObj.MenuLink> { Link ("Difficulty") };
+		difficulty.menuOptions.Add (Scene.Add<OptionsDifficulty> ("Difficulties", difficulty.transform));
+		difficulty.chapterSelect = chapters;
+
+		Menu3DSaveSlot saveSlot = Menu<Menu3DSaveSlot> ("SaveSlot");
+		Menu3DStoryMode storyMode = Menu<Menu3DStoryMode> ("StoryMode");
+		saveSlot.menuNames = new List<MenuObj.MenuLink> { Link ("Slot 1"), Link ("Slot 2"), Link ("Slot 3") };
+		saveSlot.menuOrientation = MenuObj.MenuOrientation.HORIZONTAL;
+		saveSlot.popUpMenu = areYouSure;
+		saveSlot.chapterSelect = chapters;
+		saveSlot.storyMode = storyMode;
+		saveSlot.modeBoxes = new List<GameObject> { Box ("Slot1", saveSlot, 3, 2), Box ("Slot2", saveSlot, 3, 2), Box ("Slot3", saveSlot, 3, 2) };
+		saveSlot.bigControllers = Objects ("BigController", 1, saveSlot.transform);
+		saveSlot.coopPopup = Hidden ("CoopPopup", saveSlot);
+		saveSlot.controllerJoin = Hidden ("ControllerJoin", saveSlot);
+
+		storyMode.menuNames = new List<MenuObj.MenuLink> { Link ("Cooperative", difficulty), Link ("Single Player", difficulty) };
+		storyMode.menuOrientation = MenuObj.MenuOrientation.HORIZONTAL;
+		storyMode.chapterSelect = chapters;
+		storyMode.difficultySelect = difficulty;
+		storyMode.saveSlot = saveSlot;
+		storyMode.modeBoxes = new List<GameObject> { Box ("Coop", storyMode, 3, 0), Box ("Single", storyMode, 3, 0) };
+		storyMode.ffa01 = Dancer ("Player1", storyMode.modeBoxes [0]);
+		storyMode.ffa02 = Dancer ("Player2", storyMode.modeBoxes [0]);
+		storyMode.team01 = Dancer ("Player", storyMode.modeBoxes [1]);
+		storyMode.controllers = Objects ("Controller", 1, storyMode.transform);
+		storyMode.bigControllers = Objects ("BigController", 1, storyMode.transform);
+		storyMode.coopPopup = Hidden ("CoopPopup", storyMode);
+		storyMode.controllerJoin = Hidden ("ControllerJoin", storyMode);
+		// The single player lock is shown only in builds that lock it, as the main menu's
+		// LockSinglePlayer.
+		storyMode.singleplayerLocked = Hidden ("SingleplayerLocked", storyMode);
+
 		Menu3DMode mode = Menu<Menu3DMode> ("Mode");
-		mode.menuNames = new List<MenuObj.MenuLink> { Link ("Team"), Link ("Free for all") };
+		Menu3DCharacterSelect characters = AddQuickMatch (mode, areYouSure);
+		mode.menuNames = new List<MenuObj.MenuLink> { Link ("Team", characters), Link ("Free for all", characters) };
 		mode.modeBoxes = Objects ("ModeBox", 2, mode.transform);
 		mode.ffa01 = Dancer ("FFA1", mode.modeBoxes [1]);
 		mode.ffa02 = Dancer ("FFA2", mode.modeBoxes [1]);
@@ -207,14 +363,24 @@ public static class MainScene
 		mode.team04 = Dancer ("Team4", mode.modeBoxes [0]);
 
 		Menu2DOptions options = Menu<Menu2DOptions> ("Options");
+		options.menuNames = new List<MenuObj.MenuLink> { Link ("Gameplay"), Link ("Audio"), Link ("Video"), Link ("Language") };
+		options.menuOptions.Add (Scene.Add<OptionsGameplay> ("Gameplay", options.transform));
+		options.menuOptions.Add (Scene.Add<OptionsAudio> ("Audio", options.transform));
+		options.menuOptions.Add (Scene.Add<OptionsVideo> ("Video", options.transform));
+		options.menuOptions.Add (Scene.Add<OptionsLanguageIngame> ("Language", options.transform));
 		options.popUpMenu = areYouSure;
-		Menu2DHowToPlay howToPlay = Menu<Menu2DHowToPlay> ("HowToPlay");
-		Menu3DSaveSlot saveSlot = Menu<Menu3DSaveSlot> ("SaveSlot");
-		saveSlot.popUpMenu = areYouSure;
+
+		Menu2DControls controls = Menu<Menu2DControls> ("Controls");
+		controls.menuNames = new List<MenuObj.MenuLink> { Link ("Rules"), Link ("Move"), Link ("Shoot"), Link ("Aim"), Link ("Push"), Link ("Catch"), Link ("Curve") };
+		controls.controllerPrefabs = ControllerDiagrams ();
+		controls.helpMenu = Hidden ("Help", controls);
+		GameTipManager tips = Scene.Add<GameTipManager> ("GameTipManager");
+		for (int i = 0; i < controls.menuNames.Count; i++)
+			tips.helpTipList.Add (new GameTipManager.HelpTip ());
 
 		Menu3DMain main = Menu<Menu3DMain> ("MainMenu");
 		main.menuNames = new List<MenuObj.MenuLink> {
-			Link ("Story Mode", saveSlot), Link ("Quick Match", mode), Link ("Options", options), Link ("How To Play", howToPlay), Link ("Quit")
+			Link ("Story Mode", saveSlot), Link ("Quick Match", mode), Link ("Options", options), Link ("How To Play", controls), Link ("Quit")
 		};
 		main.popUpMenu = areYouSure;
 
@@ -230,5 +396,133 @@ public static class MainScene
 		language.menuNames = new List<MenuObj.MenuLink> { Link ("Language") };
 		language.menuOptions.Add (Scene.Add<OptionsLanguage> ("Languages", language.transform));
 		menus.selectLanguageMenu = language;
+
+		Menu2DPause pause = Menu<Menu2DPause> ("Pause");
+		pause.menuNames = new List<MenuObj.MenuLink> { Link ("Resume"), Link ("Restart Match"), Link ("Go to Main Menu") };
+		pause.popUpMenu = areYouSure;
+		menus.pauseMenu = pause;
+		Menu2DMatchOver matchOver = Menu<Menu2DMatchOver> ("MatchOver");
+		matchOver.menuNames = new List<MenuObj.MenuLink> { Link ("Rematch"), Link ("Next Level"), Link ("Go to Main Menu") };
+		menus.matchOverMenu = matchOver;
+	}
+
+	/// <summary>
+	/// The quick match menus after the mode: characters, teams or free-for-all with their bot
+	/// pop-ups, the level and its options.
+	/// </summary>
+	static Menu3DCharacterSelect AddQuickMatch (Menu3DMode mode, Menu2DAreYouSure areYouSure)
+	{
+		Menu3DCharacterSelect characters = Menu<Menu3DCharacterSelect> ("CharacterSelect");
+		Menu3DTeamSelect teams = Menu<Menu3DTeamSelect> ("TeamSelect");
+		Menu3DFFASelect ffa = Menu<Menu3DFFASelect> ("FFASelect");
+		Menu3DLevelSelect level = Menu<Menu3DLevelSelect> ("LevelSelect");
+		Menu2DLevelOptions levelOptions = Menu<Menu2DLevelOptions> ("LevelOptions");
+		mode.levelSelect = level;
+
+		for (int i = 0; i < 18; i++)
+			characters.characterOrder.Add (i);
+		characters.characterObjs.Add (Box ("Character", characters, 9, 0));
+		characters.controllers = Objects ("Controller", 1, characters.transform);
+		characters.smallControllers = Objects ("SmallController", 1, characters.transform);
+		GameObject animator = Scene.Prefab ("PlayerAnimator");
+		Rig (animator);
+		animator.AddComponent<StoryAnimator> ();
+		characters.playerAnimatorPrefab = animator;
+		characters.teamSelect = teams;
+		characters.ffaSelect = ffa;
+		characters.levelSelect = level;
+
+		teams.characterSelect = characters;
+		teams.levelSelect = level;
+		teams.smallControllers = Objects ("SmallController", 1, teams.transform);
+		teams.skeletonAnimator = Skeleton (teams.transform);
+		teams.teamObjs = Objects ("Team", 3, teams.transform);
+		teams.characterObjs = Dancers (6, teams);
+		teams.removeBotObj = Scene.Object ("RemoveBot", teams.transform).transform;
+		teams.popUpMenu = AddBot ("AddBot", false, Link ("Bot Team"));
+		ffa.characterSelect = characters;
+		ffa.levelSelect = level;
+		ffa.smallControllers = Objects ("SmallController", 1, ffa.transform);
+		ffa.skeletonAnimator = Skeleton (ffa.transform);
+		ffa.teamObjs = Objects ("Stage", 3, ffa.transform);
+		ffa.characterObjs = Dancers (6, ffa);
+		ffa.removeBotObj = Scene.Object ("RemoveBot", ffa.transform).transform;
+		ffa.popUpMenu = AddBot ("AddBotFFA", true);
+
+		level.characterSelect = characters;
+		level.teamSelect = teams;
+		level.ffaSelect = ffa;
+		level.levelOptions = levelOptions;
+		// A picture and a video for each level and for the random pick; the points to win on
+		// digits 0 to 9.
+		level.levelSprites = new List<Sprite> (new Sprite[6]);
+		level.movieTextures = new List<string> { "", "", "", "", "", "" };
+		level.ptwObj = Scene.Add<ScoreInstanceScript> ("PointsToWin", level.transform);
+		level.ptwObj.materials = new List<Texture2D> (new Texture2D[10]);
+		level.optionsWinConditions = Scene.Add<OptionsWinConditions> ("WinConditions", levelOptions.transform);
+		level.optionsGeneral = Scene.Add<OptionsGeneral> ("General", levelOptions.transform);
+		OptionsHazards harassments = Scene.Add<OptionsHazards> ("Harassments", levelOptions.transform);
+		harassments.harassments = true;
+		level.optionsHazards = Scene.Add<OptionsHazards> ("Hazards", levelOptions.transform);
+		levelOptions.menuNames = new List<MenuObj.MenuLink> { Link ("Win Conditions"), Link ("General"), Link ("Harassments"), Link ("Level Hazards") };
+		levelOptions.menuOptions = new List<MenuOptions> { level.optionsWinConditions, level.optionsGeneral, harassments, level.optionsHazards };
+		levelOptions.popUpMenu = areYouSure;
+		return characters;
+	}
+
+	/// <summary>
+	/// The pop-up that adds a bot: its team (team mode), its difficulty shown by four skulls, and
+	/// the entry that adds it.
+	/// </summary>
+	static Menu2DAddBot AddBot (string name, bool ffa, params MenuObj.MenuLink[] team)
+	{
+		Menu2DAddBot addBot = Menu<Menu2DAddBot> (name);
+		addBot.FFA = ffa;
+		addBot.menuNames = new List<MenuObj.MenuLink> (team) { Link ("Difficulty"), Link ("Add Bot") };
+		for (int i = 0; i < 4; i++)
+			addBot.difficultySkulls.Add (Box ("Skull" + i, addBot, 3, 0));
+		return addBot;
+	}
+
+	/// <summary>
+	/// A menu's box: blank children first (plates, texts, sprites made on demand), then the
+	/// characters posing in it.
+	/// </summary>
+	static GameObject Box (string name, MenuObj menu, int blanks, int dancers)
+	{
+		GameObject box = Scene.Object (name, menu.transform);
+		for (int i = 0; i < blanks; i++)
+			Scene.Object ("Part" + i, box.transform);
+		for (int i = 0; i < dancers; i++)
+			Dancer ("Player" + (i + 1), box);
+		return box;
+	}
+
+	/// <summary>
+	/// A part of a menu that starts hidden.
+	/// </summary>
+	static GameObject Hidden (string name, MenuObj menu)
+	{
+		GameObject go = Scene.Object (name, menu.transform);
+		go.SetActive (false);
+		return go;
+	}
+
+	/// <summary>
+	/// The controls diagram of each controller type: four labels (the English texts the language
+	/// translates), each with its box and arrow.
+	/// </summary>
+	static List<GameObject> ControllerDiagrams ()
+	{
+		string[] labels = { "Left Stick: Move", "Left Trigger: Dodge and Catch", "Right Trigger: Throw and Push", "Right Stick: Aim and Curve" };
+		List<GameObject> diagrams = new List<GameObject> ();
+		for (int type = 0; type < 7; type++) {
+			GameObject diagram = Scene.Prefab ("Diagram" + type);
+			Transform texts = Scene.Object ("Labels", diagram.transform).transform;
+			foreach (string label in labels)
+				Scene.Add<tk2dTextMesh> (label, texts).text = label;
+			diagrams.Add (diagram);
+		}
+		return diagrams;
 	}
 }

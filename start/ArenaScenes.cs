@@ -6,11 +6,12 @@ using UnityEngine;
 /// Build indices 3..7: the five arenas (level 0 Gym, 1 Roundabout, 2 Beach, 3 OilRig, 4 Hell), loaded
 /// additively by GameManager.ChangeLevel. Each holds its Level script and the level's Public script on one
 /// object, the props whose scripts the level calls as its children, and the prefabs it instantiates
-/// under an inactive child (so only their copies run). The placeholder rules make the rest.
+/// under an inactive object of their own (so only their copies run, and like assets they outlive the
+/// level object that ChangeLevel destroys). The placeholder rules make the rest.
 /// </summary>
 public static class ArenaScenes
 {
-	static Transform prefabs;
+	static GameObject prefabs;
 
 	public static void Build (int level)
 	{
@@ -73,7 +74,7 @@ public static class ArenaScenes
 		Level_Beach beach = Arena<Level_Beach, Level_BeachPublic> (2, 3);
 		beach.swimsuit = true;
 		beach.slowBallMaterial = true;
-		GameObject crab = Child (prefabs.gameObject, "Crab");
+		GameObject crab = Child (prefabs, "Crab");
 		Crab crabScript = Child (crab, "crab").AddComponent<Crab> ();
 		crabScript.gameObject.AddComponent<CrabAnimator> ();
 		crabScript.shadow = Child (crab, "shadow").transform;
@@ -101,7 +102,7 @@ public static class ArenaScenes
 		for (int i = 0; i < 2; i++)
 			oilRig.throwSides.Add (Child (oilRig.throwObj, "Side" + i));
 		oilRig.fisherman = Fisherman (oilRig.gameObject, oilRig);
-		oilRig.fisherManPrefab = Fisherman (prefabs.gameObject, oilRig).gameObject;
+		oilRig.fisherManPrefab = Fisherman (prefabs, oilRig).gameObject;
 		Box box = Prefab<Box> ("Crate");
 		box.gameObject.AddComponent<PushableObj> ();
 		box.breakableObj = Child (box.gameObject, "breakableObj");
@@ -121,8 +122,8 @@ public static class ArenaScenes
 		oil.lightningEffect = None<LightningEffect> ();
 		oil.pathSphere = Child (oil.gameObject, "pathSphere");
 		oil.pathSphere.AddComponent<PathAvoid> ();
-		oilRig.LevelUniqueEntries = new[] { Pooled (oil.gameObject, 20), Pooled (Child (prefabs.gameObject, "FlyingOil"), 1),
-			Pooled (Child (prefabs.gameObject, "LightningPlayerShadow"), 6), Pooled (Child (prefabs.gameObject, "LightningBoxShadow"), 3) };
+		oilRig.LevelUniqueEntries = new[] { Pooled (oil.gameObject, 20), Pooled (Child (prefabs, "FlyingOil"), 1),
+			Pooled (Child (prefabs, "LightningPlayerShadow"), 6), Pooled (Child (prefabs, "LightningBoxShadow"), 3) };
 		OwnSounds (oilRig);
 	}
 
@@ -152,9 +153,8 @@ public static class ArenaScenes
 		GameObject root = new GameObject (typeof (T).Name);
 		T arena = root.AddComponent<T> ();
 		root.AddComponent<TPublic> ();
-		GameObject prefabHolder = Child (root, "Prefabs");
-		prefabHolder.SetActive (false);
-		prefabs = prefabHolder.transform;
+		prefabs = new GameObject (typeof (T).Name + " prefabs");
+		prefabs.SetActive (false);
 
 		GameObject scoreboard = Child (root, "Scoreboard");
 		Child (scoreboard, "TeamBattle");
@@ -224,7 +224,7 @@ public static class ArenaScenes
 	/// <summary>A prefab: an object under the inactive holder carrying the script its root has.</summary>
 	static T Prefab<T> (string name) where T : MonoBehaviour
 	{
-		return Child (prefabs.gameObject, name).AddComponent<T> ();
+		return Child (prefabs, name).AddComponent<T> ();
 	}
 
 	static ObjectPool.ObjectPoolEntry Pooled (GameObject prefab, int count)

@@ -38,6 +38,11 @@ public static class MainScene
 
 		TransactionManager transaction = Scene.Add<TransactionManager> ("TransactionManager");
 		transaction.skeletonAnimator = Skeleton (transaction.transform);
+		transaction.VSScreens = Screens ("VSScreen", 5, transaction.transform);
+		transaction.VSFFAScreens = Screens ("VSFFAScreen", 6, transaction.transform);
+		transaction.PointScreens = Screens ("PointScreen", 6, transaction.transform);
+		transaction.VSScreensPlayer = Objects ("VSScreenPlayer", 5, transaction.transform);
+		transaction.PointsPlayers = Dancers (6, transaction.gameObject);
 
 		DialogManager dialog = Scene.Add<DialogManager> ("DialogManager");
 		dialog.spiralText = Scene.Object ("SpiralText", dialog.transform);
@@ -45,8 +50,9 @@ public static class MainScene
 
 		ObjectPool pool = Scene.Add<ObjectPool> ("ObjectPool");
 		List<ObjectPool.ObjectPoolEntry> entries = new List<ObjectPool.ObjectPoolEntry> { Pooled (Ball ()) };
-		foreach (string name in new[] { "BallHit", "BallSmoke", "BallSmoke2", "Skeleton" })
+		foreach (string name in new[] { "BallHit", "BallSmoke", "BallSmoke2", "Skeleton", "CrateSmoke", "CratePushSmoke" })
 			entries.Add (Pooled (Scene.Prefab (name)));
+		entries.Add (Pooled (Scene.Prefab<BallHitScript> ("BalloonHit").gameObject));
 		entries.Add (Pooled (Scene.Prefab<BloodInstance> ("BloodInstance").gameObject));
 		entries.Add (Pooled (Scene.Prefab<TextInstance> ("TextInstance").gameObject));
 		entries.Add (Pooled (Scene.Prefab<TextInstance> ("TextInstanceSmall").gameObject));
@@ -96,6 +102,9 @@ public static class MainScene
 		player.gameObject.AddComponent<Rigidbody> ();
 		player.gameObject.AddComponent<CapsuleCollider> ();
 		EngineHost.LeaveEmpty (player, "closestBall", "pushedBy", "ball", "lookAtCharacter");
+		// A dodge for each of the four directions: a burst of speed, then back to running.
+		for (int i = 0; i < 4; i++)
+			player.jumps.Add (new PlayerMove.Jump { speedUp = 0.1f, wait1 = 0.1f, speedDown = 0.2f, wait2 = 0.2f, speedNormal = 0.2f });
 		player.playerShoot.playerMove = player;
 		EngineHost.LeaveEmpty (player.playerShoot, "target", "ballPrefab");
 		Transform arrows = Scene.Object ("AimArrows", player.transform).transform;
@@ -149,6 +158,31 @@ public static class MainScene
 		visuals.isCustomAnimator = true;
 		EngineHost.LeaveEmpty (visuals, "playerMaterial");
 		return skeleton;
+	}
+
+	/// <summary>
+	/// The screens that show the teams before a match and their points after a round, each with
+	/// its own score.
+	/// </summary>
+	static List<PointScreen> Screens (string name, int count, Transform parent)
+	{
+		List<PointScreen> screens = new List<PointScreen> ();
+		for (int i = 0; i < count; i++) {
+			PointScreen screen = Scene.Add<PointScreen> (name + i, parent);
+			screen.score = Score (screen.transform);
+			screens.Add (screen);
+		}
+		return screens;
+	}
+
+	/// <summary>
+	/// A score shown on two digits, 0 to 9.
+	/// </summary>
+	static ScoreInstanceScript Score (Transform parent)
+	{
+		ScoreInstanceScript score = Scene.Add<ScoreInstanceScript> ("Score", parent);
+		score.materials = new List<Texture2D> (new Texture2D[10]);
+		return score;
 	}
 
 	static List<Renderer> Renderers (int count, Transform parent)
@@ -279,13 +313,13 @@ public static class MainScene
 	}
 
 	/// <summary>
-	/// The characters of the players and bots in a menu, one per slot.
+	/// The characters of the players and bots in a menu or on a screen, one per slot.
 	/// </summary>
-	static List<GameObject> Dancers (int count, MenuObj menu)
+	static List<GameObject> Dancers (int count, GameObject parent)
 	{
 		List<GameObject> dancers = new List<GameObject> ();
 		for (int i = 0; i < count; i++)
-			dancers.Add (Dancer ("Player" + (i + 1), menu.gameObject));
+			dancers.Add (Dancer ("Player" + (i + 1), parent));
 		return dancers;
 	}
 
@@ -437,7 +471,7 @@ public static class MainScene
 		teams.smallControllers = Objects ("SmallController", 1, teams.transform);
 		teams.skeletonAnimator = Skeleton (teams.transform);
 		teams.teamObjs = Objects ("Team", 3, teams.transform);
-		teams.characterObjs = Dancers (6, teams);
+		teams.characterObjs = Dancers (6, teams.gameObject);
 		teams.removeBotObj = Scene.Object ("RemoveBot", teams.transform).transform;
 		teams.popUpMenu = AddBot ("AddBot", false, Link ("Bot Team"));
 		ffa.characterSelect = characters;
@@ -445,7 +479,7 @@ public static class MainScene
 		ffa.smallControllers = Objects ("SmallController", 1, ffa.transform);
 		ffa.skeletonAnimator = Skeleton (ffa.transform);
 		ffa.teamObjs = Objects ("Stage", 3, ffa.transform);
-		ffa.characterObjs = Dancers (6, ffa);
+		ffa.characterObjs = Dancers (6, ffa.gameObject);
 		ffa.removeBotObj = Scene.Object ("RemoveBot", ffa.transform).transform;
 		ffa.popUpMenu = AddBot ("AddBotFFA", true);
 
@@ -457,8 +491,7 @@ public static class MainScene
 		// digits 0 to 9.
 		level.levelSprites = new List<Sprite> (new Sprite[6]);
 		level.movieTextures = new List<string> { "", "", "", "", "", "" };
-		level.ptwObj = Scene.Add<ScoreInstanceScript> ("PointsToWin", level.transform);
-		level.ptwObj.materials = new List<Texture2D> (new Texture2D[10]);
+		level.ptwObj = Score (level.transform);
 		level.optionsWinConditions = Scene.Add<OptionsWinConditions> ("WinConditions", levelOptions.transform);
 		level.optionsGeneral = Scene.Add<OptionsGeneral> ("General", levelOptions.transform);
 		OptionsHazards harassments = Scene.Add<OptionsHazards> ("Harassments", levelOptions.transform);

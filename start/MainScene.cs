@@ -69,143 +69,6 @@ public static class MainScene
 		map.menuStartPositions = Transforms ("MenuStart", 1, map.transform);
 	}
 
-	static ObjectPool.ObjectPoolEntry Pooled (GameObject prefab)
-	{
-		return new ObjectPool.ObjectPoolEntry { prefab = prefab };
-	}
-
-	/// <summary>
-	/// The ball: its script with its own transform and body, and its info.
-	/// </summary>
-	static GameObject Ball ()
-	{
-		BallScript ball = Scene.Prefab<BallScript> ("Ball");
-		ball._transform = ball.transform;
-		ball._rigidbody = ball.gameObject.AddComponent<Rigidbody> ();
-		ball.gameObject.AddComponent<SphereCollider> ();
-		ball.gameObject.AddComponent<BallInfo> ();
-		EngineHost.LeaveEmpty (ball, "sender", "receiver", "overlayGraphics");
-		return ball.gameObject;
-	}
-
-	/// <summary>
-	/// A player: moving, shooting and pushing on the root; the animated character and the
-	/// ragdoll (its spline two levels down); the AI, off until the player is a bot, leading its
-	/// path unit; the crosshair. Fields the game fills while playing stay empty.
-	/// </summary>
-	static GameObject Player ()
-	{
-		PlayerMove player = Scene.Prefab<PlayerMove> ("Player");
-		player.playerShoot = player.gameObject.AddComponent<PlayerShoot> ();
-		player.playerPush = player.gameObject.AddComponent<PlayerPush> ();
-		player.gameObject.AddComponent<PlayerStatistics> ();
-		player.gameObject.AddComponent<Rigidbody> ();
-		player.gameObject.AddComponent<CapsuleCollider> ();
-		EngineHost.LeaveEmpty (player, "closestBall", "pushedBy", "ball", "lookAtCharacter");
-		// A dodge for each of the four directions: a burst of speed, then back to running.
-		for (int i = 0; i < 4; i++)
-			player.jumps.Add (new PlayerMove.Jump { speedUp = 0.1f, wait1 = 0.1f, speedDown = 0.2f, wait2 = 0.2f, speedNormal = 0.2f });
-		player.playerShoot.playerMove = player;
-		EngineHost.LeaveEmpty (player.playerShoot, "target", "ballPrefab");
-		Transform arrows = Scene.Object ("AimArrows", player.transform).transform;
-		player.playerShoot.aimArrow1 = Scene.Object ("Arrow1", arrows);
-		player.playerShoot.aimArrow2 = Scene.Object ("Arrow2", arrows);
-		player.playerShoot.aimArrow3 = Scene.Object ("Arrow3", arrows);
-		player.playerShoot.aimArrow4 = Scene.Object ("Arrow4", arrows);
-		player.playerPush.playerMove = player;
-
-		player.animatorObj = Scene.Object ("Animator", player.transform);
-		player.playerAnimator = player.animatorObj.AddComponent<PlayerAnimator> ();
-		player.playerAnimator.playerVisuals = Rig (player.animatorObj);
-		player.ragdollObj = Scene.Object ("Ragdoll", player.transform);
-		Rig (player.ragdollObj);
-		player.ragdollSpline = Scene.Object ("Spline", Scene.Object ("Hips", player.ragdollObj.transform).transform).transform;
-
-		GameObject ai = Scene.Object ("AI", player.transform);
-		ai.SetActive (false);
-		player.AIscript = ai.AddComponent<AIScript> ();
-		ai.AddComponent<SphereCollider> ();
-		player.AIscript.playerMove = player;
-		player.AIscript.playerApex = Scene.Add<PlayerApex> ("Apex", ai.transform);
-		player.AIscript.playerApex.gameObject.AddComponent<MeshRenderer> ();
-		EngineHost.LeaveEmpty (player.AIscript, "lastHitPlayer", "moveToPickup", "thrownBall", "thrownBallTarget", "challengeG09");
-
-		player.crossHair = Scene.Object ("Crosshair", player.transform);
-		player.crossHair.AddComponent<CrosshairScript> ().playerMove = player;
-		return player.gameObject;
-	}
-
-	/// <summary>
-	/// A character rig: its visuals, with the head under a neck (the head tilts with its parent).
-	/// </summary>
-	static PlayerVisuals Rig (GameObject go)
-	{
-		PlayerVisuals visuals = go.AddComponent<PlayerVisuals> ();
-		EngineHost.LeaveEmpty (visuals, "playerMaterial", "playerTexture", "head", "face", "hair", "glasses");
-		visuals.headObj = Scene.Object ("HeadObj", Scene.Object ("Neck", go.transform).transform);
-		return visuals;
-	}
-
-	/// <summary>
-	/// The skeleton the characters with a custom animator share: its own renderers, the last
-	/// three its team band.
-	/// </summary>
-	static GameObject Skeleton (Transform parent)
-	{
-		GameObject skeleton = Scene.Object ("Skeleton", parent);
-		skeleton.AddComponent<CustomAnimator> ().customRenderers = Renderers (4, skeleton.transform);
-		PlayerVisuals visuals = skeleton.AddComponent<PlayerVisuals> ();
-		visuals.isCustomAnimator = true;
-		EngineHost.LeaveEmpty (visuals, "playerMaterial");
-		return skeleton;
-	}
-
-	/// <summary>
-	/// The screens that show the teams before a match and their points after a round, each with
-	/// its own score.
-	/// </summary>
-	static List<PointScreen> Screens (string name, int count, Transform parent)
-	{
-		List<PointScreen> screens = new List<PointScreen> ();
-		for (int i = 0; i < count; i++) {
-			PointScreen screen = Scene.Add<PointScreen> (name + i, parent);
-			screen.score = Score (screen.transform);
-			screens.Add (screen);
-		}
-		return screens;
-	}
-
-	/// <summary>
-	/// A score shown on two digits, 0 to 9.
-	/// </summary>
-	static ScoreInstanceScript Score (Transform parent)
-	{
-		ScoreInstanceScript score = Scene.Add<ScoreInstanceScript> ("Score", parent);
-		score.materials = new List<Texture2D> (new Texture2D[10]);
-		return score;
-	}
-
-	static List<Renderer> Renderers (int count, Transform parent)
-	{
-		List<Renderer> renderers = new List<Renderer> ();
-		for (int i = 0; i < count; i++)
-			renderers.Add (Scene.Add<MeshRenderer> ("Renderer" + i, parent));
-		return renderers;
-	}
-
-	static List<GameObject> Objects (string name, int count, Transform parent)
-	{
-		List<GameObject> objects = new List<GameObject> ();
-		for (int i = 0; i < count; i++)
-			objects.Add (Scene.Object (name + i, parent));
-		return objects;
-	}
-
-	static List<Transform> Transforms (string name, int count, Transform parent)
-	{
-		return Objects (name, count, parent).ConvertAll (go => go.transform);
-	}
-
 	/// <summary>
 	/// A level's harassments and hazards as the options show them, three harassments each and the
 	/// hazards the arenas hold, named as the language's tooltips name them.
@@ -239,14 +102,6 @@ public static class MainScene
 			story.menuLevelCamera = levels [i];
 			stories.stories.Add (story);
 		}
-	}
-
-	static List<GameObject> Prefabs (string name, int count)
-	{
-		List<GameObject> prefabs = new List<GameObject> ();
-		for (int i = 0; i < count; i++)
-			prefabs.Add (Scene.Prefab (name + i));
-		return prefabs;
 	}
 
 	/// <summary>
@@ -291,71 +146,28 @@ public static class MainScene
 			ai.difficulties.Add (new AIDifficultyManager.Difficulty { name = "Difficulty " + i, show = i < 4 });
 	}
 
-	static MenuObj.MenuLink Link (string name, MenuObj link = null)
-	{
-		return new MenuObj.MenuLink { name = name, link = link };
-	}
-
-	static T Menu<T> (string name) where T : MenuObj
-	{
-		return Scene.Add<T> (name);
-	}
-
 	/// <summary>
-	/// A character that strikes poses in a menu.
+	/// The menu manager with its button row and its menus: each menu's entries with the menu they
+	/// lead to, its pop-up, and the boxes, characters and parts its code indexes.
 	/// </summary>
-	static GameObject Dancer (string name, GameObject box)
-	{
-		GameObject go = Scene.Object (name, box.transform);
-		Rig (go);
-		go.AddComponent<StoryAnimator> ();
-		return go;
-	}
-
-	/// <summary>
-	/// The characters of the players and bots in a menu or on a screen, one per slot.
-	/// </summary>
-	static List<GameObject> Dancers (int count, GameObject parent)
-	{
-		List<GameObject> dancers = new List<GameObject> ();
-		for (int i = 0; i < count; i++)
-			dancers.Add (Dancer ("Player" + (i + 1), parent));
-		return dancers;
-	}
-
-	/// <summary>
-	/// The title's character, hit by the logo's ball: the character and its ragdoll, and the hand
-	/// holding the yoyo's string.
-	/// </summary>
-	static GameObject HitCharacter ()
-	{
-		LogoHitCharacter hit = Scene.Prefab<LogoHitCharacter> ("HitCharacter");
-		hit.hitCharacter = Rig (Scene.Object ("Character", hit.transform)).gameObject;
-		hit.hitCharacter.AddComponent<BaseAnimator> ();
-		hit.hitCharacterRagdollRoot = Rig (Scene.Object ("Ragdoll", hit.transform)).gameObject;
-		hit.hand = Scene.Object ("Hand", hit.transform).transform;
-		hit.yoyo = Scene.Object ("Yoyo", hit.transform).transform;
-		return hit.gameObject;
-	}
-
 	static void AddMenus ()
 	{
 		MenuManager menus = Scene.Add<MenuManager> ("MenuManager");
 		for (int i = 0; i < menus.buttonSprites.Length; i++)
 			menus.buttonSprites [i] = Scene.Object ("Button" + i, menus.transform);
 
-		Menu2DAreYouSure areYouSure = Menu<Menu2DAreYouSure> ("AreYouSure");
+		Menu2DAreYouSure areYouSure = Scene.Add<Menu2DAreYouSure> ("AreYouSure");
 		areYouSure.menuNames = new List<MenuObj.MenuLink> { Link ("Yes"), Link ("No") };
 
-		Menu2DChapterSelect chapters = Menu<Menu2DChapterSelect> ("ChapterSelect");
+		Menu2DChapterSelect chapters = Scene.Add<Menu2DChapterSelect> ("ChapterSelect");
 		menus.chapterSelect = chapters;
-		Menu2DSelectDifficulty difficulty = Menu<Menu2DSelectDifficulty> ("SelectDifficulty");
+		Menu2DSelectDifficulty difficulty = Scene.Add<Menu2DSelectDifficulty> ("SelectDifficulty");
 		difficulty.menuNames = new List<MenuObj.MenuLink> { Link ("Difficulty") };
 		difficulty.menuOptions.Add (Scene.Add<OptionsDifficulty> ("Difficulties", difficulty.transform));
 		difficulty.chapterSelect = chapters;
 
-		Menu3DSaveSlot saveSlot = Menu<Menu3DSaveSlot> ("SaveSlot");
-		Menu3DStoryMode storyMode = Menu<Menu3DStoryMode> ("StoryMode");
+		Menu3DSaveSlot saveSlot = Scene.Add<Menu3DSaveSlot> ("SaveSlot");
+		Menu3DStoryMode storyMode = Scene.Add<Menu3DStoryMode> ("StoryMode");
 		saveSlot.menuNames = new List<MenuObj.MenuLink> { Link ("Slot 1"), Link ("Slot 2"), Link ("Slot 3") };
 		saveSlot.menuOrientation = MenuObj.MenuOrientation.HORIZONTAL;
 		saveSlot.popUpMenu = areYouSure;
@@ -383,7 +195,7 @@ public static class MainScene
 		// LockSinglePlayer.
 		storyMode.singleplayerLocked = Hidden ("SingleplayerLocked", storyMode);
 
-		Menu3DMode mode = Menu<Menu3DMode> ("Mode");
+		Menu3DMode mode = Scene.Add<Menu3DMode> ("Mode");
 		Menu3DCharacterSelect characters = AddQuickMatch (mode, areYouSure);
 		mode.menuNames = new List<MenuObj.MenuLink> { Link ("Team", characters), Link ("Free for all", characters) };
 		mode.modeBoxes = Objects ("ModeBox", 2, mode.transform);
@@ -396,7 +208,7 @@ public static class MainScene
 		mode.team03 = Dancer ("Team3", mode.modeBoxes [0]);
 		mode.team04 = Dancer ("Team4", mode.modeBoxes [0]);
 
-		Menu2DOptions options = Menu<Menu2DOptions> ("Options");
+		Menu2DOptions options = Scene.Add<Menu2DOptions> ("Options");
 		options.menuNames = new List<MenuObj.MenuLink> { Link ("Gameplay"), Link ("Audio"), Link ("Video"), Link ("Language") };
 		options.menuOptions.Add (Scene.Add<OptionsGameplay> ("Gameplay", options.transform));
 		options.menuOptions.Add (Scene.Add<OptionsAudio> ("Audio", options.transform));
@@ -404,7 +216,7 @@ public static class MainScene
 		options.menuOptions.Add (Scene.Add<OptionsLanguageIngame> ("Language", options.transform));
 		options.popUpMenu = areYouSure;
 
-		Menu2DControls controls = Menu<Menu2DControls> ("Controls");
+		Menu2DControls controls = Scene.Add<Menu2DControls> ("Controls");
 		controls.menuNames = new List<MenuObj.MenuLink> { Link ("Rules"), Link ("Move"), Link ("Shoot"), Link ("Aim"), Link ("Push"), Link ("Catch"), Link ("Curve") };
 		controls.controllerPrefabs = ControllerDiagrams ();
 		controls.helpMenu = Hidden ("Help", controls);
@@ -412,13 +224,13 @@ public static class MainScene
 		for (int i = 0; i < controls.menuNames.Count; i++)
 			tips.helpTipList.Add (new GameTipManager.HelpTip ());
 
-		Menu3DMain main = Menu<Menu3DMain> ("MainMenu");
+		Menu3DMain main = Scene.Add<Menu3DMain> ("MainMenu");
 		main.menuNames = new List<MenuObj.MenuLink> {
 			Link ("Story Mode", saveSlot), Link ("Quick Match", mode), Link ("Options", options), Link ("How To Play", controls), Link ("Quit")
 		};
 		main.popUpMenu = areYouSure;
 
-		Menu3DPressStart pressStart = Menu<Menu3DPressStart> ("PressStart");
+		Menu3DPressStart pressStart = Scene.Add<Menu3DPressStart> ("PressStart");
 		pressStart.mainMenu = main;
 		pressStart.logoAnimator = Scene.Add<LogoAnimator> ("Logo", pressStart.transform);
 		EngineHost.LeaveEmpty (pressStart.logoAnimator, "lhc");
@@ -426,16 +238,16 @@ public static class MainScene
 		pressStart.hitCharacterPrefab = HitCharacter ();
 		menus.pressStartMenu = pressStart;
 
-		Menu2DSelectLanguage language = Menu<Menu2DSelectLanguage> ("SelectLanguage");
+		Menu2DSelectLanguage language = Scene.Add<Menu2DSelectLanguage> ("SelectLanguage");
 		language.menuNames = new List<MenuObj.MenuLink> { Link ("Language") };
 		language.menuOptions.Add (Scene.Add<OptionsLanguage> ("Languages", language.transform));
 		menus.selectLanguageMenu = language;
 
-		Menu2DPause pause = Menu<Menu2DPause> ("Pause");
+		Menu2DPause pause = Scene.Add<Menu2DPause> ("Pause");
 		pause.menuNames = new List<MenuObj.MenuLink> { Link ("Resume"), Link ("Restart Match"), Link ("Go to Main Menu") };
 		pause.popUpMenu = areYouSure;
 		menus.pauseMenu = pause;
-		Menu2DMatchOver matchOver = Menu<Menu2DMatchOver> ("MatchOver");
+		Menu2DMatchOver matchOver = Scene.Add<Menu2DMatchOver> ("MatchOver");
 		matchOver.menuNames = new List<MenuObj.MenuLink> { Link ("Rematch"), Link ("Next Level"), Link ("Go to Main Menu") };
 		menus.matchOverMenu = matchOver;
 	}
@@ -446,11 +258,11 @@ public static class MainScene
 	/// </summary>
 	static Menu3DCharacterSelect AddQuickMatch (Menu3DMode mode, Menu2DAreYouSure areYouSure)
 	{
-		Menu3DCharacterSelect characters = Menu<Menu3DCharacterSelect> ("CharacterSelect");
-		Menu3DTeamSelect teams = Menu<Menu3DTeamSelect> ("TeamSelect");
-		Menu3DFFASelect ffa = Menu<Menu3DFFASelect> ("FFASelect");
-		Menu3DLevelSelect level = Menu<Menu3DLevelSelect> ("LevelSelect");
-		Menu2DLevelOptions levelOptions = Menu<Menu2DLevelOptions> ("LevelOptions");
+		Menu3DCharacterSelect characters = Scene.Add<Menu3DCharacterSelect> ("CharacterSelect");
+		Menu3DTeamSelect teams = Scene.Add<Menu3DTeamSelect> ("TeamSelect");
+		Menu3DFFASelect ffa = Scene.Add<Menu3DFFASelect> ("FFASelect");
+		Menu3DLevelSelect level = Scene.Add<Menu3DLevelSelect> ("LevelSelect");
+		Menu2DLevelOptions levelOptions = Scene.Add<Menu2DLevelOptions> ("LevelOptions");
 		mode.levelSelect = level;
 
 		for (int i = 0; i < 18; i++)
@@ -509,12 +321,153 @@ public static class MainScene
 	/// </summary>
 	static Menu2DAddBot AddBot (string name, bool ffa, params MenuObj.MenuLink[] team)
 	{
-		Menu2DAddBot addBot = Menu<Menu2DAddBot> (name);
+		Menu2DAddBot addBot = Scene.Add<Menu2DAddBot> (name);
 		addBot.FFA = ffa;
 		addBot.menuNames = new List<MenuObj.MenuLink> (team) { Link ("Difficulty"), Link ("Add Bot") };
 		for (int i = 0; i < 4; i++)
 			addBot.difficultySkulls.Add (Box ("Skull" + i, addBot, 3, 0));
 		return addBot;
+	}
+
+	/// <summary>
+	/// A player: moving, shooting and pushing on the root; the animated character and the
+	/// ragdoll (its spline two levels down); the AI, off until the player is a bot, leading its
+	/// path unit; the crosshair. Fields the game fills while playing stay empty.
+	/// </summary>
+	static GameObject Player ()
+	{
+		PlayerMove player = Scene.Prefab<PlayerMove> ("Player");
+		player.playerShoot = player.gameObject.AddComponent<PlayerShoot> ();
+		player.playerPush = player.gameObject.AddComponent<PlayerPush> ();
+		player.gameObject.AddComponent<PlayerStatistics> ();
+		player.gameObject.AddComponent<Rigidbody> ();
+		player.gameObject.AddComponent<CapsuleCollider> ();
+		EngineHost.LeaveEmpty (player, "closestBall", "pushedBy", "ball", "lookAtCharacter");
+		// A dodge for each of the four directions: a burst of speed, then back to running.
+		for (int i = 0; i < 4; i++)
+			player.jumps.Add (new PlayerMove.Jump { speedUp = 0.1f, wait1 = 0.1f, speedDown = 0.2f, wait2 = 0.2f, speedNormal = 0.2f });
+		player.playerShoot.playerMove = player;
+		EngineHost.LeaveEmpty (player.playerShoot, "target", "ballPrefab");
+		Transform arrows = Scene.Object ("AimArrows", player.transform).transform;
+		player.playerShoot.aimArrow1 = Scene.Object ("Arrow1", arrows);
+		player.playerShoot.aimArrow2 = Scene.Object ("Arrow2", arrows);
+		player.playerShoot.aimArrow3 = Scene.Object ("Arrow3", arrows);
+		player.playerShoot.aimArrow4 = Scene.Object ("Arrow4", arrows);
+		player.playerPush.playerMove = player;
+
+		player.animatorObj = Scene.Object ("Animator", player.transform);
+		player.playerAnimator = player.animatorObj.AddComponent<PlayerAnimator> ();
+		player.playerAnimator.playerVisuals = Rig (player.animatorObj);
+		player.ragdollObj = Scene.Object ("Ragdoll", player.transform);
+		Rig (player.ragdollObj);
+		player.ragdollSpline = Scene.Object ("Spline", Scene.Object ("Hips", player.ragdollObj.transform).transform).transform;
+
+		GameObject ai = Scene.Object ("AI", player.transform);
+		ai.SetActive (false);
+		player.AIscript = ai.AddComponent<AIScript> ();
+		ai.AddComponent<SphereCollider> ();
+		player.AIscript.playerMove = player;
+		player.AIscript.playerApex = Scene.Add<PlayerApex> ("Apex", ai.transform);
+		player.AIscript.playerApex.gameObject.AddComponent<MeshRenderer> ();
+		EngineHost.LeaveEmpty (player.AIscript, "lastHitPlayer", "moveToPickup", "thrownBall", "thrownBallTarget", "challengeG09");
+
+		player.crossHair = Scene.Object ("Crosshair", player.transform);
+		player.crossHair.AddComponent<CrosshairScript> ().playerMove = player;
+		return player.gameObject;
+	}
+
+	/// <summary>
+	/// The ball: its script with its own transform and body, and its info.
+	/// </summary>
+	static GameObject Ball ()
+	{
+		BallScript ball = Scene.Prefab<BallScript> ("Ball");
+		ball._transform = ball.transform;
+		ball._rigidbody = ball.gameObject.AddComponent<Rigidbody> ();
+		ball.gameObject.AddComponent<SphereCollider> ();
+		ball.gameObject.AddComponent<BallInfo> ();
+		EngineHost.LeaveEmpty (ball, "sender", "receiver", "overlayGraphics");
+		return ball.gameObject;
+	}
+
+	/// <summary>
+	/// The title's character, hit by the logo's ball: the character and its ragdoll, and the hand
+	/// holding the yoyo's string.
+	/// </summary>
+	static GameObject HitCharacter ()
+	{
+		LogoHitCharacter hit = Scene.Prefab<LogoHitCharacter> ("HitCharacter");
+		hit.hitCharacter = Rig (Scene.Object ("Character", hit.transform)).gameObject;
+		hit.hitCharacter.AddComponent<BaseAnimator> ();
+		hit.hitCharacterRagdollRoot = Rig (Scene.Object ("Ragdoll", hit.transform)).gameObject;
+		hit.hand = Scene.Object ("Hand", hit.transform).transform;
+		hit.yoyo = Scene.Object ("Yoyo", hit.transform).transform;
+		return hit.gameObject;
+	}
+
+	/// <summary>
+	/// The controls diagram of each controller type: four labels (the English texts the language
+	/// translates), each with its box and arrow.
+	/// </summary>
+	static List<GameObject> ControllerDiagrams ()
+	{
+		string[] labels = { "Left Stick: Move", "Left Trigger: Dodge and Catch", "Right Trigger: Throw and Push", "Right Stick: Aim and Curve" };
+		List<GameObject> diagrams = new List<GameObject> ();
+		for (int type = 0; type < 7; type++) {
+			GameObject diagram = Scene.Prefab ("Diagram" + type);
+			Transform texts = Scene.Object ("Labels", diagram.transform).transform;
+			foreach (string label in labels)
+				Scene.Add<tk2dTextMesh> (label, texts).text = label;
+			diagrams.Add (diagram);
+		}
+		return diagrams;
+	}
+
+	/// <summary>
+	/// A character rig: its visuals, with the head under a neck (the head tilts with its parent).
+	/// </summary>
+	static PlayerVisuals Rig (GameObject go)
+	{
+		PlayerVisuals visuals = go.AddComponent<PlayerVisuals> ();
+		EngineHost.LeaveEmpty (visuals, "playerMaterial", "playerTexture", "head", "face", "hair", "glasses");
+		visuals.headObj = Scene.Object ("HeadObj", Scene.Object ("Neck", go.transform).transform);
+		return visuals;
+	}
+
+	/// <summary>
+	/// A character that strikes poses in a menu.
+	/// </summary>
+	static GameObject Dancer (string name, GameObject box)
+	{
+		GameObject go = Scene.Object (name, box.transform);
+		Rig (go);
+		go.AddComponent<StoryAnimator> ();
+		return go;
+	}
+
+	/// <summary>
+	/// The characters of the players and bots in a menu or on a screen, one per slot.
+	/// </summary>
+	static List<GameObject> Dancers (int count, GameObject parent)
+	{
+		List<GameObject> dancers = new List<GameObject> ();
+		for (int i = 0; i < count; i++)
+			dancers.Add (Dancer ("Player" + (i + 1), parent));
+		return dancers;
+	}
+
+	/// <summary>
+	/// The skeleton the characters with a custom animator share: its own renderers, the last
+	/// three its team band.
+	/// </summary>
+	static GameObject Skeleton (Transform parent)
+	{
+		GameObject skeleton = Scene.Object ("Skeleton", parent);
+		skeleton.AddComponent<CustomAnimator> ().customRenderers = Renderers (4, skeleton.transform);
+		PlayerVisuals visuals = skeleton.AddComponent<PlayerVisuals> ();
+		visuals.isCustomAnimator = true;
+		EngineHost.LeaveEmpty (visuals, "playerMaterial");
+		return skeleton;
 	}
 
 	/// <summary>
@@ -542,20 +495,66 @@ public static class MainScene
 	}
 
 	/// <summary>
-	/// The controls diagram of each controller type: four labels (the English texts the language
-	/// translates), each with its box and arrow.
+	/// The screens that show the teams before a match and their points after a round, each with
+	/// its own score.
 	/// </summary>
-	static List<GameObject> ControllerDiagrams ()
+	static List<PointScreen> Screens (string name, int count, Transform parent)
 	{
-		string[] labels = { "Left Stick: Move", "Left Trigger: Dodge and Catch", "Right Trigger: Throw and Push", "Right Stick: Aim and Curve" };
-		List<GameObject> diagrams = new List<GameObject> ();
-		for (int type = 0; type < 7; type++) {
-			GameObject diagram = Scene.Prefab ("Diagram" + type);
-			Transform texts = Scene.Object ("Labels", diagram.transform).transform;
-			foreach (string label in labels)
-				Scene.Add<tk2dTextMesh> (label, texts).text = label;
-			diagrams.Add (diagram);
+		List<PointScreen> screens = new List<PointScreen> ();
+		for (int i = 0; i < count; i++) {
+			PointScreen screen = Scene.Add<PointScreen> (name + i, parent);
+			screen.score = Score (screen.transform);
+			screens.Add (screen);
 		}
-		return diagrams;
+		return screens;
+	}
+
+	/// <summary>
+	/// A score shown on two digits, 0 to 9.
+	/// </summary>
+	static ScoreInstanceScript Score (Transform parent)
+	{
+		ScoreInstanceScript score = Scene.Add<ScoreInstanceScript> ("Score", parent);
+		score.materials = new List<Texture2D> (new Texture2D[10]);
+		return score;
+	}
+
+	static MenuObj.MenuLink Link (string name, MenuObj link = null)
+	{
+		return new MenuObj.MenuLink { name = name, link = link };
+	}
+
+	static ObjectPool.ObjectPoolEntry Pooled (GameObject prefab)
+	{
+		return new ObjectPool.ObjectPoolEntry { prefab = prefab };
+	}
+
+	static List<GameObject> Prefabs (string name, int count)
+	{
+		List<GameObject> prefabs = new List<GameObject> ();
+		for (int i = 0; i < count; i++)
+			prefabs.Add (Scene.Prefab (name + i));
+		return prefabs;
+	}
+
+	static List<GameObject> Objects (string name, int count, Transform parent)
+	{
+		List<GameObject> objects = new List<GameObject> ();
+		for (int i = 0; i < count; i++)
+			objects.Add (Scene.Object (name + i, parent));
+		return objects;
+	}
+
+	static List<Transform> Transforms (string name, int count, Transform parent)
+	{
+		return Objects (name, count, parent).ConvertAll (go => go.transform);
+	}
+
+	static List<Renderer> Renderers (int count, Transform parent)
+	{
+		List<Renderer> renderers = new List<Renderer> ();
+		for (int i = 0; i < count; i++)
+			renderers.Add (Scene.Add<MeshRenderer> ("Renderer" + i, parent));
+		return renderers;
 	}
 }

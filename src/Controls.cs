@@ -2,7 +2,7 @@ using Rewired;
 
 /// <summary>
 /// Reads the controllers through Rewired. Controller numbers are 1-based: controller 1 is Rewired
-/// player 0. Buttons answer whether they are held this frame. Sticks run -1 to 1 with up and right
+/// player 0. Buttons answer whether they are held this frame, but for GetAnyButton. Sticks run -1 to 1 with up and right
 /// positive; the right trigger reads 0 to 1 and the left trigger 0 to -1, so a pulled left trigger
 /// is below -0.05.
 /// </summary>
@@ -36,10 +36,14 @@ public static class Controls {
 		return GetPlayer(controller).GetButton("RB");
 	}
 
+	/// <summary>
+	/// Any button that went down this frame, so a button still held from the menu before (B back to
+	/// the title) does not count again.
+	/// </summary>
 	public static bool GetAnyButton(int controller) {
 		Rewired.Player player = GetPlayer(controller);
-		return player.GetButton("A") || player.GetButton("B") || player.GetButton("X") || player.GetButton("Y") ||
-			player.GetButton("Start") || player.GetButton("Back") || player.GetButton("LB") || player.GetButton("RB");
+		return player.GetButtonDown("A") || player.GetButtonDown("B") || player.GetButtonDown("X") || player.GetButtonDown("Y") ||
+			player.GetButtonDown("Start") || player.GetButtonDown("Back") || player.GetButtonDown("LB") || player.GetButtonDown("RB");
 	}
 
 	public static float GetLSH(int controller) {

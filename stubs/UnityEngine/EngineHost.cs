@@ -300,10 +300,13 @@ namespace UnityEngine
 				RefreshTree(child.gameObject);
 		}
 
+		/// <summary>Sends the message to the scripts enabled when the pass begins that are still
+		/// enabled at their turn; a script enabled during the pass gets it from the next frame.</summary>
 		static void CallAll(string message)
 		{
-			foreach (MonoBehaviour mb in behaviours.ToArray())
-				if (!mb.destroyed && mb.started && mb.onEnableCalled)
+			List<MonoBehaviour> enabled = behaviours.FindAll(mb => !mb.destroyed && mb.started && mb.onEnableCalled);
+			foreach (MonoBehaviour mb in enabled)
+				if (!mb.destroyed && mb.onEnableCalled)
 					Messages.Call(mb, message);
 		}
 

@@ -6,13 +6,11 @@ using UnityEngine;
 /// Build indices 3..7: the five arenas (level 0 Gym, 1 Roundabout, 2 Beach, 3 OilRig, 4 Hell), loaded
 /// additively by GameManager.ChangeLevel. Each holds its Level script and the level's Public script on one
 /// object, the props whose scripts the level calls as its children, and the prefabs it instantiates
-/// under an inactive object of their own (so only their copies run, and like assets they outlive the
-/// level object that ChangeLevel destroys). The placeholder rules make the rest.
+/// (kept with the main scene's, so like assets they outlive the level object that ChangeLevel
+/// destroys). The placeholder rules make the rest.
 /// </summary>
 public static class ArenaScenes
 {
-	static GameObject prefabs;
-
 	public static void Build (int level)
 	{
 		switch (level) {
@@ -29,40 +27,39 @@ public static class ArenaScenes
 		Level_Gym gym = Arena<Level_Gym, Level_GymPublic> (0, 1);
 		gym.environment = Prop<GymEnvironment> (gym, "Environment");
 		gym.carsten = Prop<GymCrowd> (gym, "Carsten").gameObject;
-		PoelsevognScript cart = Prefab<PoelsevognScript> ("Poelsevogn");
-		cart.poelsevognObj = Child (cart.gameObject, "poelsevognObj");
-		Child (cart.poelsevognObj, "mesh").AddComponent<MeshRenderer> ();
+		PoelsevognScript cart = Scene.Prefab<PoelsevognScript> ("Poelsevogn");
+		cart.poelsevognObj = Scene.Object ("poelsevognObj", cart.transform);
+		Scene.Add<MeshRenderer> ("mesh", cart.poelsevognObj.transform);
 		cart.poelsevognObj.AddComponent<PoelsevognAnimator> ();
-		Child (cart.gameObject, "man").AddComponent<PoelsemandAnimator> ();
+		Scene.Add<PoelsemandAnimator> ("man", cart.transform);
 		OwnSounds (cart);
 		gym.poelsevognPrefab = cart.gameObject;
-		gym.currentPoelsevogn = None ();
+		EngineHost.LeaveEmpty (gym, "currentPoelsevogn");
 		OwnSounds (gym);
 	}
 
 	static void Roundabout ()
 	{
 		Level_Roundabout roundabout = Arena<Level_Roundabout, Level_RoundaboutPublic> (1, 3);
-		Beehive hive = Prefab<Beehive> ("Beehive");
-		hive.pickup = Child (hive.gameObject, "pickup");
+		Beehive hive = Scene.Prefab<Beehive> ("Beehive");
+		hive.pickup = Scene.Object ("pickup", hive.transform);
 		Rigidbody body = hive.gameObject.AddComponent<Rigidbody> ();
 		body.isKinematic = true;
 		body.useGravity = false;
 		roundabout.beehivePrefab = hive.gameObject;
-		roundabout.beehive = None ();
-		PlayerEventAI bus = Prefab<PlayerEventAI> ("Bus");
-		bus.pathAvoid = None<PathAvoid> ();
+		PlayerEventAI bus = Scene.Prefab<PlayerEventAI> ("Bus");
+		EngineHost.LeaveEmpty (bus, "pathAvoid");
 		roundabout.busPrefab = bus.gameObject;
-		roundabout.bus = None ();
+		EngineHost.LeaveEmpty (roundabout, "beehive", "bus");
 		roundabout.swimmingSwan = Prop<SwanAnimator> (roundabout, "Swan");
 		for (int i = 0; i < 3; i++)
-			roundabout.beeSpawnTransforms.Add (OnRing (Child (roundabout.gameObject, "BeeSpawn" + i), i * 120, 26, 6).transform);
+			roundabout.beeSpawnTransforms.Add (OnRing (Scene.Object ("BeeSpawn" + i, roundabout.transform), i * 120, 26, 6).transform);
 		for (int i = 0; i < 4; i++) {
 			Breakable bench = Prop<Breakable> (roundabout, "Bench" + i);
 			bench.tag = "Wall";
 			bench.gameObject.AddComponent<BoxCollider> ();
-			bench.intactObj = Child (bench.gameObject, "intactObj");
-			bench.brokenObj = Child (bench.gameObject, "brokenObj");
+			bench.intactObj = Scene.Object ("intactObj", bench.transform);
+			bench.brokenObj = Scene.Object ("brokenObj", bench.transform);
 			OnRing (bench.gameObject, 45 + i * 90, 22, 0);
 			roundabout.benches.Add (bench);
 		}
@@ -74,13 +71,14 @@ public static class ArenaScenes
 		Level_Beach beach = Arena<Level_Beach, Level_BeachPublic> (2, 3);
 		beach.swimsuit = true;
 		beach.slowBallMaterial = true;
-		GameObject crab = Child (prefabs, "Crab");
-		Crab crabScript = Child (crab, "crab").AddComponent<Crab> ();
+		// The crab moves under a parent of its own, its shadow beside it.
+		GameObject crab = Scene.Prefab ("Crab");
+		Crab crabScript = Scene.Add<Crab> ("crab", crab.transform);
 		crabScript.gameObject.AddComponent<CrabAnimator> ();
-		crabScript.shadow = Child (crab, "shadow").transform;
-		crabScript.attatchCollider = Child (crabScript.gameObject, "attatchCollider");
-		crabScript.followCollider = Child (crabScript.gameObject, "followCollider");
-		crabScript.aiCollider = Child (crabScript.gameObject, "aiCollider");
+		crabScript.shadow = Scene.Object ("shadow", crab.transform).transform;
+		crabScript.attatchCollider = Scene.Object ("attatchCollider", crabScript.transform);
+		crabScript.followCollider = Scene.Object ("followCollider", crabScript.transform);
+		crabScript.aiCollider = Scene.Object ("aiCollider", crabScript.transform);
 		OwnSounds (crabScript);
 		beach.crabPrefab = crab;
 		beach.stalagPrefab = Stalag ();
@@ -98,32 +96,28 @@ public static class ArenaScenes
 		oilRig.waterOffset = Prop<OffsetTexture> (oilRig, "Water");
 		oilRig.ships = Prop<Ships> (oilRig, "Ships");
 		oilRig.windIndicatorAnimator = Prop<WindIndicatorAnimator> (oilRig, "WindIndicator").gameObject;
-		oilRig.throwObj = Child (oilRig.gameObject, "ThrowCrate");
-		for (int i = 0; i < 2; i++)
-			oilRig.throwSides.Add (Child (oilRig.throwObj, "Side" + i));
-		oilRig.fisherman = Fisherman (oilRig.gameObject, oilRig);
-		oilRig.fisherManPrefab = Fisherman (prefabs, oilRig).gameObject;
-		Box box = Prefab<Box> ("Crate");
+		oilRig.throwObj = Scene.Object ("ThrowCrate", oilRig.transform);
+		oilRig.throwSides = Sides (oilRig.throwObj);
+		oilRig.fisherman = Fisherman (oilRig.transform, oilRig);
+		oilRig.fisherManPrefab = Fisherman (null, oilRig).gameObject;
+		Box box = Scene.Prefab<Box> ("Crate");
 		box.gameObject.AddComponent<PushableObj> ();
-		box.breakableObj = Child (box.gameObject, "breakableObj");
-		for (int i = 0; i < 2; i++) {
-			box.sides.Add (Child (box.gameObject, "Side" + i));
-			Child (box.sides [i], "piece").AddComponent<MeshRenderer> ();
-		}
+		box.breakableObj = Scene.Object ("breakableObj", box.transform);
+		box.sides = Sides (box.gameObject);
+		foreach (GameObject side in box.sides)
+			Scene.Add<MeshRenderer> ("piece", side.transform);
 		OwnSounds (box);
 		oilRig.boxPrefab = box.gameObject;
 		// BoardsFallOff maps the railing into 28 boards.
 		oilRig.wallPieces = new List<GameObject> ();
 		for (int i = 0; i < 28; i++)
-			oilRig.wallPieces.Add (OnRing (Child (oilRig.gameObject, "Board" + i), i * 11.1f, 29, 0));
-		Slippery oil = Prefab<Slippery> ("Oil");
+			oilRig.wallPieces.Add (OnRing (Scene.Object ("Board" + i, oilRig.transform), i * 11.1f, 29, 0));
+		Slippery oil = Scene.Prefab<Slippery> ("Oil");
 		oil.slipperyType = Slippery.SlipperyType.Oil;
-		oil.superPath = None<Slippery> ();
-		oil.lightningEffect = None<LightningEffect> ();
-		oil.pathSphere = Child (oil.gameObject, "pathSphere");
-		oil.pathSphere.AddComponent<PathAvoid> ();
-		oilRig.LevelUniqueEntries = new[] { Pooled (oil.gameObject, 20), Pooled (Child (prefabs, "FlyingOil"), 1),
-			Pooled (Child (prefabs, "LightningPlayerShadow"), 6), Pooled (Child (prefabs, "LightningBoxShadow"), 3) };
+		EngineHost.LeaveEmpty (oil, "superPath", "lightningEffect");
+		oil.pathSphere = Scene.Add<PathAvoid> ("pathSphere", oil.transform).gameObject;
+		oilRig.LevelUniqueEntries = new[] { Pooled (oil.gameObject, 20), Pooled (Scene.Prefab ("FlyingOil"), 1),
+			Pooled (Scene.Prefab ("LightningPlayerShadow"), 6), Pooled (Scene.Prefab ("LightningBoxShadow"), 3) };
 		OwnSounds (oilRig);
 	}
 
@@ -131,15 +125,15 @@ public static class ArenaScenes
 	{
 		Level_Hell hell = Arena<Level_Hell, Level_HellPublic> (4, 2);
 		hell.stalagPrefab = Stalag ();
-		FireBall lavaBall = Prefab<FireBall> ("LavaBall");
-		lavaBall.fissure = None ();
-		lavaBall.fire = Child (lavaBall.gameObject, "fire").AddComponent<ParticleSystem> ();
+		FireBall lavaBall = Scene.Prefab<FireBall> ("LavaBall");
+		EngineHost.LeaveEmpty (lavaBall, "fissure");
+		lavaBall.fire = Scene.Add<ParticleSystem> ("fire", lavaBall.transform);
 		OwnSounds (lavaBall);
 		hell.lavaBallPrefab = lavaBall.gameObject;
-		hell.lavaParent = Child (hell.gameObject, "Lava");
+		hell.lavaParent = Scene.Object ("Lava", hell.transform);
 		// The patches the lava balls strike, found by name.
 		for (int i = 0; i < 8; i++)
-			OnRing (Child (hell.lavaParent, "FireCollider"), i * 45, 14, 0).AddComponent<Lava> ();
+			OnRing (Scene.Add<Lava> ("FireCollider", hell.lavaParent.transform).gameObject, i * 45, 14, 0);
 		OwnSounds (hell);
 	}
 
@@ -150,21 +144,16 @@ public static class ArenaScenes
 	/// </summary>
 	static T Arena<T, TPublic> (int level, int hazards) where T : Level where TPublic : MonoBehaviour
 	{
-		GameObject root = new GameObject (typeof (T).Name);
-		T arena = root.AddComponent<T> ();
-		root.AddComponent<TPublic> ();
-		prefabs = new GameObject (typeof (T).Name + " prefabs");
-		prefabs.SetActive (false);
-
-		GameObject scoreboard = Child (root, "Scoreboard");
-		Child (scoreboard, "TeamBattle");
+		T arena = Scene.Add<T> (typeof (T).Name);
+		arena.gameObject.AddComponent<TPublic> ();
+		Transform scoreboard = Scene.Object ("Scoreboard", arena.transform).transform;
+		Scene.Object ("TeamBattle", scoreboard);
 		for (int i = 0; i < 6; i++) {
-			Child (scoreboard, "Box" + i);
-			ScoreInstanceScript score = Child (scoreboard, "Score" + i).AddComponent<ScoreInstanceScript> ();
-			score.colorBox = None ();
-			// The digit textures 0..9.
-			for (int d = 0; d < 10; d++)
-				score.materials.Add (new Texture2D (64, 64) { name = d.ToString () });
+			Scene.Object ("Box" + i, scoreboard);
+			ScoreInstanceScript score = Scene.Add<ScoreInstanceScript> ("Score" + i, scoreboard);
+			// The digits 0..9; SetScoreBoard gives the score its colour box.
+			score.materials = new List<Texture2D> (new Texture2D[10]);
+			EngineHost.LeaveEmpty (score, "colorBox");
 			arena.playerScores.Add (score);
 		}
 		for (int i = 0; i < hazards; i++)
@@ -177,54 +166,45 @@ public static class ArenaScenes
 	/// <summary>The stalagmite both Hell and the Beach (as surfboards) raise; its parts are its own children.</summary>
 	static GameObject Stalag ()
 	{
-		PlayerEvent_Stalag stalag = Prefab<PlayerEvent_Stalag> ("Stalag");
+		PlayerEvent_Stalag stalag = Scene.Prefab<PlayerEvent_Stalag> ("Stalag");
 		stalag.gameInstance = stalag.gameObject.AddComponent<GameInstance> ();
-		stalag.sender = None<PlayerMove> ();
-		stalag.pathAvoid = None<PathAvoid> ();
-		stalag.stalagRigidbodyCollider = None<StalagRigidbodyCollider> ();
+		EngineHost.LeaveEmpty (stalag, "sender", "pathAvoid", "stalagRigidbodyCollider");
 		stalag.playerEventAI = stalag.gameObject.AddComponent<PlayerEventAI> ();
-		stalag.playerEventAI.pathAvoid = None<PathAvoid> ();
-		stalag.crossHairObj = Child (stalag.gameObject, "crossHairObj");
-		stalag.stalagObj = Child (stalag.gameObject, "stalagObj");
-		stalag.pushTrigger = Child (stalag.gameObject, "pushTrigger");
-		stalag.staticStalag = Child (stalag.gameObject, "staticStalag");
-		stalag.sandDespawnParticle = Child (stalag.gameObject, "sandDespawnParticle");
-		stalag.ragdollObj = Child (stalag.gameObject, "ragdollObj");
-		Child (stalag.ragdollObj, "piece").AddComponent<MeshRenderer> ();
-		stalag.shadow = Child (stalag.gameObject, "shadow").AddComponent<MeshRenderer> ();
+		EngineHost.LeaveEmpty (stalag.playerEventAI, "pathAvoid");
+		stalag.crossHairObj = Scene.Object ("crossHairObj", stalag.transform);
+		stalag.stalagObj = Scene.Object ("stalagObj", stalag.transform);
+		stalag.pushTrigger = Scene.Object ("pushTrigger", stalag.transform);
+		stalag.staticStalag = Scene.Object ("staticStalag", stalag.transform);
+		stalag.sandDespawnParticle = Scene.Object ("sandDespawnParticle", stalag.transform);
+		stalag.ragdollObj = Scene.Object ("ragdollObj", stalag.transform);
+		Scene.Add<MeshRenderer> ("piece", stalag.ragdollObj.transform);
+		stalag.shadow = Scene.Add<MeshRenderer> ("shadow", stalag.transform);
 		OwnSounds (stalag);
 		return stalag.gameObject;
 	}
 
-	static FishermanAnimator Fisherman (GameObject parent, Level_OilRig oilRig)
+	/// <summary>The crate thrower, in the level or (parent null) as the prefab ResetLevel renews him from.</summary>
+	static FishermanAnimator Fisherman (Transform parent, Level_OilRig oilRig)
 	{
-		FishermanAnimator fisherman = Child (parent, "Fisherman").AddComponent<FishermanAnimator> ();
+		FishermanAnimator fisherman = parent ? Scene.Add<FishermanAnimator> ("Fisherman", parent) : Scene.Prefab<FishermanAnimator> ("Fisherman");
 		fisherman.oilRig = oilRig;
-		for (int i = 0; i < 2; i++)
-			fisherman.boxSides.Add (Child (fisherman.gameObject, "Side" + i));
+		fisherman.boxSides = Sides (fisherman.gameObject);
 		OwnSounds (fisherman);
 		return fisherman;
 	}
 
-	static GameObject Child (GameObject parent, string name)
+	/// <summary>A crate's two sides, one picked at random for each throw.</summary>
+	static List<GameObject> Sides (GameObject crate)
 	{
-		GameObject child = new GameObject (name);
-		child.transform.SetParent (parent.transform, false);
-		return child;
+		return new List<GameObject> { Scene.Object ("Side0", crate.transform), Scene.Object ("Side1", crate.transform) };
 	}
 
 	/// <summary>A prop of the level, its sounds its own.</summary>
 	static T Prop<T> (Level level, string name) where T : MonoBehaviour
 	{
-		T prop = Child (level.gameObject, name).AddComponent<T> ();
+		T prop = Scene.Add<T> (name, level.transform);
 		OwnSounds (prop);
 		return prop;
-	}
-
-	/// <summary>A prefab: an object under the inactive holder carrying the script its root has.</summary>
-	static T Prefab<T> (string name) where T : MonoBehaviour
-	{
-		return Child (prefabs, name).AddComponent<T> ();
 	}
 
 	static ObjectPool.ObjectPoolEntry Pooled (GameObject prefab, int count)
@@ -239,25 +219,6 @@ public static class ArenaScenes
 	}
 
 	/// <summary>
-	/// A reference the scene leaves empty ("None"): the placeholder rule fills only fields that hold
-	/// nothing, and a destroyed object is null to the game.
-	/// </summary>
-	static GameObject None ()
-	{
-		GameObject none = new GameObject ("None");
-		Object.DestroyImmediate (none);
-		return none;
-	}
-
-	static T None<T> () where T : Component
-	{
-		GameObject none = new GameObject ("None");
-		T component = none.AddComponent<T> ();
-		Object.DestroyImmediate (none);
-		return component;
-	}
-
-	/// <summary>
 	/// Each SoundScript field the builder left empty gets a SoundScript on a child of its own (the
 	/// placeholder rule would hand it the scene's first SoundScript, some other object's sound).
 	/// </summary>
@@ -265,6 +226,6 @@ public static class ArenaScenes
 	{
 		foreach (FieldInfo field in script.GetType ().GetFields ())
 			if (field.FieldType == typeof (SoundScript) && field.GetValue (script) == null)
-				field.SetValue (script, Child (script.gameObject, field.Name).AddComponent<SoundScript> ());
+				field.SetValue (script, Scene.Add<SoundScript> (field.Name, script.transform));
 	}
 }

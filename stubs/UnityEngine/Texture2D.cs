@@ -4,8 +4,5 @@ namespace UnityEngine
 	public class Texture2D : Texture
 	{
 		internal Texture2D() { }
-
-		/// <summary>A new blank texture (the scene table makes the textures a scene would hold).</summary>
-		public Texture2D(int width, int height) { }
 	}
 }

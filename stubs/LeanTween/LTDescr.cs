@@ -124,65 +124,15 @@ public class LTDescr
 		}
 	}
 
+	/// <summary>The angle equal to to that is nearest from, so a rotation turns the short way.</summary>
 	static float Closest(float from, float to)
 	{
-		float d = (to - from) % 360f;
-		if (d > 180f) d -= 360f;
-		else if (d < -180f) d += 360f;
-		return from + d;
+		return from + Mathf.DeltaAngle(from, to);
 	}
 
-	/// <summary>
-	/// The easing curves, Penner's equations on t from 0 to 1. Each "in" curve is mirrored for "out"
-	/// and joined for "in-out".
-	/// </summary>
+	/// <summary>The easing curve the type names.</summary>
 	internal static float Ease(LeanTweenType type, float t)
 	{
-		switch (type)
-		{
-			case LeanTweenType.easeInQuad: return Quad(t);
-			case LeanTweenType.easeOutQuad: return Out(Quad, t);
-			case LeanTweenType.easeInOutQuad: return InOut(Quad, t);
-			case LeanTweenType.easeInCubic: return Cubic(t);
-			case LeanTweenType.easeOutCubic: return Out(Cubic, t);
-			case LeanTweenType.easeInOutCubic: return InOut(Cubic, t);
-			case LeanTweenType.easeOutQuart: return Out(Quart, t);
-			case LeanTweenType.easeInOutQuart: return InOut(Quart, t);
-			case LeanTweenType.easeInExpo: return Expo(t);
-			case LeanTweenType.easeOutExpo: return Out(Expo, t);
-			case LeanTweenType.easeInOutExpo: return InOut(Expo, t);
-			case LeanTweenType.easeOutCirc: return Out(Circ, t);
-			case LeanTweenType.easeInOutCirc: return InOut(Circ, t);
-			case LeanTweenType.easeInBack: return Back(t);
-			case LeanTweenType.easeOutBack: return Out(Back, t);
-			case LeanTweenType.easeOutBounce: return Out(Bounce, t);
-			case LeanTweenType.easeInOutBounce: return InOut(Bounce, t);
-			case LeanTweenType.easeSpring: return Spring(t);
-			default: return t;
-		}
+		return Easing.Ease(type.ToString(), t);
 	}
-
-	static float Out(Func<float, float> easeIn, float t) { return 1f - easeIn(1f - t); }
-	static float InOut(Func<float, float> easeIn, float t) { return t < 0.5f ? easeIn(2f * t) / 2f : 1f - easeIn(2f - 2f * t) / 2f; }
-	static float Quad(float t) { return t * t; }
-	static float Cubic(float t) { return t * t * t; }
-	static float Quart(float t) { return t * t * t * t; }
-	static float Expo(float t) { return t <= 0f ? 0f : Mathf.Pow(2f, 10f * t - 10f); }
-	static float Circ(float t) { return 1f - Mathf.Sqrt(1f - t * t); }
-	static float Back(float t) { return 2.70158f * t * t * t - 1.70158f * t * t; }
-
-	/// <summary>Bounce in: the mirror of the four falling parabolas of bounce out.</summary>
-	static float Bounce(float t)
-	{
-		t = 1f - t;
-		float b;
-		if (t < 1f / 2.75f) b = 7.5625f * t * t;
-		else if (t < 2f / 2.75f) { t -= 1.5f / 2.75f; b = 7.5625f * t * t + 0.75f; }
-		else if (t < 2.5f / 2.75f) { t -= 2.25f / 2.75f; b = 7.5625f * t * t + 0.9375f; }
-		else { t -= 2.625f / 2.75f; b = 7.5625f * t * t + 0.984375f; }
-		return 1f - b;
-	}
-
-	/// <summary>Overshoots the target and settles on it in a damped swing.</summary>
-	static float Spring(float t) { return 1f - Mathf.Pow(1f - t, 3f) * Mathf.Cos(3f * Mathf.PI * t); }
 }

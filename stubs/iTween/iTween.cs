@@ -331,71 +331,17 @@ public static class iTween
 		return 0.5f * (2f * b + (c - a) * f + (2f * a - 5f * b + 4f * c - d) * (f * f) + (3f * b - a - 3f * c + d) * (f * f * f));
 	}
 
+	/// <summary>The angle equal to to that is nearest from, so a rotation turns the short way.</summary>
 	static float Closest(float from, float to)
 	{
-		float d = (to - from) % 360f;
-		if (d > 180f) d -= 360f;
-		else if (d < -180f) d += 360f;
-		return from + d;
+		return from + Mathf.DeltaAngle(from, to);
 	}
 
-	/// <summary>
-	/// The easing curves, Penner's equations on t from 0 to 1. Each "in" curve is mirrored for "out"
-	/// and joined for "in-out".
-	/// </summary>
+	/// <summary>The easing curve the type names.</summary>
 	static float Ease(EaseType type, float t)
 	{
-		switch (type)
-		{
-			case EaseType.easeInQuad: return Quad(t);
-			case EaseType.easeOutQuad: return Out(Quad, t);
-			case EaseType.easeInOutQuad: return InOut(Quad, t);
-			case EaseType.easeInCubic: return Cubic(t);
-			case EaseType.easeOutCubic: return Out(Cubic, t);
-			case EaseType.easeInOutCubic: return InOut(Cubic, t);
-			case EaseType.easeInSine: return Sine(t);
-			case EaseType.easeOutSine: return Out(Sine, t);
-			case EaseType.easeInOutSine: return InOut(Sine, t);
-			case EaseType.easeOutExpo: return Out(Expo, t);
-			case EaseType.easeInBack: return Back(t);
-			case EaseType.easeOutBounce: return Out(Bounce, t);
-			case EaseType.easeInOutBounce: return InOut(Bounce, t);
-			case EaseType.easeInElastic: return Elastic(t);
-			case EaseType.easeOutElastic: return Out(Elastic, t);
-			case EaseType.spring: return Spring(t);
-			default: return t;
-		}
+		return Easing.Ease(type.ToString(), t);
 	}
-
-	static float Out(Func<float, float> easeIn, float t) { return 1f - easeIn(1f - t); }
-	static float InOut(Func<float, float> easeIn, float t) { return t < 0.5f ? easeIn(2f * t) / 2f : 1f - easeIn(2f - 2f * t) / 2f; }
-	static float Quad(float t) { return t * t; }
-	static float Cubic(float t) { return t * t * t; }
-	static float Sine(float t) { return 1f - Mathf.Cos(t * Mathf.PI / 2f); }
-	static float Expo(float t) { return t <= 0f ? 0f : Mathf.Pow(2f, 10f * t - 10f); }
-	static float Back(float t) { return 2.70158f * t * t * t - 1.70158f * t * t; }
-
-	static float Elastic(float t)
-	{
-		if (t <= 0f || t >= 1f)
-			return t <= 0f ? 0f : 1f;
-		return -Mathf.Pow(2f, 10f * t - 10f) * Mathf.Sin((10f * t - 10.75f) * 2f * Mathf.PI / 3f);
-	}
-
-	/// <summary>Bounce in: the mirror of the four falling parabolas of bounce out.</summary>
-	static float Bounce(float t)
-	{
-		t = 1f - t;
-		float b;
-		if (t < 1f / 2.75f) b = 7.5625f * t * t;
-		else if (t < 2f / 2.75f) { t -= 1.5f / 2.75f; b = 7.5625f * t * t + 0.75f; }
-		else if (t < 2.5f / 2.75f) { t -= 2.25f / 2.75f; b = 7.5625f * t * t + 0.9375f; }
-		else { t -= 2.625f / 2.75f; b = 7.5625f * t * t + 0.984375f; }
-		return 1f - b;
-	}
-
-	/// <summary>Overshoots the target and settles on it in a damped swing.</summary>
-	static float Spring(float t) { return 1f - Mathf.Pow(1f - t, 3f) * Mathf.Cos(3f * Mathf.PI * t); }
 
 	/// <summary>Advances every tween once a frame; tweens added during the frame start on the next.</summary>
 	class Runner : MonoBehaviour

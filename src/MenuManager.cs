@@ -1,6 +1,5 @@
 using UnityEngine;
 using System.IO;
-using System.Runtime.Serialization;
 using System.Runtime.Serialization.Formatters.Binary;
 using System.Collections;
 using System.Collections.Generic;
@@ -725,7 +724,7 @@ public class MenuManager : MonoBehaviour {
 	public void LoadGameProgression() {
 		if (File.Exists(Application.persistentDataPath + "/progression.dat")) {
 			BinaryFormatter bf = new BinaryFormatter();
-			bf.Binder = new GameProgressionBinder();
+			bf.Binder = new SaveFileBinder("game progression", typeof(GameProgressionSave), typeof(GameProgression), typeof(List<GameProgression>), typeof(GameProgression[]), typeof(List<bool>), typeof(bool[]), typeof(BaseChallenge.ChallengeDifficulty));
 			FileStream file = File.Open(Application.persistentDataPath + "/progression.dat", FileMode.Open);
 			try {
 				gameProgression = (GameProgressionSave)bf.Deserialize(file);
@@ -753,39 +752,6 @@ public class MenuManager : MonoBehaviour {
 	/// </summary>
 	public void RestStoryProgression() {
 		gameProgression = new GameProgressionSave();
-	}
-
-	/// <summary>
-	/// Only the types of the progression may be read from the file; any other type name throws.
-	/// </summary>
-	sealed class GameProgressionBinder : SerializationBinder {
-		static readonly Dictionary<string, System.Type> allowedTypes = new Dictionary<string, System.Type>();
-
-		static GameProgressionBinder() {
-			System.Type[] types = {
-				typeof(GameProgressionSave),
-				typeof(GameProgression),
-				typeof(List<GameProgression>),
-				typeof(GameProgression[]),
-				typeof(List<bool>),
-				typeof(bool[]),
-				typeof(BaseChallenge.ChallengeDifficulty)
-			};
-			foreach (System.Type type in types) {
-				allowedTypes[type.FullName] = type;
-			}
-		}
-
-		public override System.Type BindToType(string assemblyName, string typeName) {
-			System.Type type;
-			// As in the achievements: framework types are named by the assembly they were forwarded
-			// from (mscorlib), so the name is resolved before it is looked up.
-			System.Type named = typeName != null ? System.Type.GetType(typeName + ", " + assemblyName) : null;
-			if (named != null && allowedTypes.TryGetValue(named.FullName, out type)) {
-				return type;
-			}
-			throw new SerializationException("Unexpected type in game progression");
-		}
 	}
 
 	/// <summary>

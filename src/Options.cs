@@ -1,6 +1,5 @@
 using UnityEngine;
 using System.IO;
-using System.Runtime.Serialization;
 using System.Runtime.Serialization.Formatters.Binary;
 using System.Collections.Generic;
 
@@ -49,7 +48,7 @@ public class Options : MonoBehaviour {
 		currentMatchOptions = null;
 		if (File.Exists (Application.persistentDataPath + "/options.dat")) {
 			BinaryFormatter bf = new BinaryFormatter ();
-			bf.Binder = new OptionsBinder ();
+			bf.Binder = new SaveFileBinder ("options data", typeof(OptionsData), typeof(MatchOptions), typeof(ScoreMethod), typeof(GameManager.Language), typeof(bool[][]), typeof(bool[]));
 			FileStream file = File.Open (Application.persistentDataPath + "/options.dat", FileMode.Open);
 			try {
 				currentOptions = (OptionsData)bf.Deserialize (file);
@@ -79,35 +78,6 @@ public class Options : MonoBehaviour {
 			bf.Serialize (file, currentOptions);
 			bf.Serialize (file, currentMatchOptions);
 			file.Close ();
-		}
-	}
-
-	/// <summary>
-	/// Only the types listed here may be deserialised; any other type name in the file throws.
-	/// </summary>
-	sealed class OptionsBinder : SerializationBinder {
-		static readonly Dictionary<string, System.Type> allowedTypes = new Dictionary<string, System.Type>();
-
-		static OptionsBinder(){
-			System.Type[] types = {
-				typeof(OptionsData),
-				typeof(MatchOptions),
-				typeof(ScoreMethod),
-				typeof(GameManager.Language),
-				typeof(bool[][]),
-				typeof(bool[])
-			};
-			foreach (System.Type type in types) {
-				allowedTypes[type.FullName] = type;
-			}
-		}
-
-		public override System.Type BindToType(string assemblyName, string typeName){
-			System.Type type;
-			if (typeName != null && allowedTypes.TryGetValue(typeName, out type)) {
-				return type;
-			}
-			throw new SerializationException("Unexpected type in options data");
 		}
 	}
 

@@ -160,7 +160,29 @@ public static class ArenaScenes
 			arena.levelHazards.Add (new Level.LevelHazard ());
 		arena.spawnInstances = new List<GameObject> (GameManager.gameManager.levels [level].spawnInstances);
 		arena.moveInPositions = new List<Vector3> { new Vector3 (0, 0, 40), new Vector3 (0, 0, 22) };
+		Ground (arena.transform);
 		return arena;
+	}
+
+	/// <summary>
+	/// The ground balls land on (its top at y 0) and, round the players' circle (radius 28.5, the
+	/// levelRadius), the rim balls bounce off: 36 pieces of wall, on layer 9 with the walls the
+	/// players and the throws look for.
+	/// </summary>
+	static void Ground (Transform level)
+	{
+		GameObject floor = Scene.Object ("Floor", level);
+		floor.tag = "Floor";
+		BoxCollider ground = floor.AddComponent<BoxCollider> ();
+		ground.center = new Vector3 (0, -1, 0);
+		ground.size = new Vector3 (70, 2, 70);
+		for (int i = 0; i < 36; i++) {
+			GameObject wall = OnRing (Scene.Object ("Wall" + i, level), i * 10, 30.5f, 5);
+			wall.transform.rotation = Quaternion.Euler (0, i * 10, 0);
+			wall.tag = "Wall";
+			wall.layer = 9;
+			wall.AddComponent<BoxCollider> ().size = new Vector3 (2, 10, 5.5f);
+		}
 	}
 
 	/// <summary>The stalagmite both Hell and the Beach (as surfboards) raise; its parts are its own children.</summary>

@@ -43,6 +43,10 @@ public static class MainScene
 		transaction.PointScreens = Screens ("PointScreen", 6, transaction.transform);
 		transaction.VSScreensPlayer = Objects ("VSScreenPlayer", 5, transaction.transform);
 		transaction.PointsPlayers = Dancers (6, transaction.gameObject);
+		// "First to N points" under the point screen: its plate and the score it shows.
+		transaction.pointsToWinObj = Scene.Object ("PointsToWin", transaction.transform);
+		Scene.Object ("Plate", transaction.pointsToWinObj.transform);
+		Score (transaction.pointsToWinObj.transform);
 
 		DialogManager dialog = Scene.Add<DialogManager> ("DialogManager");
 		dialog.spiralText = Scene.Object ("SpiralText", dialog.transform);
@@ -53,7 +57,9 @@ public static class MainScene
 		foreach (string name in new[] { "BallHit", "BallSmoke", "BallSmoke2", "Skeleton", "CrateSmoke", "CratePushSmoke" })
 			entries.Add (Pooled (Scene.Prefab (name)));
 		entries.Add (Pooled (Scene.Prefab<BallHitScript> ("BalloonHit").gameObject));
-		entries.Add (Pooled (Scene.Prefab<BloodInstance> ("BloodInstance").gameObject));
+		BloodInstance blood = Scene.Prefab<BloodInstance> ("BloodInstance");
+		blood.renders = Renderers (3, blood.transform);
+		entries.Add (Pooled (blood.gameObject));
 		entries.Add (Pooled (Scene.Prefab<TextInstance> ("TextInstance").gameObject));
 		entries.Add (Pooled (Scene.Prefab<TextInstance> ("TextInstanceSmall").gameObject));
 		entries.Add (Pooled (Scene.Prefab<StunSphere> ("StunSphere").gameObject));
@@ -137,13 +143,26 @@ public static class MainScene
 	}
 
 	/// <summary>
-	/// The AI difficulties the code picks by index; the first four are the bots' skulls.
+	/// The AI difficulties the code picks by index; the first four are the bots' skulls, from a
+	/// slow bot that aims late and rarely dodges to one that aims at once, dodges, catches, curves
+	/// and punches. The story's own presets after them play as the fourth.
 	/// </summary>
 	static void AddDifficulties ()
 	{
 		AIDifficultyManager ai = Scene.Add<AIDifficultyManager> ("AIDifficultyManager");
-		for (int i = 0; i < 29; i++)
-			ai.difficulties.Add (new AIDifficultyManager.Difficulty { name = "Difficulty " + i, show = i < 4 });
+		for (int i = 0; i < 29; i++) {
+			float skill = Mathf.Min (i, 3) / 3f;
+			ai.difficulties.Add (new AIDifficultyManager.Difficulty {
+				name = "Difficulty " + i, show = i < 4, baseSpeed = 0.7f + 0.3f * skill, reactionWait = 0.6f - 0.4f * skill,
+				aimLerp = 0.15f + 0.85f * skill, chanceToGoForBall = 0.5f + 0.5f * skill, waitToPickUpChance = 0.2f * (1 - skill),
+				dodgeFromBall = true, dodgeFromBallChance = 0.1f + 0.5f * skill, dodgeForHazards = true, dodgeForHazardsChance = 0.3f + 0.5f * skill,
+				canCatchBalls = skill > 0, canCatchBallsChance = 0.25f * skill, punchForBall = skill > 0, punchForBallChance = 0.3f * skill,
+				canPowerball = skill > 0, powerBallChance = 0.3f * skill, canCurveBall = skill > 0.5f, curveBallChance = 0.3f,
+				canShootRandom = skill < 1, shootRandomChance = 0.5f * (1 - skill), shootRandomMin = 5, shootRandomMax = 25,
+				canWaitToStartShoot = true, waitToStartShootChance = 0.3f, waitToStartShootMin = 0.2f, waitToStartShootMax = 1,
+				awareOfDangerousEdges = skill > 0
+			});
+		}
 	}
 
 	/// <summary>
@@ -337,11 +356,17 @@ public static class MainScene
 	static GameObject Player ()
 	{
 		PlayerMove player = Scene.Prefab<PlayerMove> ("Player");
+		player.tag = "Player";
+		player.gameObject.layer = 14;
 		player.playerShoot = player.gameObject.AddComponent<PlayerShoot> ();
 		player.playerPush = player.gameObject.AddComponent<PlayerPush> ();
 		player.gameObject.AddComponent<PlayerStatistics> ();
-		player.gameObject.AddComponent<Rigidbody> ();
-		player.gameObject.AddComponent<CapsuleCollider> ();
+		// The player walks by its transform; its body only meets balls and triggers.
+		player.gameObject.AddComponent<Rigidbody> ().isKinematic = true;
+		CapsuleCollider body = player.gameObject.AddComponent<CapsuleCollider> ();
+		body.center = new Vector3 (0, 1.75f, 0);
+		body.height = 3.5f;
+		body.radius = 0.8f;
 		EngineHost.LeaveEmpty (player, "closestBall", "pushedBy", "ball", "lookAtCharacter");
 		// A dodge for each of the four directions: a burst of speed, then back to running.
 		for (int i = 0; i < 4; i++)
@@ -360,20 +385,48 @@ public static class MainScene
 		player.playerAnimator.playerVisuals = Rig (player.animatorObj);
 		player.ragdollObj = Scene.Object ("Ragdoll", player.transform);
 		Rig (player.ragdollObj);
-		player.ragdollSpline = Scene.Object ("Spline", Scene.Object ("Hips", player.ragdollObj.transform).transform).transform;
+		// The ragdoll falls on its pelvis, which the spine's grandparent is.
+		Transform pelvis = player.ragdollObj.transform.FindChild ("Human_Pelvis");
+		pelvis.gameObject.AddComponent<Rigidbody> ();
+		pelvis.gameObject.AddComponent<SphereCollider> ();
+		player.ragdollSpline = pelvis.FindChild ("Human_Spine").FindChild ("Human_Spine1");
 
 		GameObject ai = Scene.Object ("AI", player.transform);
 		ai.SetActive (false);
 		player.AIscript = ai.AddComponent<AIScript> ();
-		ai.AddComponent<SphereCollider> ();
+		// The bot's perception: a trigger round the player, on a body of its own so what it
+		// senses is not what the player touches.
+		SphereCollider perception = ai.AddComponent<SphereCollider> ();
+		perception.isTrigger = true;
+		perception.radius = 15;
+		ai.AddComponent<Rigidbody> ().isKinematic = true;
 		player.AIscript.playerMove = player;
 		player.AIscript.playerApex = Scene.Add<PlayerApex> ("Apex", ai.transform);
 		player.AIscript.playerApex.gameObject.AddComponent<MeshRenderer> ();
 		EngineHost.LeaveEmpty (player.AIscript, "lastHitPlayer", "moveToPickup", "thrownBall", "thrownBallTarget", "challengeG09");
 
+		// Each kind of ball the player can hold, kept on the hand; the stars over a stunned head.
+		foreach (string held in new[] { "ballGraphics", "stunballGraphics", "beehiveGraphics", "rockGraphics", "stalagRockGraphics",
+			"sausageGraphic", "jellyfishGraphics", "devilBallGraphics", "mushroomGraphics" })
+			typeof (PlayerShoot).GetField (held).SetValue (player.playerShoot, Held (held, player.transform));
+		player.stunnedStars = Held ("StunnedStars", player.transform);
+		player.stunnedStars.AddComponent<StarsScripts> ();
+		Renderers (8, player.stunnedStars.transform);
+
 		player.crossHair = Scene.Object ("Crosshair", player.transform);
 		player.crossHair.AddComponent<CrosshairScript> ().playerMove = player;
 		return player.gameObject;
+	}
+
+	/// <summary>
+	/// Something a player carries about, hidden until it is shown.
+	/// </summary>
+	static GameObject Held (string name, Transform player)
+	{
+		GameObject held = Scene.Object (name, player);
+		held.AddComponent<BallFollow> ();
+		held.SetActive (false);
+		return held;
 	}
 
 	/// <summary>
@@ -382,10 +435,18 @@ public static class MainScene
 	static GameObject Ball ()
 	{
 		BallScript ball = Scene.Prefab<BallScript> ("Ball");
+		ball.tag = "Ball";
 		ball._transform = ball.transform;
 		ball._rigidbody = ball.gameObject.AddComponent<Rigidbody> ();
 		ball.gameObject.AddComponent<SphereCollider> ();
 		ball.gameObject.AddComponent<BallInfo> ();
+		Scene.Object ("ballShadow", ball.transform);
+		// The sphere a player picks the ball up in, on once the ball is harmless.
+		ball.pickupTrigger = Scene.Object ("PickupTrigger", ball.transform);
+		ball.pickupTrigger.tag = "BallSphere";
+		SphereCollider pickup = ball.pickupTrigger.AddComponent<SphereCollider> ();
+		pickup.isTrigger = true;
+		pickup.radius = 1.5f;
 		EngineHost.LeaveEmpty (ball, "sender", "receiver", "overlayGraphics");
 		return ball.gameObject;
 	}
@@ -424,13 +485,19 @@ public static class MainScene
 	}
 
 	/// <summary>
-	/// A character rig: its visuals, with the head under a neck (the head tilts with its parent).
+	/// A character rig: its visuals and its bones, named alike in a character and its ragdoll
+	/// (the pose passes between them by name): pelvis, spine, chest, an arm with its hand, and the
+	/// head under the neck (the head tilts with its parent).
 	/// </summary>
 	static PlayerVisuals Rig (GameObject go)
 	{
 		PlayerVisuals visuals = go.AddComponent<PlayerVisuals> ();
 		EngineHost.LeaveEmpty (visuals, "playerMaterial", "playerTexture", "head", "face", "hair", "glasses");
-		visuals.headObj = Scene.Object ("HeadObj", Scene.Object ("Neck", go.transform).transform);
+		Transform bone = go.transform;
+		foreach (string name in new[] { "Human_Pelvis", "Human_Spine", "Human_Spine1", "Human_Spine2", "Human_Chest" })
+			bone = Scene.Object (name, bone).transform;
+		Scene.Object ("Human_Hand", Scene.Object ("Human_Arm", bone).transform);
+		visuals.headObj = Scene.Object ("Human_Head", Scene.Object ("Human_Neck", bone).transform);
 		return visuals;
 	}
 

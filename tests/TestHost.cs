@@ -14,6 +14,8 @@ public static class TestHost
 	public static string Fresh ()
 	{
 		EngineHost.Reset ();
+		// A fresh program: no match replay kept from an earlier test.
+		GameManager.replay = null;
 		string folder = Path.Combine (Path.GetTempPath (), "gametests", Path.GetRandomFileName ());
 		Directory.CreateDirectory (folder);
 		EngineHost.dataPath = folder;

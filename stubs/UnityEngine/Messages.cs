@@ -35,10 +35,16 @@ namespace UnityEngine
 				ParameterInfo[] ps = m.GetParameters();
 				if (value == null ? ps.Length == 0 : ps.Length == 1 && ps[0].ParameterType.IsInstanceOfType(value))
 					return m;
-				if (fallback == null && (ps.Length == 0 || value == null))
+				// As Mono's reflection does, a number is passed to a parameter of another number type.
+				if (fallback == null && (ps.Length == 0 || value == null || Numeric(ps[0].ParameterType) && Numeric(value.GetType())))
 					fallback = m;
 			}
 			return fallback;
+		}
+
+		static bool Numeric(Type t)
+		{
+			return t.IsPrimitive && t != typeof(bool) && t != typeof(char);
 		}
 
 		internal static bool Has(MonoBehaviour target, string name)
@@ -53,6 +59,8 @@ namespace UnityEngine
 			if (ps.Length == 1)
 			{
 				Type pt = ps[0].ParameterType;
+				if (value != null && !pt.IsInstanceOfType(value) && Numeric(pt))
+					value = Convert.ChangeType(value, pt);
 				args = new[] { value ?? (pt.IsValueType ? Activator.CreateInstance(pt) : null) };
 			}
 			try

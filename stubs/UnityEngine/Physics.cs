@@ -61,10 +61,15 @@ namespace UnityEngine
 
 		static void Step(float dt)
 		{
-			foreach (Rigidbody body in Object.FindObjectsOfType<Rigidbody>())
-				if (body != null && body.gameObject.activeInHierarchy) body.Integrate(dt);
-
 			List<Collider> colliders = LiveColliders();
+			foreach (Rigidbody body in Object.FindObjectsOfType<Rigidbody>())
+				if (body != null && body.gameObject.activeInHierarchy)
+				{
+					Vector3 from = body.transform.position;
+					body.Integrate(dt);
+					if (Dynamic(body)) Sweep(body, from, colliders);
+				}
+
 			int n = colliders.Count;
 			PhysicsShape[] shapes = new PhysicsShape[n];
 			Bounds[] boxes = new Bounds[n];
@@ -126,6 +131,35 @@ namespace UnityEngine
 				}
 			}
 			touching = now;
+		}
+
+		// As Unity's continuous collision detection: a sphere that moves further in a step than its radius
+		// stops just inside the first solid collider on its way, so the overlap test meets it there and a
+		// fast ball does not pass through a player or a wall.
+		static void Sweep(Rigidbody body, Vector3 from, List<Collider> colliders)
+		{
+			Vector3 move = body.transform.position - from;
+			float distance = move.magnitude;
+			foreach (SphereCollider sphere in body.GetComponents<SphereCollider>())
+			{
+				if (!Live(sphere) || sphere.isTrigger) continue;
+				PhysicsShape shape = sphere.Shape();
+				if (distance <= shape.radius) continue;
+				Vector3 dir = move / distance, start = shape.center - move;
+				float nearest = distance;
+				foreach (Collider c in colliders)
+				{
+					if (c.isTrigger || !Live(c) || ReferenceEquals(c.attachedRigidbody, body)) continue;
+					float d;
+					Vector3 normal;
+					if (c.Shape().Grown(shape.radius).Raycast(start, dir, nearest, out d, out normal)) nearest = d;
+				}
+				if (nearest < distance)
+				{
+					body.transform.position = from + dir * Mathf.Min(distance, nearest + shape.radius * 0.2f);
+					return;
+				}
+			}
 		}
 
 		// Pushes the moving body (or both, by mass) apart and takes the closing speed out of them.

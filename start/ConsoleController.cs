@@ -4,8 +4,9 @@ using System.IO;
 using UnityEngine;
 
 /// <summary>
-/// Player 1's controller is the console: each line is a button pressed for a moment, or
-/// "wait N" (seconds). At the end of the input the game runs on for a few seconds and quits.
+/// Player 1's controller is the console: each line is a button pressed for a moment, "hold" with
+/// buttons held together for N seconds and let go, or "wait N" (seconds). At the end of the input
+/// the game runs on for a few seconds and quits.
 /// </summary>
 public static class ConsoleController
 {
@@ -20,18 +21,40 @@ public static class ConsoleController
 			string[] words = line.Trim ().ToLowerInvariant ().Split (new[] { ' ' }, StringSplitOptions.RemoveEmptyEntries);
 			if (words.Length == 0)
 				continue;
-			float seconds;
+			float seconds = pressTime;
+			bool hold = words [0] == "hold" && words.Length > 2;
+			string[] buttons = hold ? words [1..^1] : words;
 			if (words [0] == "wait" && words.Length == 2 && float.TryParse (words [1], NumberStyles.Float, CultureInfo.InvariantCulture, out seconds))
 				EngineHost.Run (seconds);
-			else if (!Press (player, words [0]))
-				EngineHost.Show ("Unknown input: " + line.Trim () + " (buttons: a b x y start up down left right lt rt rb; wait N)");
+			else if ((hold ? float.TryParse (words [^1], NumberStyles.Float, CultureInfo.InvariantCulture, out seconds) : words.Length == 1)
+				&& Array.TrueForAll (buttons, button => Set (player, button, false)))
+				Hold (player, buttons, seconds);
+			else
+				EngineHost.Show ("Unknown input: " + line.Trim () + " (buttons: a b x y start up down left right lt rt rb rup rdown rleft rright; hold BUTTONS N; wait N)");
 		}
 		EngineHost.Run (runOnTime);
 		if (!EngineHost.quitRequested)
 			Application.Quit ();
 	}
 
-	static bool Press (Rewired.Player player, string button)
+	/// <summary>
+	/// The buttons go down together for the time given, then up for a frame, so the same button on
+	/// the next line is a new press.
+	/// </summary>
+	static void Hold (Rewired.Player player, string[] buttons, float seconds)
+	{
+		foreach (string button in buttons)
+			Set (player, button, true);
+		EngineHost.Run (seconds);
+		foreach (string button in buttons)
+			Set (player, button, false);
+		EngineHost.Step ();
+	}
+
+	/// <summary>
+	/// A button goes down or up; the sticks' directions and the triggers are axes.
+	/// </summary>
+	static bool Set (Rewired.Player player, string button, bool down)
 	{
 		string axis = null;
 		float value = 1f;
@@ -46,22 +69,19 @@ public static class ConsoleController
 		case "down": axis = "LSV"; value = -1f; break;
 		case "left": axis = "LSH"; value = -1f; break;
 		case "right": axis = "LSH"; break;
+		case "rup": axis = "RSV"; break;
+		case "rdown": axis = "RSV"; value = -1f; break;
+		case "rleft": axis = "RSH"; value = -1f; break;
+		case "rright": axis = "RSH"; break;
 		case "lt": axis = "LT"; break;
 		case "rt": axis = "RT"; break;
 		default:
 			return false;
 		}
 		if (axis != null)
-			player.SetAxis (axis, value);
+			player.SetAxis (axis, down ? value : 0f);
 		else
-			player.SetButton (button, true);
-		EngineHost.Run (pressTime);
-		if (axis != null)
-			player.SetAxis (axis, 0f);
-		else
-			player.SetButton (button, false);
-		// Released for a frame, so the same button on the next line is a new press.
-		EngineHost.Step ();
+			player.SetButton (button, down);
 		return true;
 	}
 }

@@ -71,16 +71,7 @@ public static class ArenaScenes
 		Level_Beach beach = Arena<Level_Beach, Level_BeachPublic> (2, 3);
 		beach.swimsuit = true;
 		beach.slowBallMaterial = true;
-		// The crab moves under a parent of its own, its shadow beside it.
-		GameObject crab = Scene.Prefab ("Crab");
-		Crab crabScript = Scene.Add<Crab> ("crab", crab.transform);
-		crabScript.gameObject.AddComponent<CrabAnimator> ();
-		crabScript.shadow = Scene.Object ("shadow", crab.transform).transform;
-		crabScript.attatchCollider = Scene.Object ("attatchCollider", crabScript.transform);
-		crabScript.followCollider = Scene.Object ("followCollider", crabScript.transform);
-		crabScript.aiCollider = Scene.Object ("aiCollider", crabScript.transform);
-		OwnSounds (crabScript);
-		beach.crabPrefab = crab;
+		beach.crabPrefab = Crab ();
 		beach.stalagPrefab = Stalag ();
 		beach.flagObj = Prop<BeachFlag> (beach, "Flag").gameObject;
 		beach.tidalWaveGraphics = Prop<WaveAnimator> (beach, "TidalWaveGraphics");
@@ -183,6 +174,32 @@ public static class ArenaScenes
 			wall.layer = 9;
 			wall.AddComponent<BoxCollider> ().size = new Vector3 (2, 10, 5.5f);
 		}
+	}
+
+	/// <summary>The crab, on the beach's rim and thrown by a harassment: it moves under a parent of its own, its shadow beside it.</summary>
+	internal static GameObject Crab ()
+	{
+		GameObject crab = Scene.Prefab ("Crab");
+		Crab crabScript = Scene.Add<Crab> ("crab", crab.transform);
+		crabScript.gameObject.AddComponent<CrabAnimator> ();
+		crabScript.shadow = Scene.Object ("shadow", crab.transform).transform;
+		// Landed, it clamps onto a player it touches and chases one it sees.
+		crabScript.attatchCollider = CrabSense (crabScript, "attatchCollider", "Crab", 1.5f);
+		crabScript.followCollider = CrabSense (crabScript, "followCollider", "CrabFollow", 6f);
+		crabScript.aiCollider = Scene.Object ("aiCollider", crabScript.transform);
+		OwnSounds (crabScript);
+		return crab;
+	}
+
+	static GameObject CrabSense (Crab crab, string name, string tag, float radius)
+	{
+		GameObject sense = Scene.Object (name, crab.transform);
+		sense.tag = tag;
+		SphereCollider trigger = sense.AddComponent<SphereCollider> ();
+		trigger.isTrigger = true;
+		trigger.radius = radius;
+		sense.SetActive (false);
+		return sense;
 	}
 
 	/// <summary>The stalagmite both Hell and the Beach (as surfboards) raise; its parts are its own children.</summary>

@@ -56,6 +56,7 @@ public static class MainScene
 		List<ObjectPool.ObjectPoolEntry> entries = new List<ObjectPool.ObjectPoolEntry> { Pooled (Ball ()) };
 		foreach (string name in new[] { "BallHit", "BallSmoke", "BallSmoke2", "Skeleton", "CrateSmoke", "CratePushSmoke" })
 			entries.Add (Pooled (Scene.Prefab (name)));
+		entries.Add (Pooled (Harassments.Slippery ()));
 		entries.Add (Pooled (Scene.Prefab<BallHitScript> ("BalloonHit").gameObject));
 		BloodInstance blood = Scene.Prefab<BloodInstance> ("BloodInstance");
 		blood.renders = Renderers (3, blood.transform);
@@ -87,6 +88,7 @@ public static class MainScene
 		for (int i = 1; i <= 3; i++) {
 			InstanceSpawnScript spawn = Scene.Prefab<InstanceSpawnScript> ("Level " + (level + 1) + " harassment " + i);
 			spawn.prefabIcon = Scene.Prefab ("icon_l" + (level + 1) + "_" + i);
+			spawn.prefab = Harassments.Prefab (level, i - 1);
 			options.spawnInstances.Add (spawn.gameObject);
 		}
 		for (int i = 1; i <= hazards [level]; i++)
@@ -489,12 +491,12 @@ public static class MainScene
 	/// (the pose passes between them by name): pelvis, spine, chest, an arm with its hand, and the
 	/// head under the neck (the head tilts with its parent).
 	/// </summary>
-	static PlayerVisuals Rig (GameObject go)
+	internal static PlayerVisuals Rig (GameObject go)
 	{
 		PlayerVisuals visuals = go.AddComponent<PlayerVisuals> ();
 		EngineHost.LeaveEmpty (visuals, "playerMaterial", "playerTexture", "head", "face", "hair", "glasses");
 		Transform bone = go.transform;
-		foreach (string name in new[] { "Human_Pelvis", "Human_Spine", "Human_Spine1", "Human_Spine2", "Human_Chest" })
+		foreach (string name in new[] { "Human_Pelvis", "Human_Spine", "Human_Spine1", "Human_Spine2", "Human_Spine3", "Human_Chest" })
 			bone = Scene.Object (name, bone).transform;
 		Scene.Object ("Human_Hand", Scene.Object ("Human_Arm", bone).transform);
 		visuals.headObj = Scene.Object ("Human_Head", Scene.Object ("Human_Neck", bone).transform);

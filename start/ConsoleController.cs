@@ -5,7 +5,8 @@ using UnityEngine;
 
 /// <summary>
 /// Player 1's controller is the console: each line is a button pressed for a moment, or
-/// "wait N" (seconds). At the end of the input the game runs on for a few seconds and quits.
+/// "wait N" (seconds). A line may name another controller before the button ("2 a"). At the end
+/// of the input the game runs on for a few seconds and quits.
 /// </summary>
 public static class ConsoleController
 {
@@ -14,17 +15,21 @@ public static class ConsoleController
 
 	public static void Run (TextReader input)
 	{
-		Rewired.Player player = Rewired.ReInput.players.GetPlayer (0);
 		string line;
 		while (!EngineHost.quitRequested && (line = input.ReadLine ()) != null) {
 			string[] words = line.Trim ().ToLowerInvariant ().Split (new[] { ' ' }, StringSplitOptions.RemoveEmptyEntries);
 			if (words.Length == 0)
 				continue;
 			float seconds;
+			int controller;
+			if (words.Length == 2 && int.TryParse (words [0], out controller) && controller >= 1 && controller <= Rewired.ReInput.players.playerCount)
+				words = new[] { words [1] };
+			else
+				controller = 1;
 			if (words [0] == "wait" && words.Length == 2 && float.TryParse (words [1], NumberStyles.Float, CultureInfo.InvariantCulture, out seconds))
 				EngineHost.Run (seconds);
-			else if (!Press (player, words [0]))
-				EngineHost.Show ("Unknown input: " + line.Trim () + " (buttons: a b x y start up down left right lt rt rb; wait N)");
+			else if (words.Length > 1 || !Press (Rewired.ReInput.players.GetPlayer (controller - 1), words [0]))
+				EngineHost.Show ("Unknown input: " + line.Trim () + " (buttons: a b x y start up down left right lt rt rb, each after a controller number 1 to 8 or not; wait N)");
 		}
 		EngineHost.Run (runOnTime);
 		if (!EngineHost.quitRequested)

@@ -321,7 +321,7 @@ public static class MainScene
 		// A picture and a video for each level and for the random pick; the points to win on
 		// digits 0 to 9.
 		level.levelSprites = new List<Sprite> (new Sprite[6]);
-		level.movieTextures = new List<string> { "", "", "", "", "", "" };
+		level.movieTextures = new List<string> { "Gym.mp4", "Roundabout.mp4", "Beach.mp4", "OilRig.mp4", "Hell.mp4", "Random.mp4" };
 		level.ptwObj = Score (level.transform);
 		level.optionsWinConditions = Scene.Add<OptionsWinConditions> ("WinConditions", levelOptions.transform);
 		level.optionsGeneral = Scene.Add<OptionsGeneral> ("General", levelOptions.transform);

@@ -1,6 +1,7 @@
 using System.IO;
 using UnityEngine;
 using Xunit;
+using static TestHost;
 
 /// <summary>
 /// The start as a player meets it: the splash, the first start's language, the title, the main
@@ -8,43 +9,6 @@ using Xunit;
 /// </summary>
 public class StartTests
 {
-	/// <summary>
-	/// The main scene on a fresh engine; the first start asks for a language, and A picks
-	/// English, which restarts the scene on the title.
-	/// </summary>
-	static void ToTitle ()
-	{
-		TestHost.Fresh ();
-		SceneTable.Register ();
-		EngineHost.LoadScene (2);
-		EngineHost.Run (2f);
-		Press ("A");
-		EngineHost.Run (3f);
-	}
-
-	static void Press (string button)
-	{
-		Rewired.Player pad = Rewired.ReInput.players.GetPlayer (0);
-		if (button == "Down" || button == "Up")
-			pad.SetAxis ("LSV", button == "Up" ? 1f : -1f);
-		else
-			pad.SetButton (button, true);
-		EngineHost.Run (0.1f);
-		pad.SetAxis ("LSV", 0f);
-		pad.SetButton (button, false);
-		EngineHost.Run (0.5f);
-	}
-
-	/// <summary>
-	/// What was shown, with no exception logged on the way.
-	/// </summary>
-	static string Screen ()
-	{
-		string screen = TestHost.screen.ToString ();
-		Assert.DoesNotContain ("Exception", screen);
-		return screen;
-	}
-
 	static MenuObj Menu ()
 	{
 		return MenuManager.menuManager.GetActiveMenu ();

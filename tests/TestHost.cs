@@ -24,4 +24,48 @@ public static class TestHost
 		Random.InitState (1);
 		return folder;
 	}
+
+	/// <summary>
+	/// The main scene on a fresh engine; the first start asks for a language, and A picks
+	/// English, which restarts the scene on the title.
+	/// </summary>
+	public static void ToTitle ()
+	{
+		Fresh ();
+		SceneTable.Register ();
+		EngineHost.LoadScene (2);
+		EngineHost.Run (2f);
+		Press ("A");
+		EngineHost.Run (3f);
+	}
+
+	/// <summary>
+	/// A button, or the left stick to one side, pressed for a moment on a controller (0 is
+	/// controller 1), then let go for half a second.
+	/// </summary>
+	public static void Press (string button, int pad = 0)
+	{
+		Rewired.Player controller = Rewired.ReInput.players.GetPlayer (pad);
+		string axis = button == "Up" || button == "Down" ? "LSV" : button == "Left" || button == "Right" ? "LSH" : null;
+		if (axis != null)
+			controller.SetAxis (axis, button == "Up" || button == "Right" ? 1f : -1f);
+		else
+			controller.SetButton (button, true);
+		EngineHost.Run (0.1f);
+		if (axis != null)
+			controller.SetAxis (axis, 0f);
+		else
+			controller.SetButton (button, false);
+		EngineHost.Run (0.5f);
+	}
+
+	/// <summary>
+	/// What was shown, with no exception logged on the way.
+	/// </summary>
+	public static string Screen ()
+	{
+		string shown = screen.ToString ();
+		Assert.DoesNotContain ("Exception", shown);
+		return shown;
+	}
 }

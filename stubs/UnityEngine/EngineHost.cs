@@ -38,7 +38,7 @@ namespace UnityEngine
 		/// <summary>Raised by Reset, for stand-ins that keep state of their own.</summary>
 		internal static event Action resetting;
 
-		/// <summary>The folder behind Application.persistentDataPath.</summary>
+		/// <summary>The folder behind Application.persistentDataPath; the screen starts as kept there.</summary>
 		public static string dataPath
 		{
 			get { return Application.persistentDataPath; }
@@ -46,6 +46,7 @@ namespace UnityEngine
 			{
 				Application.persistentDataPath = value;
 				PlayerPrefs.Unload();
+				Screen.LoadSaved();
 			}
 		}
 
@@ -99,7 +100,7 @@ namespace UnityEngine
 				Step();
 		}
 
-		/// <summary>One frame of 1/60 s: Start, FixedUpdate rounds, Update, coroutines, LateUpdate, end of frame.</summary>
+		/// <summary>One frame of 1/60 s: Start, FixedUpdate rounds, Update, coroutines, LateUpdate, OnGUI, end of frame.</summary>
 		public static void Step()
 		{
 			Time.frameCount++;
@@ -135,6 +136,8 @@ namespace UnityEngine
 			Invokes.Run();
 			Coroutines.Resume(Coroutines.UpdatePhase);
 			CallAll("LateUpdate");
+			CallAll("OnGUI");
+			GUI.EndPass();
 
 			for (int i = 0; i < delayedDestroys.Count; i++)
 				if (delayedDestroys[i].Value <= Time.now)
@@ -174,6 +177,7 @@ namespace UnityEngine
 			Time.Reset();
 			Input.Reset();
 			Screen.Reset();
+			GUI.EndPass();
 			PlayerPrefs.Unload();
 			Application.loadedLevel = 0;
 			resetting?.Invoke();

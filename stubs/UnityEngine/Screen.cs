@@ -1,5 +1,6 @@
 // Stands in for UnityEngine.Screen, Resolution and Cursor: a simulated 1920x1080 display; a new
-// resolution takes effect at the start of the next frame, as in Unity.
+// resolution takes effect at the start of the next frame, as in Unity, and the player keeps it in
+// PlayerPrefs under Unity's own keys for its next start.
 namespace UnityEngine
 {
 	public static class Screen
@@ -47,6 +48,16 @@ namespace UnityEngine
 			width = pendingWidth;
 			height = pendingHeight;
 			fullScreen = pendingFullScreen;
+			PlayerPrefs.SetInt("Screenmanager Resolution Width", width);
+			PlayerPrefs.SetInt("Screenmanager Resolution Height", height);
+		}
+
+		/// <summary>The player starts with the screen it kept, as Unity's standalone player does.</summary>
+		internal static void LoadSaved()
+		{
+			width = PlayerPrefs.GetInt("Screenmanager Resolution Width", 1920);
+			height = PlayerPrefs.GetInt("Screenmanager Resolution Height", 1080);
+			fullScreen = PlayerPrefs.GetInt("Screenmanager Is Fullscreen mode", 1) != 0;
 		}
 
 		internal static void Reset()

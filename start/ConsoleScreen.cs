@@ -3,11 +3,12 @@ using UnityEngine;
 /// <summary>
 /// What the console cannot show of the menus: they highlight the chosen entry by colour and scale,
 /// so a line "> entry" is written whenever the highlighted entry of the menu on show (or of its
-/// pop-up) changes.
+/// pop-up, or of its open options panel) changes. A panel's entry reads as its tooltip; a volume
+/// slider adds the segments it lights, a zoom button the picture's size.
 /// </summary>
 public static class ConsoleScreen
 {
-	static GameObject shown;
+	static string shown;
 
 	public static void Attach ()
 	{
@@ -19,13 +20,37 @@ public static class ConsoleScreen
 		MenuObj menu = MenuManager.menuManager ? MenuManager.menuManager.GetActiveMenu () : null;
 		if (menu && menu.popUpMenu && menu.popUpMenu.gameObject.activeInHierarchy)
 			menu = menu.popUpMenu;
-		GameObject link = menu && menu.activeLink && menu.activeLink.activeInHierarchy ? menu.activeLink : null;
-		if (link == shown)
+		MenuOptions[] panels = menu ? menu.GetComponentsInChildren<MenuOptions> () : new MenuOptions[0];
+		string text = panels.Length > 0 ? Entry (panels [0]) : Link (menu);
+		if (text == shown)
 			return;
-		shown = link;
-		string text = link ? Text (link) : null;
+		shown = text;
 		if (!string.IsNullOrEmpty (text))
 			EngineHost.Show ("> " + text);
+	}
+
+	static string Link (MenuObj menu)
+	{
+		return menu && menu.activeLink && menu.activeLink.activeInHierarchy ? Text (menu.activeLink) : null;
+	}
+
+	static string Entry (MenuOptions panel)
+	{
+		if (panel.optionList.Count == 0)
+			return null;
+		MenuOptions.OptionEntry entry = panel.optionList [panel.currentOptionList] [panel.currentOption];
+		string text = entry.tooltipObj ? Text (entry.tooltipObj.transform.GetChild (1).gameObject) : null;
+		OptionsAudio audio = panel as OptionsAudio;
+		if (audio) {
+			int lit = 0;
+			for (int i = 0; i < 9; i++)
+				if (entry.optionObj.transform.GetChild (i).GetComponent<Renderer> ().material.color == audio.audioActive)
+					lit++;
+			text += " " + lit + "/9";
+		}
+		else if (panel is OptionsVideo && panel.currentOptionList == 2)
+			text += " " + Mathf.RoundToInt (CameraAspectRatio.zoomValue * 100) + "%";
+		return text;
 	}
 
 	/// <summary>

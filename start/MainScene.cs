@@ -211,7 +211,11 @@ public static class MainScene
 		Menu2DOptions options = Scene.Add<Menu2DOptions> ("Options");
 		options.menuNames = new List<MenuObj.MenuLink> { Link ("Gameplay"), Link ("Audio"), Link ("Video"), Link ("Language") };
 		options.menuOptions.Add (Scene.Add<OptionsGameplay> ("Gameplay", options.transform));
-		options.menuOptions.Add (Scene.Add<OptionsAudio> ("Audio", options.transform));
+		// The volume sliders light their segments up to the volume.
+		OptionsAudio audio = Scene.Add<OptionsAudio> ("Audio", options.transform);
+		audio.audioActive = Color.white;
+		audio.audioInActive = Color.gray;
+		options.menuOptions.Add (audio);
 		options.menuOptions.Add (Scene.Add<OptionsVideo> ("Video", options.transform));
 		options.menuOptions.Add (Scene.Add<OptionsLanguageIngame> ("Language", options.transform));
 		options.popUpMenu = areYouSure;

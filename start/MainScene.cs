@@ -155,6 +155,9 @@ public static class MainScene
 		MenuManager menus = Scene.Add<MenuManager> ("MenuManager");
 		for (int i = 0; i < menus.buttonSprites.Length; i++)
 			menus.buttonSprites [i] = Scene.Object ("Button" + i, menus.transform);
+		// The slider's sound, which the audio options play at the effects volume they set.
+		menus.s_Slider = Scene.Add<SoundScript> ("Slider", menus.transform);
+		menus.s_Slider.audioClips = Scene.Clips (1);
 
 		Menu2DAreYouSure areYouSure = Scene.Add<Menu2DAreYouSure> ("AreYouSure");
 		areYouSure.menuNames = new List<MenuObj.MenuLink> { Link ("Yes"), Link ("No") };
@@ -226,7 +229,9 @@ public static class MainScene
 		controls.helpMenu = Hidden ("Help", controls);
 		GameTipManager tips = Scene.Add<GameTipManager> ("GameTipManager");
 		for (int i = 0; i < controls.menuNames.Count; i++)
-			tips.helpTipList.Add (new GameTipManager.HelpTip ());
+			tips.helpTipList.Add (new GameTipManager.HelpTip { path = "Help" + (i + 1) + ".mp4" });
+		// No link opens the how-to-play page (see README): it is only on the menu stack.
+		Scene.Add<Menu2DHowToPlay> ("HowToPlay");
 
 		Menu3DMain main = Scene.Add<Menu3DMain> ("MainMenu");
 		main.menuNames = new List<MenuObj.MenuLink> {

@@ -12,7 +12,7 @@ public class StartTests
 	/// The main scene on a fresh engine; the first start asks for a language, and A picks
 	/// English, which restarts the scene on the title.
 	/// </summary>
-	static void ToTitle ()
+	internal static void ToTitle ()
 	{
 		TestHost.Fresh ();
 		SceneTable.Register ();
@@ -22,30 +22,38 @@ public class StartTests
 		EngineHost.Run (3f);
 	}
 
-	static void Press (string button)
+	/// <summary>
+	/// Each button pressed in turn on controller 1, half a second apart; directions on the stick.
+	/// </summary>
+	internal static void Press (params string[] buttons)
 	{
 		Rewired.Player pad = Rewired.ReInput.players.GetPlayer (0);
-		if (button == "Down" || button == "Up")
-			pad.SetAxis ("LSV", button == "Up" ? 1f : -1f);
-		else
-			pad.SetButton (button, true);
-		EngineHost.Run (0.1f);
-		pad.SetAxis ("LSV", 0f);
-		pad.SetButton (button, false);
-		EngineHost.Run (0.5f);
+		foreach (string button in buttons) {
+			string axis = button == "Up" || button == "Down" ? "LSV" : button == "Left" || button == "Right" ? "LSH" : null;
+			if (axis != null)
+				pad.SetAxis (axis, button == "Up" || button == "Right" ? 1f : -1f);
+			else
+				pad.SetButton (button, true);
+			EngineHost.Run (0.1f);
+			if (axis != null)
+				pad.SetAxis (axis, 0f);
+			else
+				pad.SetButton (button, false);
+			EngineHost.Run (0.5f);
+		}
 	}
 
 	/// <summary>
 	/// What was shown, with no exception logged on the way.
 	/// </summary>
-	static string Screen ()
+	internal static string Screen ()
 	{
 		string screen = TestHost.screen.ToString ();
 		Assert.DoesNotContain ("Exception", screen);
 		return screen;
 	}
 
-	static MenuObj Menu ()
+	internal static MenuObj Menu ()
 	{
 		return MenuManager.menuManager.GetActiveMenu ();
 	}

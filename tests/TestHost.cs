@@ -14,6 +14,9 @@ public static class TestHost
 	public static string Fresh ()
 	{
 		EngineHost.Reset ();
+		// The reset drops the objects without messages, so the sounds they kept enabled are
+		// forgotten as a new process would have them.
+		SoundScript.soundScripts.Clear ();
 		string folder = Path.Combine (Path.GetTempPath (), "gametests", Path.GetRandomFileName ());
 		Directory.CreateDirectory (folder);
 		EngineHost.dataPath = folder;

@@ -9,11 +9,6 @@ using static TestHost;
 /// </summary>
 public class StartTests
 {
-	static MenuObj Menu ()
-	{
-		return MenuManager.menuManager.GetActiveMenu ();
-	}
-
 	[Fact]
 	public void SplashLoadsTheMainScene ()
 	{
@@ -25,7 +20,7 @@ public class StartTests
 		EngineHost.Run (1.5f);
 		Assert.Equal (2, Application.loadedLevel);
 		Assert.True (GameManager.gameManager);
-		string screen = Screen ();
+		string screen = Shown ();
 		Assert.Contains ("Splash card 2", screen);
 		Assert.Contains ("Loading", screen);
 	}
@@ -39,7 +34,7 @@ public class StartTests
 		Assert.Contains ("Press Start", TestHost.screen.ToString ());
 		Press ("A");
 		Assert.IsType<Menu3DMain> (Menu ());
-		Assert.Contains ("Quick Match", Screen ());
+		Assert.Contains ("Quick Match", Shown ());
 	}
 
 	[Fact]
@@ -54,7 +49,7 @@ public class StartTests
 		Assert.Contains ("Free for all", TestHost.screen.ToString ());
 		Press ("B");
 		Assert.IsType<Menu3DMain> (Menu ());
-		Screen ();
+		Shown ();
 	}
 
 	[Fact]
@@ -67,7 +62,7 @@ public class StartTests
 		AchievementManager.achievementManager.SetAchievement (3);
 		Press ("Up");
 		Press ("A");
-		Assert.Contains ("Quit the game?", Screen ());
+		Assert.Contains ("Quit the game?", Shown ());
 		Press ("A");
 		Assert.True (EngineHost.quitRequested);
 		foreach (string file in new[] { "options.dat", "progression.dat", "sba.dat" })

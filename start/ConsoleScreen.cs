@@ -4,7 +4,8 @@ using UnityEngine;
 /// What the console cannot show of the menus: they highlight the chosen entry by colour and scale,
 /// so a line "> entry" is written whenever the highlighted entry of the menu on show (or of its
 /// pop-up, or of its open options panel) changes. A panel's entry reads as its tooltip; a volume
-/// slider adds the segments it lights, a zoom button the picture's size.
+/// slider adds the segments it lights, a zoom button the picture's size, a bot's difficulty the
+/// skulls it lights.
 /// </summary>
 public static class ConsoleScreen
 {
@@ -31,7 +32,18 @@ public static class ConsoleScreen
 
 	static string Link (MenuObj menu)
 	{
-		return menu && menu.activeLink && menu.activeLink.activeInHierarchy ? Text (menu.activeLink) : null;
+		if (!menu || !menu.activeLink || !menu.activeLink.activeInHierarchy)
+			return null;
+		string text = Text (menu.activeLink);
+		Menu2DAddBot addBot = menu as Menu2DAddBot;
+		if (addBot && menu.menuLinks.IndexOf (menu.activeLink) == (addBot.FFA ? 0 : 1)) {
+			int lit = 0;
+			foreach (GameObject skull in addBot.difficultySkulls)
+				if (!skull.transform.GetChild (0).GetComponent<Renderer> ().material.GetTexture ("_DecalTex"))
+					lit++;
+			text += " " + lit + "/" + addBot.difficultySkulls.Count;
+		}
+		return text;
 	}
 
 	static string Entry (MenuOptions panel)

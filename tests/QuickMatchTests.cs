@@ -125,6 +125,10 @@ public class QuickMatchTests
 		Assert.Equal (5, Options.currentMatchOptions.pointsToWin);
 	}
 
+	/// <summary>
+	/// The countdown ends with each player where it starts and the player in control; then the
+	/// bot plays.
+	/// </summary>
 	[Fact]
 	public void CountdownEndsWithEveryPlayerAtItsStartAndTheHumanInControl ()
 	{
@@ -141,6 +145,10 @@ public class QuickMatchTests
 		Assert.False (human.AIOverwrite);
 		string[] countdown = { "3", "2", "1", "GO!" };
 		Assert.Equal (countdown, Shown ().Split ('\n').Select (line => line.Trim ()).Where (countdown.Contains).Distinct ());
+
+		// The bot picks the ball up and throws until the idle player is out.
+		WaitFor (() => human.ragdoll);
+		Assert.Contains ("First Blood", Shown ());
 	}
 
 	/// <summary>

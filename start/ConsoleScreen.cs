@@ -5,11 +5,13 @@ using UnityEngine;
 /// so a line "> entry" is written whenever the highlighted entry of the menu on show (or of its
 /// pop-up, or of its open options panel) changes. A panel's entry reads as its tooltip; a volume
 /// slider adds the segments it lights, a zoom button the picture's size, a bot's difficulty the
-/// skulls it lights.
+/// skulls it lights. In the character select each joined controller has a cursor of its own: its
+/// character, once picked marked "selected", after the controller's number from 2 on.
 /// </summary>
 public static class ConsoleScreen
 {
 	static string shown;
+	static readonly string[] cursors = new string[8];
 
 	public static void Attach ()
 	{
@@ -21,6 +23,13 @@ public static class ConsoleScreen
 		MenuObj menu = MenuManager.menuManager ? MenuManager.menuManager.GetActiveMenu () : null;
 		if (menu && menu.popUpMenu && menu.popUpMenu.gameObject.activeInHierarchy)
 			menu = menu.popUpMenu;
+		Menu3DCharacterSelect characters = menu as Menu3DCharacterSelect;
+		for (int c = 0; c < cursors.Length; c++) {
+			string cursor = characters && c < characters.playerJoined.Count && characters.playerJoined [c] ? Cursor (characters, c) : null;
+			if (cursor != cursors [c] && cursor != null)
+				EngineHost.Show ("> " + (c > 0 ? (c + 1) + " " : "") + cursor);
+			cursors [c] = cursor;
+		}
 		MenuOptions[] panels = menu ? menu.GetComponentsInChildren<MenuOptions> () : new MenuOptions[0];
 		string text = panels.Length > 0 ? Entry (panels [0]) : Link (menu);
 		if (text == shown)
@@ -28,6 +37,12 @@ public static class ConsoleScreen
 		shown = text;
 		if (!string.IsNullOrEmpty (text))
 			EngineHost.Show ("> " + text);
+	}
+
+	static string Cursor (Menu3DCharacterSelect menu, int controller)
+	{
+		PlayerPublic.Character character = PlayerPublic.playerPublic.characters [menu.characterOrder [menu.activeCharacters [controller]]];
+		return character.characterName + (menu.playerSelected [controller] ? " selected" : "");
 	}
 
 	static string Link (MenuObj menu)

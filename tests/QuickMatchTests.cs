@@ -17,7 +17,7 @@ public class QuickMatchTests
 
 	/// <summary>
 	/// From the title to the team select (team mode) or the free-for-all select, with controller 1
-	/// joined on the first character.
+	/// (in from the start) on the character it is shown.
 	/// </summary>
 	static void ToBotSelect (bool team)
 	{
@@ -25,7 +25,7 @@ public class QuickMatchTests
 		Press ("A", "Down", "A");
 		if (!team)
 			Press ("Down");
-		Press ("A", "A", "A", "A");
+		Press ("A", "A", "A");
 	}
 
 	/// <summary>

@@ -314,6 +314,9 @@ public static class MainScene
 		teams.characterObjs = Dancers (6, teams.gameObject);
 		teams.removeBotObj = Scene.Object ("RemoveBot", teams.transform).transform;
 		teams.popUpMenu = AddBot ("AddBot", false, Link ("Bot Team"));
+		// The decal each team's characters wear while a bot is picked for removal, one per team
+		// (art, left empty).
+		teams.teamDecals = new List<Texture2D> (new Texture2D[3]);
 		ffa.characterSelect = characters;
 		ffa.levelSelect = level;
 		ffa.smallControllers = Objects ("SmallController", 1, ffa.transform);

@@ -102,7 +102,10 @@ public class QuickMatchTests
 		Press ("A");
 		Assert.IsType (team ? typeof (Menu3DTeamSelect) : typeof (Menu3DFFASelect), Menu ());
 		AddFirstBot (team);
-		Press ("A");
+		// Y picks the bot for removal and A removes it; the pop-up adds it again.
+		Press ("Y", "A");
+		Assert.Empty (team ? ((Menu3DTeamSelect)Menu ()).bots : ((Menu3DFFASelect)Menu ()).bots);
+		Press ("X", "A", "A");
 		Menu3DLevelSelect level = Assert.IsType<Menu3DLevelSelect> (Menu ());
 		Assert.Single (team ? level.teamSelect.bots : level.ffaSelect.bots);
 		if (team)

@@ -5,8 +5,9 @@ using UnityEngine;
 
 /// <summary>
 /// Player 1's controller is the console: each line is a button pressed for a moment, "hold" with
-/// buttons held together for N seconds and let go, or "wait N" (seconds). At the end of the input
-/// the game runs on for a few seconds and quits.
+/// buttons held together for N seconds and let go, or "wait N" (seconds). A line may name another
+/// controller before its buttons ("2 a"). At the end of the input the game runs on for a few
+/// seconds and quits.
 /// </summary>
 public static class ConsoleController
 {
@@ -15,12 +16,17 @@ public static class ConsoleController
 
 	public static void Run (TextReader input)
 	{
-		Rewired.Player player = Rewired.ReInput.players.GetPlayer (0);
 		string line;
 		while (!EngineHost.quitRequested && (line = input.ReadLine ()) != null) {
 			string[] words = line.Trim ().ToLowerInvariant ().Split (new[] { ' ' }, StringSplitOptions.RemoveEmptyEntries);
 			if (words.Length == 0)
 				continue;
+			int controller;
+			if (words.Length > 1 && int.TryParse (words [0], out controller) && controller >= 1 && controller <= Rewired.ReInput.players.playerCount)
+				words = words [1..];
+			else
+				controller = 1;
+			Rewired.Player player = Rewired.ReInput.players.GetPlayer (controller - 1);
 			float seconds = pressTime;
 			bool hold = words [0] == "hold" && words.Length > 2;
 			string[] buttons = hold ? words [1..^1] : words;
@@ -30,7 +36,7 @@ public static class ConsoleController
 				&& Array.TrueForAll (buttons, button => Set (player, button, false)))
 				Hold (player, buttons, seconds);
 			else
-				EngineHost.Show ("Unknown input: " + line.Trim () + " (buttons: a b x y start up down left right lt rt rb rup rdown rleft rright; hold BUTTONS N; wait N)");
+				EngineHost.Show ("Unknown input: " + line.Trim () + " (buttons: a b x y start up down left right lt rt rb rup rdown rleft rright; hold BUTTONS N; each after a controller number 1 to 8 or not; wait N)");
 		}
 		EngineHost.Run (runOnTime);
 		if (!EngineHost.quitRequested)

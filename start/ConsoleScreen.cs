@@ -3,11 +3,15 @@ using UnityEngine;
 /// <summary>
 /// What the console cannot show of the menus: they highlight the chosen entry by colour and scale,
 /// so a line "> entry" is written whenever the highlighted entry of the menu on show (or of its
-/// pop-up) changes.
+/// pop-up, or of its open options panel) changes. A panel's entry reads as its tooltip; a volume
+/// slider adds the segments it lights, a zoom button the picture's size, a bot's difficulty the
+/// skulls it lights. In the character select each joined controller has a cursor of its own: its
+/// character, once picked marked "selected", after the controller's number from 2 on.
 /// </summary>
 public static class ConsoleScreen
 {
-	static GameObject shown;
+	static string shown;
+	static readonly string[] cursors = new string[8];
 
 	public static void Attach ()
 	{
@@ -19,13 +23,61 @@ public static class ConsoleScreen
 		MenuObj menu = MenuManager.menuManager ? MenuManager.menuManager.GetActiveMenu () : null;
 		if (menu && menu.popUpMenu && menu.popUpMenu.gameObject.activeInHierarchy)
 			menu = menu.popUpMenu;
-		GameObject link = menu && menu.activeLink && menu.activeLink.activeInHierarchy ? menu.activeLink : null;
-		if (link == shown)
+		Menu3DCharacterSelect characters = menu as Menu3DCharacterSelect;
+		for (int c = 0; c < cursors.Length; c++) {
+			string cursor = characters && c < characters.playerJoined.Count && characters.playerJoined [c] ? Cursor (characters, c) : null;
+			if (cursor != cursors [c] && cursor != null)
+				EngineHost.Show ("> " + (c > 0 ? (c + 1) + " " : "") + cursor);
+			cursors [c] = cursor;
+		}
+		MenuOptions[] panels = menu ? menu.GetComponentsInChildren<MenuOptions> () : new MenuOptions[0];
+		string text = panels.Length > 0 ? Entry (panels [0]) : Link (menu);
+		if (text == shown)
 			return;
-		shown = link;
-		string text = link ? Text (link) : null;
+		shown = text;
 		if (!string.IsNullOrEmpty (text))
 			EngineHost.Show ("> " + text);
+	}
+
+	static string Cursor (Menu3DCharacterSelect menu, int controller)
+	{
+		PlayerPublic.Character character = PlayerPublic.playerPublic.characters [menu.characterOrder [menu.activeCharacters [controller]]];
+		return character.characterName + (menu.playerSelected [controller] ? " selected" : "");
+	}
+
+	static string Link (MenuObj menu)
+	{
+		if (!menu || !menu.activeLink || !menu.activeLink.activeInHierarchy)
+			return null;
+		string text = Text (menu.activeLink);
+		Menu2DAddBot addBot = menu as Menu2DAddBot;
+		if (addBot && menu.menuLinks.IndexOf (menu.activeLink) == (addBot.FFA ? 0 : 1)) {
+			int lit = 0;
+			foreach (GameObject skull in addBot.difficultySkulls)
+				if (!skull.transform.GetChild (0).GetComponent<Renderer> ().material.GetTexture ("_DecalTex"))
+					lit++;
+			text += " " + lit + "/" + addBot.difficultySkulls.Count;
+		}
+		return text;
+	}
+
+	static string Entry (MenuOptions panel)
+	{
+		if (panel.optionList.Count == 0)
+			return null;
+		MenuOptions.OptionEntry entry = panel.optionList [panel.currentOptionList] [panel.currentOption];
+		string text = entry.tooltipObj ? Text (entry.tooltipObj.transform.GetChild (1).gameObject) : null;
+		OptionsAudio audio = panel as OptionsAudio;
+		if (audio) {
+			int lit = 0;
+			for (int i = 0; i < 9; i++)
+				if (entry.optionObj.transform.GetChild (i).GetComponent<Renderer> ().material.color == audio.audioActive)
+					lit++;
+			text += " " + lit + "/9";
+		}
+		else if (panel is OptionsVideo && panel.currentOptionList == 2)
+			text += " " + Mathf.RoundToInt (CameraAspectRatio.zoomValue * 100) + "%";
+		return text;
 	}
 
 	/// <summary>

@@ -14,8 +14,10 @@ public static class TestHost
 	public static string Fresh ()
 	{
 		EngineHost.Reset ();
-		// A fresh program: no match replay kept from an earlier test.
+		// A fresh program: no match replay kept from an earlier test, and the sounds the reset
+		// dropped without messages forgotten as a new process would have them.
 		GameManager.replay = null;
+		SoundScript.soundScripts.Clear ();
 		string folder = Path.Combine (Path.GetTempPath (), "gametests", Path.GetRandomFileName ());
 		Directory.CreateDirectory (folder);
 		EngineHost.dataPath = folder;
@@ -23,5 +25,61 @@ public static class TestHost
 		EngineHost.output = screen;
 		Random.InitState (1);
 		return folder;
+	}
+
+	/// <summary>
+	/// The main scene on a fresh engine; the first start asks for a language, and A picks
+	/// English, which restarts the scene on the title.
+	/// </summary>
+	public static void ToTitle ()
+	{
+		Fresh ();
+		SceneTable.Register ();
+		EngineHost.LoadScene (2);
+		EngineHost.Run (2f);
+		Press ("A");
+		EngineHost.Run (3f);
+	}
+
+	/// <summary>
+	/// Each button, or the left stick to one side, pressed in turn for a moment on a controller (0
+	/// is controller 1), then let go for half a second.
+	/// </summary>
+	public static void Press (params string[] buttons)
+	{
+		PressOn (0, buttons);
+	}
+
+	public static void PressOn (int pad, params string[] buttons)
+	{
+		Rewired.Player controller = Rewired.ReInput.players.GetPlayer (pad);
+		foreach (string button in buttons) {
+			string axis = button == "Up" || button == "Down" ? "LSV" : button == "Left" || button == "Right" ? "LSH" : null;
+			if (axis != null)
+				controller.SetAxis (axis, button == "Up" || button == "Right" ? 1f : -1f);
+			else
+				controller.SetButton (button, true);
+			EngineHost.Run (0.1f);
+			if (axis != null)
+				controller.SetAxis (axis, 0f);
+			else
+				controller.SetButton (button, false);
+			EngineHost.Run (0.5f);
+		}
+	}
+
+	public static MenuObj Menu ()
+	{
+		return MenuManager.menuManager.GetActiveMenu ();
+	}
+
+	/// <summary>
+	/// What was shown, with no exception logged on the way.
+	/// </summary>
+	public static string Shown ()
+	{
+		string shown = screen.ToString ();
+		Assert.DoesNotContain ("Exception", shown);
+		return shown;
 	}
 }

@@ -404,6 +404,8 @@ public static class MainScene
 		pelvis.gameObject.AddComponent<Rigidbody> ();
 		pelvis.gameObject.AddComponent<SphereCollider> ();
 		player.ragdollSpline = pelvis.FindChild ("Human_Spine").FindChild ("Human_Spine1");
+		// Out of sight, and out of the balls' way, until the player is out.
+		player.ragdollObj.SetActive (false);
 
 		GameObject ai = Scene.Object ("AI", player.transform);
 		ai.SetActive (false);

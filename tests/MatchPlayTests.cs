@@ -49,6 +49,16 @@ public class MatchPlayTests
 	}
 
 	/// <summary>
+	/// Player 1's left stick toward a player, or let go.
+	/// </summary>
+	static void Toward (PlayerMove player, PlayerMove to)
+	{
+		Vector3 d = to ? (to.transform.position - player.transform.position).normalized : Vector3.zero;
+		Stick (0, "LSH", d.x);
+		Stick (0, "LSV", d.z);
+	}
+
+	/// <summary>
 	/// The arena's harassment that the eliminated player 1 turns his crosshair to player 2 and
 	/// fires, steering it toward him where it is steered: the waxer, the swan, the land shark,
 	/// the lightning, the cannon.
@@ -112,5 +122,145 @@ public class MatchPlayTests
 		EngineHost.Step ();
 		Assert.True (second.crossHair.GetComponent<CrosshairScript> ().currentActive);
 		Shown ();
+	}
+
+	/// <summary>
+	/// Start pauses: time stands and the level music is muffled; Start again goes on. Restart Match asks,
+	/// and yes plays the match again from its countdown with the same players.
+	/// </summary>
+	[Fact]
+	public void StartPausesAndResumesAndRestartMatchPlaysItAgain ()
+	{
+		Match (0, new[] { false, true }, options => { });
+		AudioLowPassFilter muffle = Game.musicManager.transform.FindChild ("LevelAudio1").GetComponent<AudioLowPassFilter> ();
+		Press ("Start");
+		Assert.IsType<Menu2DPause> (Menu ());
+		Assert.Equal (0, Time.timeScale);
+		Assert.True (muffle.enabled);
+		float time = Time.time;
+		EngineHost.Run (1f);
+		Assert.Equal (time, Time.time);
+		Press ("Start");
+		Assert.Equal (1, Time.timeScale);
+		Assert.False (muffle.enabled);
+		Assert.False (MenuManager.menuManager.IsMenuManagerActive ());
+
+		Press ("Start", "Down", "A");
+		Assert.Contains ("Restart Match?", Shown ());
+		GameManager before = Game;
+		Press ("A");
+		WaitFor (() => Game != before && Game.gameMode == GameManager.GameMode.Match && !Game.starting);
+		Assert.Equal (new[] { false, true }, Game.Characters.Where (c => c).Select (c => c.IsAI));
+		Assert.Equal (0, Game.round);
+		Shown ();
+	}
+
+	/// <summary>
+	/// A player's stick toward a point till he is there, or for the time given.
+	/// </summary>
+	static void WalkTo (int pad, PlayerMove player, System.Func<Vector3> to, float near, float seconds = 10)
+	{
+		for (int i = 0; i < 60 * seconds && Vector3.Distance (player.transform.position, to ()) > near; i++) {
+			Vector3 d = to () - player.transform.position;
+			d.y = 0;
+			Stick (pad, "LSH", d.normalized.x);
+			Stick (pad, "LSV", d.normalized.z);
+			EngineHost.Step ();
+		}
+		Stick (pad, "LSH", 0);
+		Stick (pad, "LSV", 0);
+	}
+
+	/// <summary>
+	/// Where the ball lies; once it is picked up, where the player stands.
+	/// </summary>
+	static System.Func<Vector3> Ball (PlayerMove player)
+	{
+		return () => Object.FindObjectOfType<BallScript> () ? Object.FindObjectOfType<BallScript> ().transform.position : player.transform.position;
+	}
+
+	/// <summary>
+	/// The player throws the ball he holds at the other, charging with RT held while the right
+	/// stick turns him to him.
+	/// </summary>
+	static void Throw (int pad, PlayerMove player, PlayerMove at)
+	{
+		Stick (pad, "RT", 1);
+		for (int i = 0; i < 30; i++) {
+			Vector3 d = (at.transform.position - player.transform.position).normalized;
+			Stick (pad, "RSH", d.x);
+			Stick (pad, "RSV", d.z);
+			EngineHost.Step ();
+		}
+		foreach (string axis in new[] { "RT", "RSH", "RSV" })
+			Stick (pad, axis, 0);
+	}
+
+	/// <summary>
+	/// Player 1 gets to the ball first and throws it at the bot, which is out (one hit eliminates,
+	/// as the Hit Stars option off says); he pushes player 2 away with RT, his hands free; player
+	/// 2 throws the ball at him and he catches it, pressing LT as it comes.
+	/// </summary>
+	[Fact]
+	public void PlayerThrowsABallThatEliminatesABotPushesAndCatches ()
+	{
+		Match (0, new[] { false, false, true }, options => {
+			options.hitStars = false;
+			options.levelHazardsOn [0] [0] = false;
+		});
+		PlayerMove player = Game.Characters [0], other = Game.Characters [1], bot = Game.Characters [2];
+		WaitFor (() => Object.FindObjectOfType<BallScript> (), 3);
+		WalkTo (0, player, Ball (player), 0, 5);
+		Assert.True (player.playerShoot.hasBall);
+		Throw (0, player, bot);
+		WaitFor (() => bot.ragdoll, 2);
+
+		WalkTo (0, player, () => other.transform.position, 3);
+		Vector3 before = other.transform.position;
+		Stick (0, "RT", 1);
+		EngineHost.Run (0.1f);
+		Stick (0, "RT", 0);
+		WaitFor (() => other.pushed, 1);
+		EngineHost.Run (0.5f);
+		Assert.InRange (Vector3.Distance (before, other.transform.position), 1f, 30f);
+
+		WaitFor (() => Object.FindObjectOfType<BallScript> (), 3);
+		WalkTo (1, other, Ball (other), 0);
+		Assert.True (other.playerShoot.hasBall);
+		WalkTo (0, player, () => -other.transform.position.normalized * 20, 1);
+		Throw (1, other, player);
+		WaitFor (() => {
+			Stick (0, "LT", Object.FindObjectsOfType<BallScript> ().Any (b => b.sender == other && Vector3.Distance (b.transform.position, player.transform.position) < 25) ? 1 : 0);
+			return player.playerShoot.hasBall || player.ragdoll;
+		}, 3);
+		Stick (0, "LT", 0);
+		Assert.False (player.ragdoll);
+		Shown ();
+	}
+
+	/// <summary>
+	/// Player 1 throws from across the arena and eliminates player 2: a long shot. Had the same
+	/// ball gone on to eliminate player 3 (the announcer told of it, as the hit does), it would be
+	/// a double.
+	/// </summary>
+	[Fact]
+	public void LongShotAndDoubleAreAnnounced ()
+	{
+		Match (0, new bool[3], options => {
+			options.hitStars = false;
+			options.levelHazardsOn [0] [0] = false;
+		});
+		PlayerMove player = Game.Characters [0], first = Game.Characters [1], second = Game.Characters [2];
+		WaitFor (() => Object.FindObjectOfType<BallScript> (), 3);
+		WalkTo (0, player, Ball (player), 0, 5);
+		WalkTo (0, player, () => -first.transform.position.normalized * 24, 1);
+		Throw (0, player, first);
+		WaitFor (() => first.ragdoll, 2);
+		Assert.Contains ("Long Shot 1", Shown ());
+
+		Assert.DoesNotContain ("Double", Shown ());
+		Game.announcer.CheckShot (second, Object.FindObjectOfType<BallInfo> (), true);
+		EngineHost.Step ();
+		Assert.Contains ("Double", Shown ());
 	}
 }

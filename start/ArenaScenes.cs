@@ -31,8 +31,17 @@ public static class ArenaScenes
 		cart.poelsevognObj = Scene.Object ("poelsevognObj", cart.transform);
 		Scene.Add<MeshRenderer> ("mesh", cart.poelsevognObj.transform);
 		cart.poelsevognObj.AddComponent<PoelsevognAnimator> ();
-		Scene.Add<PoelsemandAnimator> ("man", cart.transform);
-		OwnSounds (cart);
+		cart.man = Scene.Add<PoelsemandAnimator> ("man", cart.transform).transform;
+		// What the waxer and the players meet: the cart's side, which a waxer wrecks, and its push.
+		cart.poelsevognCollider = Scene.Object ("poelsevognCollider", cart.transform);
+		cart.poelsevognCollider.AddComponent<BoxCollider> ().size = new Vector3 (3, 3, 5);
+		cart.poelsevognCollider.AddComponent<PoelsevognCollider> ().poelsevognScript = cart;
+		cart.pushCollider = Scene.Object ("pushCollider", cart.transform);
+		cart.pushCollider.tag = "PushAway";
+		BoxCollider push = cart.pushCollider.AddComponent<BoxCollider> ();
+		push.isTrigger = true;
+		push.size = new Vector3 (4, 3, 6);
+		Harassments.Parts (cart);
 		gym.poelsevognPrefab = cart.gameObject;
 		EngineHost.LeaveEmpty (gym, "currentPoelsevogn");
 		OwnSounds (gym);
@@ -103,9 +112,8 @@ public static class ArenaScenes
 		oilRig.wallPieces = new List<GameObject> ();
 		for (int i = 0; i < 28; i++)
 			oilRig.wallPieces.Add (OnRing (Scene.Object ("Board" + i, oilRig.transform), i * 11.1f, 29, 0));
-		Slippery oil = Scene.Prefab<Slippery> ("Oil");
+		Slippery oil = Harassments.Puddle ("Oil", "Slow");
 		oil.slipperyType = Slippery.SlipperyType.Oil;
-		EngineHost.LeaveEmpty (oil, "superPath", "lightningEffect");
 		oil.pathSphere = Scene.Add<PathAvoid> ("pathSphere", oil.transform).gameObject;
 		oilRig.LevelUniqueEntries = new[] { Pooled (oil.gameObject, 20), Pooled (Scene.Prefab ("FlyingOil"), 1),
 			Pooled (Scene.Prefab ("LightningPlayerShadow"), 6), Pooled (Scene.Prefab ("LightningBoxShadow"), 3) };
@@ -124,7 +132,7 @@ public static class ArenaScenes
 		hell.lavaParent = Scene.Object ("Lava", hell.transform);
 		// The patches the lava balls strike, found by name.
 		for (int i = 0; i < 8; i++)
-			OnRing (Scene.Add<Lava> ("FireCollider", hell.lavaParent.transform).gameObject, i * 45, 14, 0);
+			OnRing (Sense (Scene.Add<Lava> ("FireCollider", hell.lavaParent.transform).gameObject, "PushAndKill", 3f), i * 45, 14, 0);
 		OwnSounds (hell);
 	}
 
@@ -184,22 +192,23 @@ public static class ArenaScenes
 		crabScript.gameObject.AddComponent<CrabAnimator> ();
 		crabScript.shadow = Scene.Object ("shadow", crab.transform).transform;
 		// Landed, it clamps onto a player it touches and chases one it sees.
-		crabScript.attatchCollider = CrabSense (crabScript, "attatchCollider", "Crab", 1.5f);
-		crabScript.followCollider = CrabSense (crabScript, "followCollider", "CrabFollow", 6f);
+		crabScript.attatchCollider = Sense (Scene.Object ("attatchCollider", crabScript.transform), "Crab", 1.5f);
+		crabScript.followCollider = Sense (Scene.Object ("followCollider", crabScript.transform), "CrabFollow", 6f);
+		crabScript.attatchCollider.SetActive (false);
+		crabScript.followCollider.SetActive (false);
 		crabScript.aiCollider = Scene.Object ("aiCollider", crabScript.transform);
 		OwnSounds (crabScript);
 		return crab;
 	}
 
-	static GameObject CrabSense (Crab crab, string name, string tag, float radius)
+	/// <summary>A part that acts on the players it touches, by its tag.</summary>
+	static GameObject Sense (GameObject part, string tag, float radius)
 	{
-		GameObject sense = Scene.Object (name, crab.transform);
-		sense.tag = tag;
-		SphereCollider trigger = sense.AddComponent<SphereCollider> ();
+		part.tag = tag;
+		SphereCollider trigger = part.AddComponent<SphereCollider> ();
 		trigger.isTrigger = true;
 		trigger.radius = radius;
-		sense.SetActive (false);
-		return sense;
+		return part;
 	}
 
 	/// <summary>The stalagmite both Hell and the Beach (as surfboards) raise; its parts are its own children.</summary>
@@ -211,8 +220,13 @@ public static class ArenaScenes
 		stalag.playerEventAI = stalag.gameObject.AddComponent<PlayerEventAI> ();
 		EngineHost.LeaveEmpty (stalag.playerEventAI, "pathAvoid");
 		stalag.crossHairObj = Scene.Object ("crossHairObj", stalag.transform);
+		// A pillar the balls bounce off and the players cannot walk through, once it is up; as it
+		// rises it throws whom it comes up under, its push three levels down.
+		stalag.tag = "Wall";
+		stalag.gameObject.layer = 9;
+		stalag.gameObject.AddComponent<BoxCollider> ().enabled = false;
 		stalag.stalagObj = Scene.Object ("stalagObj", stalag.transform);
-		stalag.pushTrigger = Scene.Object ("pushTrigger", stalag.transform);
+		stalag.pushTrigger = Sense (Scene.Object ("PushTriggerStalag", Scene.Object ("Pivot", stalag.stalagObj.transform).transform), "PushAndKill", 0.6f);
 		stalag.staticStalag = Scene.Object ("staticStalag", stalag.transform);
 		stalag.sandDespawnParticle = Scene.Object ("sandDespawnParticle", stalag.transform);
 		stalag.ragdollObj = Scene.Object ("ragdollObj", stalag.transform);

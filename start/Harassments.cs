@@ -350,7 +350,11 @@ public static class Harassments
 		ligthning.stunTrigger.isTrigger = true;
 		ligthning.stunTrigger.radius = 3;
 		ligthning.stunTrigger.enabled = false;
+		// Where it has struck it lights the first oil it touches.
 		ligthning.ignigter = Scene.Object ("ignigter", ligthning.transform);
+		ligthning.ignigter.AddComponent<SlipperyManipulator> ().ignite = true;
+		Trigger (ligthning.ignigter, 2).center = Vector3.zero;
+		Body (ligthning.ignigter, true);
 		ligthning.ignigter.SetActive (false);
 		ligthning.playerEventAI.playerEventType = PlayerEventAI.PlayerEventType.Stun;
 		Parts (ligthning);
@@ -460,13 +464,25 @@ public static class Harassments
 	/// </summary>
 	public static GameObject Slippery ()
 	{
-		Slippery slippery = Scene.Prefab<Slippery> ("Slippery");
-		slippery.tag = "Slippery";
-		slippery.thisCollider = slippery.gameObject.AddComponent<CapsuleCollider> ();
-		slippery.thisCollider.isTrigger = true;
-		slippery.igniteTrigger = Scene.Object ("igniteTrigger", slippery.transform).transform;
-		EngineHost.LeaveEmpty (slippery, "superPath", "lightningEffect", "igniteParticle", "pathSphere", "overlay");
-		return slippery.gameObject;
+		return Puddle ("Slippery", "Slippery").gameObject;
+	}
+
+	/// <summary>
+	/// A puddle the players slide (or, oil, slow down) in by its tag, with the fire it hides until
+	/// it burns.
+	/// </summary>
+	public static Slippery Puddle (string name, string tag)
+	{
+		Slippery puddle = Scene.Prefab<Slippery> (name);
+		puddle.tag = tag;
+		puddle.thisCollider = puddle.gameObject.AddComponent<CapsuleCollider> ();
+		puddle.thisCollider.isTrigger = true;
+		puddle.igniteTrigger = Scene.Object ("FireCollider", puddle.transform).transform;
+		puddle.igniteTrigger.tag = "PushAndKill";
+		puddle.igniteTrigger.gameObject.AddComponent<SphereCollider> ().isTrigger = true;
+		puddle.igniteTrigger.gameObject.SetActive (false);
+		EngineHost.LeaveEmpty (puddle, "superPath", "lightningEffect", "igniteParticle", "pathSphere", "overlay");
+		return puddle;
 	}
 
 	/// <summary>
@@ -549,7 +565,7 @@ public static class Harassments
 	/// but inside the prefab, so that every copy moves, shows and fades its own; but for the
 	/// fields the game fills while playing, which stay empty.
 	/// </summary>
-	static void Parts (MonoBehaviour script, params string[] empty)
+	internal static void Parts (MonoBehaviour script, params string[] empty)
 	{
 		EngineHost.LeaveEmpty (script, empty);
 		foreach (FieldInfo field in script.GetType ().GetFields ()) {

@@ -263,4 +263,37 @@ public class MatchPlayTests
 		EngineHost.Step ();
 		Assert.Contains ("Double", Shown ());
 	}
+
+	/// <summary>
+	/// Each arena's hazards come as the level options switch them on: the Gym's snack cart, the
+	/// Roundabout's bus, the Beach's crabs, the OilRig's crates, Hell's lava balls; switched off,
+	/// none comes.
+	/// </summary>
+	[Theory]
+	[InlineData (0, true)]
+	[InlineData (1, true)]
+	[InlineData (2, true)]
+	[InlineData (3, true)]
+	[InlineData (4, true)]
+	[InlineData (0, false)]
+	[InlineData (1, false)]
+	[InlineData (2, false)]
+	[InlineData (3, false)]
+	[InlineData (4, false)]
+	public void ArenasHazardsRunWhenOnAndStayAwayWhenOff (int level, bool on)
+	{
+		System.Type hazard = new[] { typeof (PoelsevognScript), typeof (PlayerEventAI), typeof (Crab), typeof (Box), typeof (FireBall) } [level];
+		Match (level, new bool[2], options => {
+			for (int i = 0; i < options.levelHazardsOn [level].Length; i++)
+				options.levelHazardsOn [level] [i] = on;
+		});
+		Assert.All (Game.currentLevel.levelHazards, levelHazard => Assert.Equal (on, levelHazard.enabled));
+		bool came = false;
+		for (int i = 0; i < 60 * 15 && !came; i++) {
+			EngineHost.Step ();
+			came = Object.FindObjectsOfType (hazard).Any (found => ((Component)found).gameObject.activeInHierarchy);
+		}
+		Assert.Equal (on, came);
+		Shown ();
+	}
 }

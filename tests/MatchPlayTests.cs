@@ -1,4 +1,6 @@
+using System.IO;
 using System.Linq;
+using System.Runtime.Serialization.Formatters.Binary;
 using UnityEngine;
 using Xunit;
 using static TestHost;
@@ -199,7 +201,8 @@ public class MatchPlayTests
 	/// <summary>
 	/// Player 1 gets to the ball first and throws it at the bot, which is out (one hit eliminates,
 	/// as the Hit Stars option off says); he pushes player 2 away with RT, his hands free; player
-	/// 2 throws the ball at him and he catches it, pressing LT as it comes.
+	/// 2 throws the ball at him and he catches it, pressing LT as it comes. The achievements'
+	/// counters keep the humans' throws, the elimination and the catch.
 	/// </summary>
 	[Fact]
 	public void PlayerThrowsABallThatEliminatesABotPushesAndCatches ()
@@ -236,6 +239,13 @@ public class MatchPlayTests
 		Stick (0, "LT", 0);
 		Assert.False (player.ragdoll);
 		Shown ();
+
+		// The players' throws, the elimination and the catch are counted in the achievements' file.
+		AchievementManager.achievementManager.SaveAchievements ();
+		using (FileStream file = File.OpenRead (Path.Combine (EngineHost.dataPath, "sba.dat"))) {
+			AchievementManager.AchievementData data = (AchievementManager.AchievementData)new BinaryFormatter ().Deserialize (file);
+			Assert.Equal (new[] { 2, 1, 1 }, new[] { data.ballsThrown, data.eliminations, data.catches });
+		}
 	}
 
 	/// <summary>

@@ -6,7 +6,7 @@ using UnityEngine;
 /// with their entries, and the prefabs and lists the code indexes. Whatever else a scene would
 /// hold is left to the placeholders.
 /// </summary>
-public static class MainScene
+public static partial class MainScene
 {
 	public static void Build ()
 	{
@@ -31,8 +31,7 @@ public static class MainScene
 		Scene.Add<Announcements> ("Announcements");
 		EngineHost.LeaveEmpty (Scene.Add<ChallengeManager> ("ChallengeManager"), "currentChallenge");
 		Scene.Add<TutorialControls> ("TutorialControls").controllerPrefabs = Prefabs ("Controller", 7);
-		AddStories ();
-		AddPlayerPublic ();
+		AddStories (game, AddPlayerPublic ());
 		AddDifficulties ();
 		AddMenus ();
 
@@ -89,29 +88,14 @@ public static class MainScene
 	}
 
 	/// <summary>
-	/// The twelve chapters, each on the level its challenge is played on.
+	/// The characters (56, the last the skeleton, each with a face and a head, team clothes for
+	/// three teams, the first six open), the controller and team colours, the accessories and the
+	/// head parts they name.
 	/// </summary>
-	static void AddStories ()
-	{
-		int[] levels = { 0, 1, 1, 2, 2, 3, 3, 4, 4, 4, 0, 0 };
-		StoryManager stories = Scene.Add<StoryManager> ("StoryManager");
-		EngineHost.LeaveEmpty (stories, "currentStory");
-		stories.stories = new List<Story> ();
-		for (int i = 0; i < levels.Length; i++) {
-			Story story = Scene.Add<Story> ("Chapter" + (i + 1), stories.transform);
-			story.menuLevelCamera = levels [i];
-			stories.stories.Add (story);
-		}
-	}
-
-	/// <summary>
-	/// The characters (54, each with a face and a head, team clothes for three teams, the first
-	/// six open), the controller and team colours, the accessories and the head parts they name.
-	/// </summary>
-	static void AddPlayerPublic ()
+	static PlayerPublic AddPlayerPublic ()
 	{
 		PlayerPublic players = Scene.Add<PlayerPublic> ("PlayerPublic");
-		for (int i = 0; i < 54; i++) {
+		for (int i = 0; i < 56; i++) {
 			PlayerPublic.Character c = new PlayerPublic.Character ();
 			c.characterName = "Character " + (i + 1);
 			c.face = "Face";
@@ -134,6 +118,7 @@ public static class MainScene
 		players.headVisualsList [1].AddComponent<PlayerFace> ();
 		for (int i = 0; i < 37; i++)
 			players.accessoryList.Add (Scene.Prefab<PlayerAccessory> ("Accessory" + i).gameObject);
+		return players;
 	}
 
 	/// <summary>

@@ -159,6 +159,9 @@ public static partial class MainScene
 		MenuManager menus = Scene.Add<MenuManager> ("MenuManager");
 		for (int i = 0; i < menus.buttonSprites.Length; i++)
 			menus.buttonSprites [i] = Scene.Object ("Button" + i, menus.transform);
+		// The slider's sound, which the audio options play at the effects volume they set.
+		menus.s_Slider = Scene.Add<SoundScript> ("Slider", menus.transform);
+		menus.s_Slider.audioClips = Scene.Clips (1);
 
 		Menu2DAreYouSure areYouSure = Scene.Add<Menu2DAreYouSure> ("AreYouSure");
 		areYouSure.menuNames = new List<MenuObj.MenuLink> { Link ("Yes"), Link ("No") };
@@ -215,7 +218,11 @@ public static partial class MainScene
 		Menu2DOptions options = Scene.Add<Menu2DOptions> ("Options");
 		options.menuNames = new List<MenuObj.MenuLink> { Link ("Gameplay"), Link ("Audio"), Link ("Video"), Link ("Language") };
 		options.menuOptions.Add (Scene.Add<OptionsGameplay> ("Gameplay", options.transform));
-		options.menuOptions.Add (Scene.Add<OptionsAudio> ("Audio", options.transform));
+		// The volume sliders light their segments up to the volume.
+		OptionsAudio audio = Scene.Add<OptionsAudio> ("Audio", options.transform);
+		audio.audioActive = Color.white;
+		audio.audioInActive = Color.gray;
+		options.menuOptions.Add (audio);
 		options.menuOptions.Add (Scene.Add<OptionsVideo> ("Video", options.transform));
 		options.menuOptions.Add (Scene.Add<OptionsLanguageIngame> ("Language", options.transform));
 		options.popUpMenu = areYouSure;
@@ -226,7 +233,9 @@ public static partial class MainScene
 		controls.helpMenu = Hidden ("Help", controls);
 		GameTipManager tips = Scene.Add<GameTipManager> ("GameTipManager");
 		for (int i = 0; i < controls.menuNames.Count; i++)
-			tips.helpTipList.Add (new GameTipManager.HelpTip ());
+			tips.helpTipList.Add (new GameTipManager.HelpTip { path = "Help" + (i + 1) + ".mp4" });
+		// No link opens the how-to-play page (see README): it is only on the menu stack.
+		Scene.Add<Menu2DHowToPlay> ("HowToPlay");
 
 		Menu3DMain main = Scene.Add<Menu3DMain> ("MainMenu");
 		main.menuNames = new List<MenuObj.MenuLink> {
@@ -306,7 +315,7 @@ public static partial class MainScene
 		// A picture and a video for each level and for the random pick; the points to win on
 		// digits 0 to 9.
 		level.levelSprites = new List<Sprite> (new Sprite[6]);
-		level.movieTextures = new List<string> { "", "", "", "", "", "" };
+		level.movieTextures = new List<string> { "Gym.mp4", "Roundabout.mp4", "Beach.mp4", "OilRig.mp4", "Hell.mp4", "Random.mp4" };
 		level.ptwObj = Score (level.transform);
 		level.optionsWinConditions = Scene.Add<OptionsWinConditions> ("WinConditions", levelOptions.transform);
 		level.optionsGeneral = Scene.Add<OptionsGeneral> ("General", levelOptions.transform);

@@ -125,6 +125,9 @@ public static class ArenaScenes
 	{
 		Level_Hell hell = Arena<Level_Hell, Level_HellPublic> (4, 2);
 		hell.stalagPrefab = Stalag ();
+		// The coach's prisoners the story's bosses look to.
+		for (int i = 0; i < 2; i++)
+			hell.cagedPersons.Add (Scene.Add<StoryAnimator> ("Caged" + i, hell.transform));
 		FireBall lavaBall = Scene.Prefab<FireBall> ("LavaBall");
 		EngineHost.LeaveEmpty (lavaBall, "fissure");
 		lavaBall.fire = Scene.Add<ParticleSystem> ("fire", lavaBall.transform);
@@ -186,7 +189,7 @@ public static class ArenaScenes
 	}
 
 	/// <summary>The stalagmite both Hell and the Beach (as surfboards) raise; its parts are its own children.</summary>
-	static GameObject Stalag ()
+	public static GameObject Stalag ()
 	{
 		PlayerEvent_Stalag stalag = Scene.Prefab<PlayerEvent_Stalag> ("Stalag");
 		stalag.gameInstance = stalag.gameObject.AddComponent<GameInstance> ();

@@ -31,7 +31,7 @@ public static partial class MainScene
 		Scene.Add<Announcements> ("Announcements");
 		EngineHost.LeaveEmpty (Scene.Add<ChallengeManager> ("ChallengeManager"), "currentChallenge");
 		Scene.Add<TutorialControls> ("TutorialControls").controllerPrefabs = Prefabs ("Controller", 7);
-		AddStories (game, AddPlayerPublic ());
+		AddStories (game, AddPlayerPublic (Scene.Object ("PlayerPublic")), AddPlayerPublic (Scene.Prefab ("PlayerPublic")));
 		AddDifficulties ();
 		AddMenus ();
 
@@ -62,6 +62,7 @@ public static partial class MainScene
 		entries.Add (Pooled (Scene.Prefab<TextInstance> ("TextInstance").gameObject));
 		entries.Add (Pooled (Scene.Prefab<TextInstance> ("TextInstanceSmall").gameObject));
 		entries.Add (Pooled (Scene.Prefab<StunSphere> ("StunSphere").gameObject));
+		entries.Add (Pooled (Scene.Prefab ("DevilBallGraphic")));
 		foreach (LevelOptions level in game.levels)
 			foreach (GameObject spawn in level.spawnInstances)
 				entries.Add (Pooled (spawn.GetComponent<InstanceSpawnScript> ().prefabIcon));
@@ -94,14 +95,14 @@ public static partial class MainScene
 	}
 
 	/// <summary>
-	/// The characters (56, the last the skeleton, each with a face and a head, team clothes for
-	/// three teams, the first six open), the controller and team colours, the accessories and the
-	/// head parts they name.
+	/// The characters (57, among the last the skeleton and an activist, each with a face and a
+	/// head, team clothes for three teams, the first six open), the controller and team colours,
+	/// the accessories and the head parts they name.
 	/// </summary>
-	static PlayerPublic AddPlayerPublic ()
+	static PlayerPublic AddPlayerPublic (GameObject go)
 	{
-		PlayerPublic players = Scene.Add<PlayerPublic> ("PlayerPublic");
-		for (int i = 0; i < 56; i++) {
+		PlayerPublic players = go.AddComponent<PlayerPublic> ();
+		for (int i = 0; i < 57; i++) {
 			PlayerPublic.Character c = new PlayerPublic.Character ();
 			c.characterName = "Character " + (i + 1);
 			c.face = "Face";

@@ -10,18 +10,18 @@ using UnityEngine;
 public static partial class MainScene
 {
 	// The characters by their index among PlayerPublic's characters. The code names Björn 0,
-	// Jerome 1, Miguel 2, the coach 7, the captain 9, the kid 21 and the demon coach 39; the
-	// others it never names by index, so they take indices of their own.
-	const int bjorn = 0, jerome = 1, miguel = 2, coach = 7, captain = 9, heidi = 10, poul = 11, devil = 12, finn = 13;
-	const int hippie1 = 14, hippie2 = 15, hippie3 = 16, woodChopper = 17, practice1 = 18, practice2 = 19, biker = 20, kid = 21;
-	const int sandy = 22, lifeguard1 = 23, lifeguard2 = 24, lifeguard3 = 25, activist1 = 26, activist2 = 27, prisoner = 28, referee = 29;
-	const int demonCoach = 39;
+	// Jerome 1, Miguel 2, the coach 7, the captain 9, the kid 21, the demon coach 39, the hippies'
+	// faces (13, 40, 41, 42) and the activists' (12, 15, 56); the others it never names by index,
+	// so they take indices of their own.
+	const int bjorn = 0, jerome = 1, miguel = 2, coach = 7, captain = 9, heidi = 10, poul = 11, activist1 = 12, finn = 13;
+	const int activist2 = 15, referee = 16, prisoner = 17, kid = 21, demonCoach = 39, hippie1 = 40, hippie2 = 41, hippie3 = 42;
+	const int devil = 43, woodChopper = 44, practice1 = 45, practice2 = 46, biker = 47, sandy = 48, lifeguard1 = 49, lifeguard2 = 50, lifeguard3 = 51;
 	static readonly int[] none = { };
 
 	/// <summary>
 	/// The twelve chapters, each on the level its challenge is played on.
 	/// </summary>
-	static void AddStories (GameManager game, PlayerPublic players)
+	static void AddStories (GameManager game, PlayerPublic players, PlayerPublic playersPrefab)
 	{
 		int[] levels = { 0, 1, 1, 2, 2, 3, 3, 4, 4, 4, 0, 0 };
 		StoryManager manager = Scene.Add<StoryManager> ("StoryManager");
@@ -32,21 +32,29 @@ public static partial class MainScene
 			story.menuLevelCamera = levels [i];
 			manager.stories.Add (story);
 		}
-		AddStoryCharacters (game, players);
+		AddStoryCharacters (game);
+		StoryLooks (players);
+		// The characters as they were, which the story's end puts back (the story changes some
+		// characters' clothes and colours).
+		StoryLooks (playersPrefab);
+		game.playerPublicPrefab = playersPrefab.gameObject;
 		List<Story> s = manager.stories;
 
 		Chapter (s [0], 0, C01 (), G01 (), C02 ());
 		Match (s [1], 1, C03 (), MatchChallenge<ChallengeG02MatchHippie> ("G02", none).gameObject, null, hippie1, hippie2, hippie3);
 		Chapter (s [2], 1, Cutscene<C04> (bjorn, jerome, hippie1, hippie2, hippie3).gameObject, Challenge<ChallengeG03Bus> ("G03", new[] { 0 }).gameObject, Cutscene<C05> (bjorn, jerome, finn).gameObject);
 		Match (s [3], 2, C06 (), MatchChallenge<ChallengeG04MatchBikers> ("G04", none).gameObject, null, biker, biker, biker);
-		Chapter (s [4], 2, Cutscene<C07> (bjorn, jerome, miguel, kid, lifeguard1, lifeguard2, lifeguard3, biker, sandy).gameObject, Challenge<ChallengeG05Beachtoy> ("G05", new[] { 0, 2 }, "miguel", "beachToyPickedup").gameObject, Cutscene<C08> (bjorn, jerome, miguel, lifeguard1, lifeguard2, lifeguard3).gameObject);
+		Chapter (s [4], 2, Cutscene<C07> (bjorn, jerome, miguel, kid, lifeguard1, lifeguard2, lifeguard3, biker, sandy).gameObject, G05 (), Cutscene<C08> (bjorn, jerome, miguel, lifeguard1, lifeguard2, lifeguard3).gameObject);
 		Match (s [5], 3, Cutscene<C09> (bjorn, jerome, captain, activist1, activist2).gameObject, MatchChallenge<ChallengeG06MatchCaptain> ("G06", none).gameObject, null, captain);
-		Chapter (s [6], 3, Cutscene<C10> (bjorn, jerome, captain, activist1, activist2).gameObject, Challenge<ChallengeG07Whale> ("G07", new[] { 1 }).gameObject, Cutscene<C11> (bjorn, jerome, captain).gameObject);
-		Match (s [7], 4, Cutscene<C12> (bjorn, jerome, devil, miguel, heidi, poul, prisoner, bjorn, jerome).gameObject, MatchChallenge<ChallengeG08Devil> ("G08", none, "goingForBall").gameObject, null, devil);
-		Chapter (s [8], 4, Cutscene<C13> (bjorn, jerome, devil, coach, heidi, poul).gameObject, Challenge<ChallengeG09DemonCoach> ("G09", new[] { 1 }, "coach", "chargeAfterAttack", "coachAnimator").gameObject);
-		Chapter (s [9], 4, Cutscene<C14> (bjorn, jerome, demonCoach, heidi, poul).gameObject, Challenge<ChallengeG10SuperDemon> ("G10", new[] { 1 }, "levelHell", "faceAnimator").gameObject, Cutscene<C15> (bjorn, jerome, demonCoach, heidi, poul).gameObject);
-		Match (s [10], 0, Cutscene<C16> (bjorn, jerome, miguel).gameObject, MatchChallenge<ChallengeG11Finals> ("G11", new[] { 2 }).gameObject, Cutscene<C17> (bjorn, jerome, heidi, miguel, referee, poul).gameObject, heidi, poul);
+		Chapter (s [6], 3, C10 (), G07 (), C11 ());
+		Match (s [7], 4, Cutscene<C12> (bjorn, jerome, devil, miguel, heidi, poul, prisoner, bjorn, jerome).gameObject, G08 (), null, devil);
+		Chapter (s [8], 4, Cutscene<C13> (bjorn, jerome, devil, coach, heidi, poul).gameObject, G09 ());
+		Chapter (s [9], 4, Cutscene<C14> (bjorn, jerome, demonCoach, heidi, poul).gameObject, G10 (), Cutscene<C15> (bjorn, jerome, demonCoach, heidi, poul).gameObject);
+		Match (s [10], 0, Cutscene<C16> (bjorn, jerome, miguel).gameObject, G11 (), Cutscene<C17> (bjorn, jerome, heidi, miguel, referee, poul).gameObject, heidi, poul);
+		// The showdown splits Björn and Jerome into two teams as it starts, after the match's
+		// opening screen, which shows them as two players of a free-for-all.
 		Match (s [11], 0, Cutscene<C18> (bjorn, jerome).gameObject, MatchChallenge<ChallengeG12Showdown> ("G12", none).gameObject, null);
+		s [11].storyEvents.Insert (2, new Story.StoryEvent { eventType = Story.StoryEventType.Special, specialEvent = Story.SpecialEventType.SetFreeForAll });
 	}
 
 	/// <summary>
@@ -106,7 +114,8 @@ public static partial class MainScene
 	/// <summary>
 	/// A challenge: its script, with the fields it fills while playing left empty; its three
 	/// objectives (daisies), those it can only lose reached from the start; the opponent the
-	/// challenge screen shows; and the level hazards it leaves off.
+	/// challenge screen shows; the level hazards it leaves off; and its sounds, each with its
+	/// clip (the challenges time lines by them).
 	/// </summary>
 	static T Challenge<T> (string name, int[] kept, params string[] setWhilePlaying) where T : BaseChallenge
 	{
@@ -128,13 +137,19 @@ public static partial class MainScene
 			challenge.objectives.Add (new BaseChallenge.Objective { archived = System.Array.IndexOf (kept, i) >= 0 });
 		for (int i = 0; i < 3; i++)
 			challenge.levelHazardsEnable.Add (new BaseChallenge.HazardActivation ());
+		foreach (System.Reflection.FieldInfo field in typeof (T).GetFields ())
+			if (field.FieldType == typeof (SoundScript)) {
+				SoundScript sound = Scene.Add<SoundScript> (field.Name, challenge.transform);
+				sound.audioClips = Scene.Clips (1);
+				field.SetValue (challenge, sound);
+			}
 		return challenge;
 	}
 
 	/// <summary>
 	/// An object of a cutscene under a holder of its own (a rig the cutscene animates).
 	/// </summary>
-	static GameObject Held (string name, Transform parent)
+	static GameObject OnRig (string name, Transform parent)
 	{
 		return Scene.Object (name, Scene.Object (name + "Holder", parent).transform);
 	}
@@ -142,7 +157,7 @@ public static partial class MainScene
 	static GameObject C01 ()
 	{
 		C01 c01 = Cutscene<C01> (bjorn, jerome, coach, coach, coach, woodChopper);
-		c01.cameraPosOverworld = Held ("CameraPosOverworld", c01.transform);
+		c01.cameraPosOverworld = OnRig ("CameraPosOverworld", c01.transform);
 		c01.activeWaxer = Scene.Add<CutsceneBoner> ("ActiveWaxer", c01.transform).gameObject;
 		c01.priritixLogoAnimated = Scene.Object ("Logo", c01.transform);
 		EngineHost.LeaveEmpty (Scene.Add<LogoAnimator> ("Animated", c01.priritixLogoAnimated.transform), "lhc");
@@ -163,6 +178,206 @@ public static partial class MainScene
 		return g01.gameObject;
 	}
 
+	/// <summary>
+	/// The beach toy challenge: the surfboards (the arena's stalagmite), the frisbee thrower, the
+	/// faces of the runners (the first four the slow ones) and the sectors they come from, the
+	/// jellyfish pools and Miguel's lines.
+	/// </summary>
+	static GameObject G05 ()
+	{
+		ChallengeG05Beachtoy g05 = Challenge<ChallengeG05Beachtoy> ("G05", new[] { 0, 2 }, "miguel", "beachToyPickedup");
+		g05.stalagPrefab = ArenaScenes.Stalag ();
+		InstanceSpawnScript frisbees = Scene.Prefab<InstanceSpawnScript> ("FrisbeeSpawner");
+		frisbees.prefab = Scene.Prefab<GameInstance> ("Frisbee").gameObject;
+		Scene.Add<PlayerEvent_Frisbee> ("Frisbee", frisbees.prefab.transform);
+		g05.frisbeeSpawnerPrefab = frisbees.gameObject;
+		g05.characterIndexes = new List<int> { lifeguard1, lifeguard2, lifeguard3, 3, 4, 5, 6, 8 };
+		for (int i = 0; i < 8; i++)
+			g05.lifeguardSpawnAngles.Add (new Vector2 (i * 45, i * 45 + 45));
+		for (int i = 0; i < 4; i++) {
+			BallGraphics pool = Scene.Add<BallGraphics> ("JellyPool" + i, g05.transform);
+			for (int j = 0; j < 4; j++)
+				Scene.Object ("Jellyfish" + j, pool.transform);
+			g05.jellyPools.Add (pool);
+			g05.jellyAmount.Add (0);
+		}
+		g05.miguelSpeak = Scene.Clips (2);
+		return g05.gameObject;
+	}
+
+	/// <summary>
+	/// The devil's match: the fires his two first skeletons rise from.
+	/// </summary>
+	static GameObject G08 ()
+	{
+		ChallengeG08Devil g08 = MatchChallenge<ChallengeG08Devil> ("G08", none, "goingForBall");
+		g08.skeletonAnimator = SkeletonPrefab ("SkeletonAnimator");
+		g08.skeletonAnimator.AddComponent<PlayerAnimator> ();
+		g08.skeletonRagdoll = SkeletonPrefab ("SkeletonRagdoll");
+		for (int i = 0; i < 2; i++)
+			g08.fireSystems.Add (Scene.Add<ParticleSystem> ("Fire" + i, g08.transform));
+		return g08.gameObject;
+	}
+
+	/// <summary>
+	/// The demon coach's fight: the stalagmites he raises (the arena's, with a body the fireballs
+	/// strike), his fireballs (the ball with its flame, and its shadow), the mines he lays (the
+	/// third part what the throws aim at).
+	/// </summary>
+	static GameObject G09 ()
+	{
+		ChallengeG09DemonCoach g09 = Challenge<ChallengeG09DemonCoach> ("G09", new[] { 1 }, "coach", "chargeAfterAttack", "coachAnimator");
+		g09.stalagPrefab = StoryStalag ();
+		g09.fireballPrefab = FireBallPrefab ("Fireball");
+		g09.invisibleFireballPrefab = FireBallPrefab ("InvisibleFireball");
+		g09.minePrefab = Scene.Prefab ("Mine");
+		for (int i = 0; i < 2; i++)
+			Scene.Object ("Part" + i, g09.minePrefab.transform);
+		Scene.Add<AutoAimObj> ("AimedAt", g09.minePrefab.transform);
+		return g09.gameObject;
+	}
+
+	/// <summary>
+	/// The final boss: its hands (each on a holder, the first part what moves, aimed at), its face
+	/// under the animated head, Heidi giving advice, the skeletons' bodies and where they rise,
+	/// its stalagmites, fireballs and rock pools, and Heidi's two pieces of advice.
+	/// </summary>
+	static GameObject G10 ()
+	{
+		ChallengeG10SuperDemon g10 = Challenge<ChallengeG10SuperDemon> ("G10", new[] { 1 }, "levelHell", "coachPV");
+		g10.handL = Hand ("HandL", g10, true);
+		g10.handR = Hand ("HandR", g10, false);
+		GameObject head = Scene.Object ("Head", g10.transform);
+		head.AddComponent<Animator> ();
+		g10.faceAnimator = Scene.Add<FinalBossFaceAnimator> ("Face", head.transform);
+		g10.heidiAnimator = Scene.Add<StoryAnimator> ("Heidi", g10.transform);
+		g10.skeletonAnimator = SkeletonPrefab ("SkeletonAnimator");
+		g10.skeletonAnimator.AddComponent<PlayerAnimator> ();
+		g10.skeletonRagdoll = SkeletonPrefab ("SkeletonRagdoll");
+		g10.spawnPositions = Transforms ("SkeletonSpawn", 4, g10.transform);
+		g10.stalagPrefab = StoryStalag ();
+		g10.fireballPrefab = FireBallPrefab ("LavaBall");
+		g10.stalagRocksPoolPrefab = Scene.Prefab<BallGraphics> ("StalagRocks").gameObject;
+		for (int i = 0; i < 3; i++)
+			Scene.Object ("Rock" + i, g10.stalagRocksPoolPrefab.transform);
+		g10.advices = Scene.Clips (2);
+		return g10.gameObject;
+	}
+
+	/// <summary>
+	/// A hand of the final boss on its holder: what it moves is its first part; its triggers, flat
+	/// and on edge.
+	/// </summary>
+	static GameObject Hand (string name, ChallengeG10SuperDemon boss, bool left)
+	{
+		GameObject hand = OnRig (name, boss.transform);
+		FinalBossHandAnimator animator = hand.AddComponent<FinalBossHandAnimator> ();
+		animator.challenge = boss;
+		animator.left = left;
+		hand.AddComponent<AutoAimObj> ();
+		Scene.Object ("Palm", hand.transform);
+		Transform triggers = Scene.Object ("Triggers", hand.transform).transform;
+		Scene.Object ("Flat", triggers);
+		Scene.Object ("Edge", triggers);
+		if (left)
+			boss.handLTriggers = triggers;
+		else
+			boss.handRTriggers = triggers;
+		return hand;
+	}
+
+	/// <summary>
+	/// The arena's stalagmite with the body the bosses' fireballs strike.
+	/// </summary>
+	static GameObject StoryStalag ()
+	{
+		PlayerEvent_Stalag stalag = ArenaScenes.Stalag ().GetComponent<PlayerEvent_Stalag> ();
+		stalag.stalagRigidbodyCollider = Scene.Add<StalagRigidbodyCollider> ("StalagBody", stalag.transform);
+		stalag.stalagRigidbodyCollider.stalag = stalag;
+		EngineHost.LeaveEmpty (stalag.stalagRigidbodyCollider, "challengeG09", "challengeG10");
+		stalag.stalagRigidbodyCollider.gameObject.AddComponent<Rigidbody> ().isKinematic = true;
+		stalag.stalagRigidbodyCollider.gameObject.SetActive (false);
+		return stalag.gameObject;
+	}
+
+	/// <summary>
+	/// A fireball: its flame, the ball (its first part, the fire in it), its shadow, and what the
+	/// throws aim at.
+	/// </summary>
+	static GameObject FireBallPrefab (string name)
+	{
+		FireBall fireball = Scene.Prefab<FireBall> (name);
+		EngineHost.LeaveEmpty (fireball, "fissure");
+		Scene.Object ("Fire", Scene.Object ("Ball", fireball.transform).transform);
+		Scene.Object ("Shadow", fireball.transform);
+		Scene.Add<AutoAimObj> ("AimedAt", fireball.transform);
+		fireball.fire = Scene.Add<ParticleSystem> ("Flame", fireball.transform);
+		return fireball.gameObject;
+	}
+
+	/// <summary>
+	/// A skeleton's body, in place of a player's: its own renderers, the last three its team band.
+	/// </summary>
+	static GameObject SkeletonPrefab (string name)
+	{
+		GameObject skeleton = Scene.Prefab (name);
+		skeleton.AddComponent<CustomAnimator> ().customRenderers = Renderers (4, skeleton.transform);
+		PlayerVisuals visuals = skeleton.AddComponent<PlayerVisuals> ();
+		visuals.isCustomAnimator = true;
+		EngineHost.LeaveEmpty (visuals, "playerMaterial");
+		return skeleton;
+	}
+
+	/// <summary>
+	/// The finals: the faces of the waxers and streakers that come in, and the three hazards'
+	/// icons.
+	/// </summary>
+	static GameObject G11 ()
+	{
+		ChallengeG11Finals g11 = MatchChallenge<ChallengeG11Finals> ("G11", new[] { 2 });
+		g11.waxerFaces = new List<int> { 3, 4 };
+		g11.streakerFaces = new List<int> { 5, 6 };
+		for (int i = 0; i < 3; i++)
+			g11.spawnIcons.Add (Scene.Prefab ("HazardIcon" + i));
+		return g11.gameObject;
+	}
+
+	/// <summary>
+	/// The whale's fight: the whale, its skin its first part.
+	/// </summary>
+	static GameObject G07 ()
+	{
+		ChallengeG07Whale g07 = Challenge<ChallengeG07Whale> ("G07", new[] { 1 });
+		g07.whaleBossAnimator = Scene.Add<WhaleBossAnimator> ("WhaleBoss", g07.transform);
+		g07.whaleBossAnimator.challengeWhale = g07;
+		Scene.Object ("Skin", g07.whaleBossAnimator.transform);
+		return g07.gameObject;
+	}
+
+	static GameObject C10 ()
+	{
+		C10 c10 = Cutscene<C10> (bjorn, jerome, captain, activist1, activist2);
+		c10.whaleBoss = Whale (c10.transform);
+		return c10.gameObject;
+	}
+
+	static GameObject C11 ()
+	{
+		C11 c11 = Cutscene<C11> (bjorn, jerome, captain);
+		c11.whaleBoss = Whale (c11.transform);
+		return c11.gameObject;
+	}
+
+	/// <summary>
+	/// The whale a cutscene shows, not the challenge's.
+	/// </summary>
+	static GameObject Whale (Transform cutscene)
+	{
+		WhaleBossAnimator whale = Scene.Add<WhaleBossAnimator> ("WhaleBoss", cutscene);
+		EngineHost.LeaveEmpty (whale, "challengeWhale");
+		return whale.gameObject;
+	}
+
 	static GameObject C02 ()
 	{
 		C02 c02 = Cutscene<C02> (bjorn, jerome, coach, heidi, poul, devil, practice1, practice2);
@@ -174,7 +389,7 @@ public static partial class MainScene
 	{
 		C03 c03 = Cutscene<C03> (bjorn, jerome, hippie1, hippie2, finn);
 		Feet (c03, 0, 1);
-		c03.chapterThreeCam = Held ("ChapterThreeCam", c03.transform);
+		c03.chapterThreeCam = OnRig ("ChapterThreeCam", c03.transform);
 		c03.busDriver = Scene.Add<BusDriverAnimator> ("BusDriver", c03.transform).gameObject;
 		return c03.gameObject;
 	}
@@ -187,13 +402,12 @@ public static partial class MainScene
 	}
 
 	/// <summary>
-	/// What the story adds to the scene's characters and players: the characters the cutscenes
-	/// borrow, as many as the largest cutscene names, each a rig with its body, animator, voice
-	/// and story animator; the accessories the story's characters wear, the coach's and the
-	/// lifeguard's second one a whistle on a cord; the world's sounds; and the single player's
+	/// What the story adds to the scene: the characters the cutscenes borrow, as many as the
+	/// largest cutscene names, each a rig with its body, animator, voice and story animator; the
+	/// world's sounds; the cries of a single player's downed characters; and the single player's
 	/// guide for the AI partner.
 	/// </summary>
-	static void AddStoryCharacters (GameManager game, PlayerPublic players)
+	static void AddStoryCharacters (GameManager game)
 	{
 		DialogCharacters characters = Scene.Add<DialogCharacters> ("DialogCharacters");
 		characters.charactersParent = characters.transform;
@@ -207,26 +421,43 @@ public static partial class MainScene
 			characters.inactiveCharacters.Add (character);
 		}
 
+		Scene.Add<EnvironmentSounds> ("EnvironmentSounds");
+		for (int i = 0; i < 2; i++)
+			game.singleplayerReviceClip.Add (Scene.Add<SoundScript> ("Revive" + i, game.transform));
+		GameObject avoid = Scene.Prefab<SinglePlayerAvoid> ("SinglePlayerAvoid").gameObject;
+		for (int i = 0; i < 3; i++)
+			Scene.Object ("Point" + i, avoid.transform);
+		game.playerPrefab.GetComponent<PlayerMove> ().AIscript.singlePlayerAvoid = avoid;
+	}
+
+	/// <summary>
+	/// What the story's characters wear: the coach's glasses, the coach's and Miguel's second
+	/// accessory a whistle on a cord, Björn's and an activist's a band that is no face accessory;
+	/// and the heart Björn's love shows, its hearts the fourth part.
+	/// </summary>
+	static void StoryLooks (PlayerPublic players)
+	{
 		Transform whistle = players.accessoryList [1].transform;
 		Scene.Object ("Cord", whistle);
 		Scene.Add<FollowTransform> ("Whistle", whistle);
-		foreach (int character in new[] { coach, miguel, devil, finn })
+		players.accessoryList [3].GetComponent<PlayerAccessory> ().noneFacialAccessory = true;
+		foreach (int character in new[] { coach, demonCoach }) {
+			players.characters [character].glasses = 4;
+			players.characters [character].hair = "Hair";
+		}
+		players.headVisualsList.Add (Scene.Prefab<SkinnedMeshRenderer> ("Hair").gameObject);
+		players.headVisualsList [2].AddComponent<PlayerFace> ();
+		players.characters [coach].accessories = new List<int> { 1 };
+		players.characters [demonCoach].accessories = new List<int> { 1, 2 };
+		foreach (int character in new[] { miguel, devil, finn })
 			players.characters [character].accessories = new List<int> { 0, 1 };
-		players.characters [demonCoach].accessories = new List<int> { 0, 1, 2 };
 		foreach (int character in new[] { captain, heidi, activist1 })
 			players.characters [character].accessories = new List<int> { 0 };
-		players.accessoryList [3].GetComponent<PlayerAccessory> ().noneFacialAccessory = true;
 		foreach (int character in new[] { bjorn, activist2 })
 			players.characters [character].accessories = new List<int> { 3 };
 		Transform love = players.accessoryList [23].transform;
 		for (int i = 0; i < 3; i++)
 			Scene.Object ("Part" + i, love);
 		Scene.Add<CustomParticles> ("Hearts", love);
-
-		Scene.Add<EnvironmentSounds> ("EnvironmentSounds");
-		GameObject avoid = Scene.Prefab<SinglePlayerAvoid> ("SinglePlayerAvoid").gameObject;
-		for (int i = 0; i < 3; i++)
-			Scene.Object ("Point" + i, avoid.transform);
-		game.playerPrefab.GetComponent<PlayerMove> ().AIscript.singlePlayerAvoid = avoid;
 	}
 }

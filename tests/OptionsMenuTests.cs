@@ -158,7 +158,7 @@ public class OptionsMenuTests
 		players.characters [2].characterName = "Renamed";
 		players.LoadXML ();
 		File.Delete (Application.dataPath + "/Resources/TESTXML.xml");
-		Assert.Equal (54, players.characters.Count);
+		Assert.Equal (57, players.characters.Count);
 		Assert.Equal ("Character 3", players.characters [2].characterName);
 		Assert.Equal (0.5f, players.characters [2].headYOffset);
 		Assert.Same (clothes, players.characters [2].uniqueClothes);

@@ -1,18 +1,40 @@
+using System.Reflection;
 using UnityEngine;
 
 /// <summary>
 /// What the console cannot show of the menus: they highlight the chosen entry by colour and scale,
 /// so a line "> entry" is written whenever the highlighted entry of the menu on show (or of its
 /// pop-up, or of its open options panel) changes. A panel's entry reads as its tooltip; a volume
-/// slider adds the segments it lights, a zoom button the picture's size.
+/// slider adds the segments it lights, a zoom button the picture's size. The dialog box of a
+/// cutscene or a challenge's line shows each new line as it comes: "> " and its text, or the
+/// line's place in its dialogue ("> line 3") for a line with no text.
 /// </summary>
 public static class ConsoleScreen
 {
 	static string shown;
+	static readonly FieldInfo currentLine = typeof (DialogManager).GetField ("currentDialouge", BindingFlags.NonPublic | BindingFlags.Instance);
+	static object line;
+	static int lines;
 
 	public static void Attach ()
 	{
 		EngineHost.frameStarted += ShowHighlight;
+		EngineHost.frameStarted += ShowLine;
+	}
+
+	static void ShowLine ()
+	{
+		DialogManager dialog = DialogManager.dialogManager;
+		if (!dialog || !dialog.dialogActive) {
+			lines = 0;
+			return;
+		}
+		object current = currentLine.GetValue (dialog);
+		if (current == null || current == line)
+			return;
+		line = current;
+		string text = ((DialoguerTextData)current).text;
+		EngineHost.Show ("> " + (text.Length > 0 ? text : "line " + ++lines));
 	}
 
 	static void ShowHighlight ()

@@ -112,25 +112,30 @@ public static partial class MainScene
 	}
 
 	/// <summary>
-	/// A challenge: its script, with the fields it fills while playing left empty; its three
-	/// objectives (daisies), those it can only lose reached from the start; the opponent the
-	/// challenge screen shows; the level hazards it leaves off; and its sounds, each with its
-	/// clip (the challenges time lines by them).
+	/// A challenge: as a match's, with the opponent the challenge screen shows; hits knock the
+	/// players down, but do not stun them.
 	/// </summary>
 	static T Challenge<T> (string name, int[] kept, params string[] setWhilePlaying) where T : BaseChallenge
 	{
 		T challenge = MatchChallenge<T> (name, kept, setWhilePlaying);
 		challenge.special = Scene.Add<SpecialPlayer> ("Special", challenge.transform);
+		challenge.canDie = true;
+		challenge.canBeStunned = false;
 		return challenge;
 	}
 
 	/// <summary>
-	/// A match's challenge: as a challenge, with no special opponent (the match's own screen
-	/// shows the teams).
+	/// A match's challenge: its script, with the fields it fills while playing left empty; its end
+	/// announced (the win and fail screens); players stunned as in a match; its three objectives
+	/// (daisies), those it can only lose reached from the start; no special opponent (the match's
+	/// own screen shows the teams); the level hazards it leaves off; and its sounds, each with its
+	/// clip (the challenges time lines by them).
 	/// </summary>
 	static T MatchChallenge<T> (string name, int[] kept, params string[] setWhilePlaying) where T : BaseChallenge
 	{
 		T challenge = Scene.Prefab<T> (name);
+		challenge.announceComplete = true;
+		challenge.canBeStunned = true;
 		EngineHost.LeaveEmpty (challenge, "special");
 		EngineHost.LeaveEmpty (challenge, setWhilePlaying);
 		for (int i = 0; i < 3; i++)

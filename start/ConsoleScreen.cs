@@ -5,13 +5,16 @@ using UnityEngine;
 /// What the console cannot show of the menus: they highlight the chosen entry by colour and scale,
 /// so a line "> entry" is written whenever the highlighted entry of the menu on show (or of its
 /// pop-up, or of its open options panel) changes. A panel's entry reads as its tooltip; a volume
-/// slider adds the segments it lights, a zoom button the picture's size. The dialog box of a
-/// cutscene or a challenge's line shows each new line as it comes: "> " and its text, or the
-/// line's place in its dialogue ("> line 3") for a line with no text.
+/// slider adds the segments it lights, a zoom button the picture's size, a bot's difficulty the
+/// skulls it lights. In the character select each joined controller has a cursor of its own: its
+/// character, once picked marked "selected", after the controller's number from 2 on. The dialog
+/// box of a cutscene or of a challenge's line shows each new line as it comes: "> " and its text,
+/// or the line's place in its dialogue ("> line 3") for a line with no text.
 /// </summary>
 public static class ConsoleScreen
 {
 	static string shown;
+	static readonly string[] cursors = new string[8];
 	static readonly FieldInfo currentLine = typeof (DialogManager).GetField ("currentDialouge", BindingFlags.NonPublic | BindingFlags.Instance);
 	static object line;
 	static int lines;
@@ -42,6 +45,13 @@ public static class ConsoleScreen
 		MenuObj menu = MenuManager.menuManager ? MenuManager.menuManager.GetActiveMenu () : null;
 		if (menu && menu.popUpMenu && menu.popUpMenu.gameObject.activeInHierarchy)
 			menu = menu.popUpMenu;
+		Menu3DCharacterSelect characters = menu as Menu3DCharacterSelect;
+		for (int c = 0; c < cursors.Length; c++) {
+			string cursor = characters && c < characters.playerJoined.Count && characters.playerJoined [c] ? Cursor (characters, c) : null;
+			if (cursor != cursors [c] && cursor != null)
+				EngineHost.Show ("> " + (c > 0 ? (c + 1) + " " : "") + cursor);
+			cursors [c] = cursor;
+		}
 		MenuOptions[] panels = menu ? menu.GetComponentsInChildren<MenuOptions> () : new MenuOptions[0];
 		string text = panels.Length > 0 ? Entry (panels [0]) : Link (menu);
 		if (text == shown)
@@ -51,9 +61,26 @@ public static class ConsoleScreen
 			EngineHost.Show ("> " + text);
 	}
 
+	static string Cursor (Menu3DCharacterSelect menu, int controller)
+	{
+		PlayerPublic.Character character = PlayerPublic.playerPublic.characters [menu.characterOrder [menu.activeCharacters [controller]]];
+		return character.characterName + (menu.playerSelected [controller] ? " selected" : "");
+	}
+
 	static string Link (MenuObj menu)
 	{
-		return menu && menu.activeLink && menu.activeLink.activeInHierarchy ? Text (menu.activeLink) : null;
+		if (!menu || !menu.activeLink || !menu.activeLink.activeInHierarchy)
+			return null;
+		string text = Text (menu.activeLink);
+		Menu2DAddBot addBot = menu as Menu2DAddBot;
+		if (addBot && menu.menuLinks.IndexOf (menu.activeLink) == (addBot.FFA ? 0 : 1)) {
+			int lit = 0;
+			foreach (GameObject skull in addBot.difficultySkulls)
+				if (!skull.transform.GetChild (0).GetComponent<Renderer> ().material.GetTexture ("_DecalTex"))
+					lit++;
+			text += " " + lit + "/" + addBot.difficultySkulls.Count;
+		}
+		return text;
 	}
 
 	static string Entry (MenuOptions panel)

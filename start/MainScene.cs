@@ -42,6 +42,7 @@ public static partial class MainScene
 		transaction.PointScreens = Screens ("PointScreen", 6, transaction.transform);
 		transaction.VSScreensPlayer = Objects ("VSScreenPlayer", 5, transaction.transform);
 		transaction.PointsPlayers = Dancers (6, transaction.gameObject);
+		transaction.creditsObjPrefab = Credits ();
 		// "First to N points" under the point screen: its plate and the score it shows.
 		transaction.pointsToWinObj = Scene.Object ("PointsToWin", transaction.transform);
 		Scene.Object ("Plate", transaction.pointsToWinObj.transform);

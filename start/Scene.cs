@@ -57,8 +57,8 @@ public static class Scene
 	}
 
 	/// <summary>
-	/// The music manager (its sources are found by name among its children): menu, level, win,
-	/// boss and dialog music.
+	/// The music manager (its sources are found by name among its children): menu, level, win
+	/// (the fourth a story challenge's defeat), boss and dialog music.
 	/// </summary>
 	public static MusicManager AddMusic (GameObject go)
 	{
@@ -70,7 +70,7 @@ public static class Scene
 		music.level4Audio = Clips (2);
 		music.level5Audio = Clips (2);
 		music.finalbossAudio = Clips (4);
-		music.winAudio = Clips (3);
+		music.winAudio = Clips (4);
 		music.dialogAudioClips = Clips (5);
 		return music;
 	}

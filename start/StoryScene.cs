@@ -50,7 +50,7 @@ public static partial class MainScene
 		Match (s [7], 4, Cutscene<C12> (bjorn, jerome, devil, miguel, heidi, poul, prisoner, bjorn, jerome).gameObject, G08 (), null, devil);
 		Chapter (s [8], 4, Cutscene<C13> (bjorn, jerome, devil, coach, heidi, poul).gameObject, G09 ());
 		Chapter (s [9], 4, Cutscene<C14> (bjorn, jerome, demonCoach, heidi, poul).gameObject, G10 (), Cutscene<C15> (bjorn, jerome, demonCoach, heidi, poul).gameObject);
-		Match (s [10], 0, Cutscene<C16> (bjorn, jerome, miguel).gameObject, G11 (), Cutscene<C17> (bjorn, jerome, heidi, miguel, referee, poul).gameObject, heidi, poul);
+		Match (s [10], 0, Cutscene<C16> (bjorn, jerome, miguel).gameObject, G11 (), C17 (), heidi, poul);
 		// The showdown splits Björn and Jerome into two teams as it starts, after the match's
 		// opening screen, which shows them as two players of a free-for-all.
 		Match (s [11], 0, Cutscene<C18> (bjorn, jerome).gameObject, MatchChallenge<ChallengeG12Showdown> ("G12", none).gameObject, null);
@@ -180,6 +180,24 @@ public static partial class MainScene
 		g01.coachSpeak = Scene.Clips (8);
 		g01.targetTextures = new List<int> { 8 };
 		g01.targetsTransform = Transforms ("Target", 7, g01.transform);
+		// The pool the players take stun balls from, one at a time, where the partner looks for
+		// it, off the dummies' way; the coach's marks at the top of the arena.
+		g01.ballPool = Scene.Object ("BallPool", g01.transform);
+		for (int i = 0; i < 40; i++) {
+			BallGraphics ball = Scene.Add<BallGraphics> ("StunBall" + i, g01.ballPool.transform);
+			ball.destroyOnPickup = false;
+			ball.tag = "StunPickup";
+			SphereCollider reach = ball.gameObject.AddComponent<SphereCollider> ();
+			reach.isTrigger = true;
+			reach.radius = 2;
+		}
+		g01.ballPool.transform.localPosition = new Vector3 (25, 0, 0);
+		g01.ballPool.SetActive (false);
+		foreach (string mark in new[] { "coachStartPos", "coachMoveOut", "coachGetBalPos", "coachShootBallsPos", "coachRevivePos", "coachDodgePos", "coachDodgePos2", "coachEndPos" }) {
+			Transform t = Scene.Object (mark, g01.transform).transform;
+			t.localPosition = new Vector3 (0, 0, 22);
+			typeof (ChallengeG01Tutorial).GetField (mark).SetValue (g01, t);
+		}
 		return g01.gameObject;
 	}
 
@@ -390,6 +408,24 @@ public static partial class MainScene
 		return c02.gameObject;
 	}
 
+	static GameObject C17 ()
+	{
+		C17 c17 = Cutscene<C17> (bjorn, jerome, heidi, miguel, referee, poul);
+		Feet (c17, 0);
+		return c17.gameObject;
+	}
+
+	/// <summary>
+	/// The credits: what scrolls up, the logo at its foot (the scroll ends as the logo passes the
+	/// middle).
+	/// </summary>
+	static GameObject Credits ()
+	{
+		GameObject credits = Scene.Prefab ("Credits");
+		Scene.Object ("Logo", credits.transform).transform.localPosition = new Vector3 (0, -20, 0);
+		return credits;
+	}
+
 	static GameObject C03 ()
 	{
 		C03 c03 = Cutscene<C03> (bjorn, jerome, hippie1, hippie2, finn);
@@ -409,8 +445,8 @@ public static partial class MainScene
 	/// <summary>
 	/// What the story adds to the scene: the characters the cutscenes borrow, as many as the
 	/// largest cutscene names, each a rig with its body, animator, voice and story animator; the
-	/// world's sounds; the cries of a single player's downed characters; and the single player's
-	/// guide for the AI partner.
+	/// world's sounds; the cries of a single player's downed characters; the single player's guide
+	/// for the AI partner; and the reach of a downed player's revive.
 	/// </summary>
 	static void AddStoryCharacters (GameManager game)
 	{
@@ -432,7 +468,17 @@ public static partial class MainScene
 		GameObject avoid = Scene.Prefab<SinglePlayerAvoid> ("SinglePlayerAvoid").gameObject;
 		for (int i = 0; i < 3; i++)
 			Scene.Object ("Point" + i, avoid.transform);
-		game.playerPrefab.GetComponent<PlayerMove> ().AIscript.singlePlayerAvoid = avoid;
+		PlayerMove player = game.playerPrefab.GetComponent<PlayerMove> ();
+		player.AIscript.singlePlayerAvoid = avoid;
+		// Around a downed player's body, where a teammate stands to revive him; named alike in
+		// the character, as the ragdoll's bones are.
+		Scene.Object ("ReviveSphere", player.animatorObj.transform.FindChild ("Human_Pelvis"));
+		GameObject revive = Scene.Object ("ReviveSphere", player.ragdollObj.transform.FindChild ("Human_Pelvis"));
+		revive.tag = "ReviveSphere";
+		SphereCollider reach = revive.AddComponent<SphereCollider> ();
+		reach.isTrigger = true;
+		reach.radius = 3;
+		revive.AddComponent<PlayerReference> ().playermove = player;
 	}
 
 	/// <summary>

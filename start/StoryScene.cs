@@ -185,6 +185,7 @@ public static partial class MainScene
 		g01.ballPool = Scene.Object ("BallPool", g01.transform);
 		for (int i = 0; i < 40; i++) {
 			BallGraphics ball = Scene.Add<BallGraphics> ("StunBall" + i, g01.ballPool.transform);
+			EngineHost.LeaveEmpty (ball, "broadcastObj", "shadow");
 			ball.destroyOnPickup = false;
 			ball.tag = "StunPickup";
 			SphereCollider reach = ball.gameObject.AddComponent<SphereCollider> ();

@@ -77,6 +77,8 @@ public static partial class MainScene
 
 	static void Events (Story story, int level, GameObject before, Story.StoryEventType type, GameObject challenge, GameObject after, params int[] opponents)
 	{
+		// Winning opens the character in the character select's slot 6 + the chapter's index.
+		challenge.GetComponent<BaseChallenge> ().characterUnlock = 6 + story.transform.GetSiblingIndex ();
 		story.storyEvents.Add (new Story.StoryEvent { eventType = Story.StoryEventType.Special, specialEvent = Story.SpecialEventType.SetLevel, specialEventInt = level + 1, dialogObj = before, specialEventBool3 = true });
 		if (opponents.Length > 0) {
 			Story.StoryEvent add = new Story.StoryEvent { eventType = Story.StoryEventType.AddPlayer };

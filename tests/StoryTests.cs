@@ -105,8 +105,9 @@ public class StoryTests
 	}
 
 	/// <summary>
-	/// The tutorial won with its first daisy: the win screen, the gym's cutscene after it (skipped
-	/// from the pause menu), and the chapter select with chapter 2 open, saved.
+	/// The tutorial won with its first daisy: the win screen and the character it opens, the gym's
+	/// cutscene after it (skipped from the pause menu), and the chapter select with chapter 2
+	/// open, saved.
 	/// </summary>
 	[Fact]
 	public void ChallengeWonSavesItsDaisiesAndOpensTheNextChapter ()
@@ -118,6 +119,9 @@ public class StoryTests
 		Challenge.EndChallenge (true);
 		EngineHost.Run (6f);
 		Assert.Contains ("Complete", Shown ());
+		Press ("A");
+		EngineHost.Run (1f);
+		Assert.Contains ("Character 7", Shown ());
 		Press ("A");
 		WaitFor (() => Object.FindObjectOfType<C02> () && Game.dialogManager.dialogActive);
 		Press ("Start", "Down", "A", "A");
@@ -135,6 +139,7 @@ public class StoryTests
 		Assert.True (Slot.locked [2]);
 		Assert.True (Slot.HasAchievement (0));
 		Assert.False (Slot.HasAchievement (1));
+		Assert.True (MenuManager.menuManager.gameProgression.unlocks [6]);
 	}
 
 	/// <summary>
@@ -204,7 +209,9 @@ public class StoryTests
 		WaitFor (() => screen.ToString ().Contains ("Match Won"));
 		EngineHost.Run (1f);
 		Press ("A");
-		WaitFor (() => Object.FindObjectOfType<C17> ());
+		EngineHost.Run (1f);
+		Press ("A");
+		WaitFor (() => Object.FindObjectOfType<C17> () && Game.dialogManager.dialogActive);
 		Assert.True (AchievementManager.achievementManager.HasAchievement (33));
 		Assert.True (AchievementManager.achievementManager.HasAchievement (34));
 		Assert.False (AchievementManager.achievementManager.HasAchievement (35));

@@ -1,5 +1,4 @@
 using System.Collections.Generic;
-using System.Reflection;
 using UnityEngine;
 
 /// <summary>
@@ -32,10 +31,10 @@ public static class ArenaScenes
 		Scene.Add<MeshRenderer> ("mesh", cart.poelsevognObj.transform);
 		cart.poelsevognObj.AddComponent<PoelsevognAnimator> ();
 		Scene.Add<PoelsemandAnimator> ("man", cart.transform);
-		OwnSounds (cart);
+		Scene.OwnSounds (cart);
 		gym.poelsevognPrefab = cart.gameObject;
 		EngineHost.LeaveEmpty (gym, "currentPoelsevogn");
-		OwnSounds (gym);
+		Scene.OwnSounds (gym);
 	}
 
 	static void Roundabout ()
@@ -63,7 +62,7 @@ public static class ArenaScenes
 			OnRing (bench.gameObject, 45 + i * 90, 22, 0);
 			roundabout.benches.Add (bench);
 		}
-		OwnSounds (roundabout);
+		Scene.OwnSounds (roundabout);
 	}
 
 	static void Beach ()
@@ -79,14 +78,14 @@ public static class ArenaScenes
 		crabScript.attatchCollider = Scene.Object ("attatchCollider", crabScript.transform);
 		crabScript.followCollider = Scene.Object ("followCollider", crabScript.transform);
 		crabScript.aiCollider = Scene.Object ("aiCollider", crabScript.transform);
-		OwnSounds (crabScript);
+		Scene.OwnSounds (crabScript);
 		beach.crabPrefab = crab;
 		beach.stalagPrefab = Stalag ();
 		beach.flagObj = Prop<BeachFlag> (beach, "Flag").gameObject;
 		beach.tidalWaveGraphics = Prop<WaveAnimator> (beach, "TidalWaveGraphics");
 		beach.tidalWaveTail = Prop<WaveTailAnimator> (beach, "TidalWaveTail").gameObject;
 		beach.tidalWaveSurf = Prop<BeachWaveSwitch> (beach, "TidalWaveSurf").gameObject;
-		OwnSounds (beach);
+		Scene.OwnSounds (beach);
 	}
 
 	static void OilRig ()
@@ -106,7 +105,7 @@ public static class ArenaScenes
 		box.sides = Sides (box.gameObject);
 		foreach (GameObject side in box.sides)
 			Scene.Add<MeshRenderer> ("piece", side.transform);
-		OwnSounds (box);
+		Scene.OwnSounds (box);
 		oilRig.boxPrefab = box.gameObject;
 		// BoardsFallOff maps the railing into 28 boards.
 		oilRig.wallPieces = new List<GameObject> ();
@@ -118,7 +117,7 @@ public static class ArenaScenes
 		oil.pathSphere = Scene.Add<PathAvoid> ("pathSphere", oil.transform).gameObject;
 		oilRig.LevelUniqueEntries = new[] { Pooled (oil.gameObject, 20), Pooled (Scene.Prefab ("FlyingOil"), 1),
 			Pooled (Scene.Prefab ("LightningPlayerShadow"), 6), Pooled (Scene.Prefab ("LightningBoxShadow"), 3) };
-		OwnSounds (oilRig);
+		Scene.OwnSounds (oilRig);
 	}
 
 	static void Hell ()
@@ -131,13 +130,13 @@ public static class ArenaScenes
 		FireBall lavaBall = Scene.Prefab<FireBall> ("LavaBall");
 		EngineHost.LeaveEmpty (lavaBall, "fissure");
 		lavaBall.fire = Scene.Add<ParticleSystem> ("fire", lavaBall.transform);
-		OwnSounds (lavaBall);
+		Scene.OwnSounds (lavaBall);
 		hell.lavaBallPrefab = lavaBall.gameObject;
 		hell.lavaParent = Scene.Object ("Lava", hell.transform);
 		// The patches the lava balls strike, found by name.
 		for (int i = 0; i < 8; i++)
 			OnRing (Scene.Add<Lava> ("FireCollider", hell.lavaParent.transform).gameObject, i * 45, 14, 0);
-		OwnSounds (hell);
+		Scene.OwnSounds (hell);
 	}
 
 	/// <summary>
@@ -204,7 +203,7 @@ public static class ArenaScenes
 		stalag.ragdollObj = Scene.Object ("ragdollObj", stalag.transform);
 		Scene.Add<MeshRenderer> ("piece", stalag.ragdollObj.transform);
 		stalag.shadow = Scene.Add<MeshRenderer> ("shadow", stalag.transform);
-		OwnSounds (stalag);
+		Scene.OwnSounds (stalag);
 		return stalag.gameObject;
 	}
 
@@ -214,7 +213,7 @@ public static class ArenaScenes
 		FishermanAnimator fisherman = parent ? Scene.Add<FishermanAnimator> ("Fisherman", parent) : Scene.Prefab<FishermanAnimator> ("Fisherman");
 		fisherman.oilRig = oilRig;
 		fisherman.boxSides = Sides (fisherman.gameObject);
-		OwnSounds (fisherman);
+		Scene.OwnSounds (fisherman);
 		return fisherman;
 	}
 
@@ -228,7 +227,7 @@ public static class ArenaScenes
 	static T Prop<T> (Level level, string name) where T : MonoBehaviour
 	{
 		T prop = Scene.Add<T> (name, level.transform);
-		OwnSounds (prop);
+		Scene.OwnSounds (prop);
 		return prop;
 	}
 
@@ -241,16 +240,5 @@ public static class ArenaScenes
 	{
 		go.transform.position = Quaternion.Euler (0, angle, 0) * new Vector3 (radius, height, 0);
 		return go;
-	}
-
-	/// <summary>
-	/// Each SoundScript field the builder left empty gets a SoundScript on a child of its own (the
-	/// placeholder rule would hand it the scene's first SoundScript, some other object's sound).
-	/// </summary>
-	static void OwnSounds (MonoBehaviour script)
-	{
-		foreach (FieldInfo field in script.GetType ().GetFields ())
-			if (field.FieldType == typeof (SoundScript) && field.GetValue (script) == null)
-				field.SetValue (script, Scene.Add<SoundScript> (field.Name, script.transform));
 	}
 }

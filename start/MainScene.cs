@@ -393,8 +393,9 @@ public static partial class MainScene
 		pelvis.gameObject.AddComponent<SphereCollider> ();
 		player.ragdollSpline = pelvis.FindChild ("Human_Spine").FindChild ("Human_Spine1");
 
+		// The AI runs for every player, keeping what it senses fresh; it steers a bot, or a
+		// story player whose control passes to it.
 		GameObject ai = Scene.Object ("AI", player.transform);
-		ai.SetActive (false);
 		player.AIscript = ai.AddComponent<AIScript> ();
 		// The bot's perception: a trigger round the player, on a body of its own so what it
 		// senses is not what the player touches.
@@ -411,12 +412,20 @@ public static partial class MainScene
 		foreach (string held in new[] { "ballGraphics", "stunballGraphics", "beehiveGraphics", "rockGraphics", "stalagRockGraphics",
 			"sausageGraphic", "jellyfishGraphics", "devilBallGraphics", "mushroomGraphics" })
 			typeof (PlayerShoot).GetField (held).SetValue (player.playerShoot, Held (held, player.transform));
+		player.playerShoot.graphics = player.playerShoot.ballGraphics;
 		player.stunnedStars = Held ("StunnedStars", player.transform);
 		player.stunnedStars.AddComponent<StarsScripts> ();
 		Renderers (8, player.stunnedStars.transform);
 
 		player.crossHair = Scene.Object ("Crosshair", player.transform);
 		player.crossHair.AddComponent<CrosshairScript> ().playerMove = player;
+		// What each player shows of its own: the mouse aim, shadows, colour marks, the revive bar,
+		// the spot it is moved out to.
+		foreach (string part in new[] { "mouseObj", "shadow", "ragdollShadow", "colorIndicator", "colorRing", "colorRingStar", "colorRingHasBall",
+			"moveOutObject", "revivedObj", "instanceTransforms" })
+			Scene.OwnPart (player, part);
+		Scene.OwnSounds (player);
+		Scene.OwnSounds (player.playerShoot);
 		return player.gameObject;
 	}
 

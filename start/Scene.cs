@@ -1,9 +1,11 @@
 using System.Collections.Generic;
+using System.Reflection;
 using UnityEngine;
 
 /// <summary>
 /// Shapes the scene builders repeat: an object carrying a script, a prefab (kept under an inactive
-/// holder, so its scripts wake only in the copies Instantiate makes), and sound clips.
+/// holder, so its scripts wake only in the copies Instantiate makes), a script's own parts and
+/// sounds, and sound clips.
 /// </summary>
 public static class Scene
 {
@@ -45,6 +47,28 @@ public static class Scene
 		for (int i = 0; i < count; i++)
 			clips.Add (AudioClip.Create ("clip" + i, 30 * 44100, 1, 44100, false));
 		return clips;
+	}
+
+	/// <summary>
+	/// Each SoundScript field the builder left empty gets a SoundScript on a child of its own (the
+	/// placeholder rule would hand it the scene's first SoundScript, some other object's sound).
+	/// </summary>
+	public static void OwnSounds (MonoBehaviour script)
+	{
+		foreach (FieldInfo field in script.GetType ().GetFields ())
+			if (field.FieldType == typeof (SoundScript) && field.GetValue (script) == null)
+				field.SetValue (script, Add<SoundScript> (field.Name, script.transform));
+	}
+
+	/// <summary>
+	/// The object, transform or component a field names, on a child of the script's own (the
+	/// placeholder would be one object that every copy of a prefab shares).
+	/// </summary>
+	public static void OwnPart (MonoBehaviour script, string field)
+	{
+		FieldInfo info = script.GetType ().GetField (field);
+		GameObject part = Object (field, script.transform);
+		info.SetValue (script, info.FieldType == typeof (GameObject) ? part : info.FieldType == typeof (Transform) ? (object)part.transform : part.AddComponent (info.FieldType));
 	}
 
 	/// <summary>

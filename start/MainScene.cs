@@ -169,9 +169,9 @@ public static partial class MainScene
 		areYouSure.menuNames = new List<MenuObj.MenuLink> { Link ("Yes"), Link ("No") };
 
 		Menu2DChapterSelect chapters = Scene.Add<Menu2DChapterSelect> ("ChapterSelect");
-		// As a full build has it: on every slot the chapters open as the story unlocks them.
+		// Chapters open as the story unlocks them (unlockAll opens every one on the first slot);
+		// the build's lock on chapters 6 to 12 stays as the code has it.
 		chapters.unlockAll = false;
-		chapters.lockForBuild = false;
 		menus.chapterSelect = chapters;
 		Menu2DSelectDifficulty difficulty = Scene.Add<Menu2DSelectDifficulty> ("SelectDifficulty");
 		difficulty.menuNames = new List<MenuObj.MenuLink> { Link ("Difficulty") };

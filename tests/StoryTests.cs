@@ -162,10 +162,7 @@ public class StoryTests
 	}
 
 	/// <summary>
-	/// Each chapter's challenge starts, after its cutscene, on the arena its chapter names. The
-	/// devil's (chapter 8) is not among them yet: the skeletons it raises at once take their body
-	/// through PlayerMove.SetCustomAnimator, which finds no held ball (PlayerShoot.graphics) on a
-	/// player the player prefab makes.
+	/// Each chapter's challenge starts, after its cutscene, on the arena its chapter names.
 	/// </summary>
 	[Theory]
 	[InlineData (0, typeof (ChallengeG01Tutorial), 0)]
@@ -175,6 +172,7 @@ public class StoryTests
 	[InlineData (4, typeof (ChallengeG05Beachtoy), 2)]
 	[InlineData (5, typeof (ChallengeG06MatchCaptain), 3)]
 	[InlineData (6, typeof (ChallengeG07Whale), 3)]
+	[InlineData (7, typeof (ChallengeG08Devil), 4)]
 	[InlineData (8, typeof (ChallengeG09DemonCoach), 4)]
 	[InlineData (9, typeof (ChallengeG10SuperDemon), 4)]
 	[InlineData (10, typeof (ChallengeG11Finals), 0)]

@@ -1,5 +1,4 @@
 using System.Collections.Generic;
-using System.Reflection;
 using UnityEngine;
 
 /// <summary>
@@ -44,7 +43,7 @@ public static class ArenaScenes
 		Harassments.Parts (cart);
 		gym.poelsevognPrefab = cart.gameObject;
 		EngineHost.LeaveEmpty (gym, "currentPoelsevogn");
-		OwnSounds (gym);
+		Scene.OwnSounds (gym);
 	}
 
 	static void Roundabout ()
@@ -72,7 +71,7 @@ public static class ArenaScenes
 			OnRing (bench.gameObject, 45 + i * 90, 22, 0);
 			roundabout.benches.Add (bench);
 		}
-		OwnSounds (roundabout);
+		Scene.OwnSounds (roundabout);
 	}
 
 	static void Beach ()
@@ -86,7 +85,7 @@ public static class ArenaScenes
 		beach.tidalWaveGraphics = Prop<WaveAnimator> (beach, "TidalWaveGraphics");
 		beach.tidalWaveTail = Prop<WaveTailAnimator> (beach, "TidalWaveTail").gameObject;
 		beach.tidalWaveSurf = Prop<BeachWaveSwitch> (beach, "TidalWaveSurf").gameObject;
-		OwnSounds (beach);
+		Scene.OwnSounds (beach);
 	}
 
 	static void OilRig ()
@@ -106,7 +105,7 @@ public static class ArenaScenes
 		box.sides = Sides (box.gameObject);
 		foreach (GameObject side in box.sides)
 			Scene.Add<MeshRenderer> ("piece", side.transform);
-		OwnSounds (box);
+		Scene.OwnSounds (box);
 		oilRig.boxPrefab = box.gameObject;
 		// BoardsFallOff maps the railing into 28 boards.
 		oilRig.wallPieces = new List<GameObject> ();
@@ -117,23 +116,26 @@ public static class ArenaScenes
 		oil.pathSphere = Scene.Add<PathAvoid> ("pathSphere", oil.transform).gameObject;
 		oilRig.LevelUniqueEntries = new[] { Pooled (oil.gameObject, 20), Pooled (Scene.Prefab ("FlyingOil"), 1),
 			Pooled (Scene.Prefab ("LightningPlayerShadow"), 6), Pooled (Scene.Prefab ("LightningBoxShadow"), 3) };
-		OwnSounds (oilRig);
+		Scene.OwnSounds (oilRig);
 	}
 
 	static void Hell ()
 	{
 		Level_Hell hell = Arena<Level_Hell, Level_HellPublic> (4, 2);
 		hell.stalagPrefab = Stalag ();
+		// The coach's prisoners the story's bosses look to.
+		for (int i = 0; i < 2; i++)
+			hell.cagedPersons.Add (Scene.Add<StoryAnimator> ("Caged" + i, hell.transform));
 		FireBall lavaBall = Scene.Prefab<FireBall> ("LavaBall");
 		EngineHost.LeaveEmpty (lavaBall, "fissure");
 		lavaBall.fire = Scene.Add<ParticleSystem> ("fire", lavaBall.transform);
-		OwnSounds (lavaBall);
+		Scene.OwnSounds (lavaBall);
 		hell.lavaBallPrefab = lavaBall.gameObject;
 		hell.lavaParent = Scene.Object ("Lava", hell.transform);
 		// The patches the lava balls strike, found by name.
 		for (int i = 0; i < 8; i++)
 			OnRing (Sense (Scene.Add<Lava> ("FireCollider", hell.lavaParent.transform).gameObject, "PushAndKill", 3f), i * 45, 14, 0);
-		OwnSounds (hell);
+		Scene.OwnSounds (hell);
 	}
 
 	/// <summary>
@@ -197,7 +199,7 @@ public static class ArenaScenes
 		crabScript.attatchCollider.SetActive (false);
 		crabScript.followCollider.SetActive (false);
 		crabScript.aiCollider = Scene.Object ("aiCollider", crabScript.transform);
-		OwnSounds (crabScript);
+		Scene.OwnSounds (crabScript);
 		return crab;
 	}
 
@@ -212,7 +214,7 @@ public static class ArenaScenes
 	}
 
 	/// <summary>The stalagmite both Hell and the Beach (as surfboards) raise; its parts are its own children.</summary>
-	static GameObject Stalag ()
+	public static GameObject Stalag ()
 	{
 		PlayerEvent_Stalag stalag = Scene.Prefab<PlayerEvent_Stalag> ("Stalag");
 		stalag.gameInstance = stalag.gameObject.AddComponent<GameInstance> ();
@@ -232,7 +234,7 @@ public static class ArenaScenes
 		stalag.ragdollObj = Scene.Object ("ragdollObj", stalag.transform);
 		Scene.Add<MeshRenderer> ("piece", stalag.ragdollObj.transform);
 		stalag.shadow = Scene.Add<MeshRenderer> ("shadow", stalag.transform);
-		OwnSounds (stalag);
+		Scene.OwnSounds (stalag);
 		return stalag.gameObject;
 	}
 
@@ -242,7 +244,7 @@ public static class ArenaScenes
 		FishermanAnimator fisherman = parent ? Scene.Add<FishermanAnimator> ("Fisherman", parent) : Scene.Prefab<FishermanAnimator> ("Fisherman");
 		fisherman.oilRig = oilRig;
 		fisherman.boxSides = Sides (fisherman.gameObject);
-		OwnSounds (fisherman);
+		Scene.OwnSounds (fisherman);
 		return fisherman;
 	}
 
@@ -256,7 +258,7 @@ public static class ArenaScenes
 	static T Prop<T> (Level level, string name) where T : MonoBehaviour
 	{
 		T prop = Scene.Add<T> (name, level.transform);
-		OwnSounds (prop);
+		Scene.OwnSounds (prop);
 		return prop;
 	}
 
@@ -269,16 +271,5 @@ public static class ArenaScenes
 	{
 		go.transform.position = Quaternion.Euler (0, angle, 0) * new Vector3 (radius, height, 0);
 		return go;
-	}
-
-	/// <summary>
-	/// Each SoundScript field the builder left empty gets a SoundScript on a child of its own (the
-	/// placeholder rule would hand it the scene's first SoundScript, some other object's sound).
-	/// </summary>
-	static void OwnSounds (MonoBehaviour script)
-	{
-		foreach (FieldInfo field in script.GetType ().GetFields ())
-			if (field.FieldType == typeof (SoundScript) && field.GetValue (script) == null)
-				field.SetValue (script, Scene.Add<SoundScript> (field.Name, script.transform));
 	}
 }

@@ -1,3 +1,4 @@
+using System.Reflection;
 using UnityEngine;
 
 /// <summary>
@@ -6,16 +7,37 @@ using UnityEngine;
 /// pop-up, or of its open options panel) changes. A panel's entry reads as its tooltip; a volume
 /// slider adds the segments it lights, a zoom button the picture's size, a bot's difficulty the
 /// skulls it lights. In the character select each joined controller has a cursor of its own: its
-/// character, once picked marked "selected", after the controller's number from 2 on.
+/// character, once picked marked "selected", after the controller's number from 2 on. The dialog
+/// box of a cutscene or of a challenge's line shows each new line as it comes: "> " and its text,
+/// or the line's place in its dialogue ("> line 3") for a line with no text.
 /// </summary>
 public static class ConsoleScreen
 {
 	static string shown;
 	static readonly string[] cursors = new string[8];
+	static readonly FieldInfo currentLine = typeof (DialogManager).GetField ("currentDialouge", BindingFlags.NonPublic | BindingFlags.Instance);
+	static object line;
+	static int lines;
 
 	public static void Attach ()
 	{
 		EngineHost.frameStarted += ShowHighlight;
+		EngineHost.frameStarted += ShowLine;
+	}
+
+	static void ShowLine ()
+	{
+		DialogManager dialog = DialogManager.dialogManager;
+		if (!dialog || !dialog.dialogActive) {
+			lines = 0;
+			return;
+		}
+		object current = currentLine.GetValue (dialog);
+		if (current == null || current == line)
+			return;
+		line = current;
+		string text = ((DialoguerTextData)current).text;
+		EngineHost.Show ("> " + (text.Length > 0 ? text : "line " + ++lines));
 	}
 
 	static void ShowHighlight ()

@@ -6,7 +6,7 @@ using UnityEngine;
 /// with their entries, and the prefabs and lists the code indexes. Whatever else a scene would
 /// hold is left to the placeholders.
 /// </summary>
-public static class MainScene
+public static partial class MainScene
 {
 	public static void Build ()
 	{
@@ -31,8 +31,7 @@ public static class MainScene
 		Scene.Add<Announcements> ("Announcements");
 		EngineHost.LeaveEmpty (Scene.Add<ChallengeManager> ("ChallengeManager"), "currentChallenge");
 		Scene.Add<TutorialControls> ("TutorialControls").controllerPrefabs = Prefabs ("Controller", 7);
-		AddStories ();
-		AddPlayerPublic ();
+		AddStories (game, AddPlayerPublic (Scene.Object ("PlayerPublic")), AddPlayerPublic (Scene.Prefab ("PlayerPublic")));
 		AddDifficulties ();
 		AddMenus ();
 
@@ -43,6 +42,7 @@ public static class MainScene
 		transaction.PointScreens = Screens ("PointScreen", 6, transaction.transform);
 		transaction.VSScreensPlayer = Objects ("VSScreenPlayer", 5, transaction.transform);
 		transaction.PointsPlayers = Dancers (6, transaction.gameObject);
+		transaction.creditsObjPrefab = Credits ();
 		// "First to N points" under the point screen: its plate and the score it shows.
 		transaction.pointsToWinObj = Scene.Object ("PointsToWin", transaction.transform);
 		Scene.Object ("Plate", transaction.pointsToWinObj.transform);
@@ -64,6 +64,7 @@ public static class MainScene
 		entries.Add (Pooled (Scene.Prefab<TextInstance> ("TextInstance").gameObject));
 		entries.Add (Pooled (Scene.Prefab<TextInstance> ("TextInstanceSmall").gameObject));
 		entries.Add (Pooled (Scene.Prefab<StunSphere> ("StunSphere").gameObject));
+		entries.Add (Pooled (Scene.Prefab ("DevilBallGraphic")));
 		foreach (LevelOptions level in game.levels)
 			foreach (GameObject spawn in level.spawnInstances)
 				entries.Add (Pooled (spawn.GetComponent<InstanceSpawnScript> ().prefabIcon));
@@ -97,29 +98,14 @@ public static class MainScene
 	}
 
 	/// <summary>
-	/// The twelve chapters, each on the level its challenge is played on.
+	/// The characters (57, among the last the skeleton and an activist, each with a face and a
+	/// head, team clothes for three teams, the first six open), the controller and team colours,
+	/// the accessories and the head parts they name.
 	/// </summary>
-	static void AddStories ()
+	static PlayerPublic AddPlayerPublic (GameObject go)
 	{
-		int[] levels = { 0, 1, 1, 2, 2, 3, 3, 4, 4, 4, 0, 0 };
-		StoryManager stories = Scene.Add<StoryManager> ("StoryManager");
-		EngineHost.LeaveEmpty (stories, "currentStory");
-		stories.stories = new List<Story> ();
-		for (int i = 0; i < levels.Length; i++) {
-			Story story = Scene.Add<Story> ("Chapter" + (i + 1), stories.transform);
-			story.menuLevelCamera = levels [i];
-			stories.stories.Add (story);
-		}
-	}
-
-	/// <summary>
-	/// The characters (54, each with a face and a head, team clothes for three teams, the first
-	/// six open), the controller and team colours, the accessories and the head parts they name.
-	/// </summary>
-	static void AddPlayerPublic ()
-	{
-		PlayerPublic players = Scene.Add<PlayerPublic> ("PlayerPublic");
-		for (int i = 0; i < 54; i++) {
+		PlayerPublic players = go.AddComponent<PlayerPublic> ();
+		for (int i = 0; i < 57; i++) {
 			PlayerPublic.Character c = new PlayerPublic.Character ();
 			c.characterName = "Character " + (i + 1);
 			c.face = "Face";
@@ -142,6 +128,7 @@ public static class MainScene
 		players.headVisualsList [1].AddComponent<PlayerFace> ();
 		for (int i = 0; i < 37; i++)
 			players.accessoryList.Add (Scene.Prefab<PlayerAccessory> ("Accessory" + i).gameObject);
+		return players;
 	}
 
 	/// <summary>
@@ -184,6 +171,9 @@ public static class MainScene
 		areYouSure.menuNames = new List<MenuObj.MenuLink> { Link ("Yes"), Link ("No") };
 
 		Menu2DChapterSelect chapters = Scene.Add<Menu2DChapterSelect> ("ChapterSelect");
+		// Chapters open as the story unlocks them (unlockAll opens every one on the first slot);
+		// the build's lock on chapters 6 to 12 stays as the code has it.
+		chapters.unlockAll = false;
 		menus.chapterSelect = chapters;
 		Menu2DSelectDifficulty difficulty = Scene.Add<Menu2DSelectDifficulty> ("SelectDifficulty");
 		difficulty.menuNames = new List<MenuObj.MenuLink> { Link ("Difficulty") };
@@ -407,8 +397,9 @@ public static class MainScene
 		// Out of sight, and out of the balls' way, until the player is out.
 		player.ragdollObj.SetActive (false);
 
+		// The AI runs for every player, keeping what it senses fresh; it steers a bot, or a
+		// story player whose control passes to it.
 		GameObject ai = Scene.Object ("AI", player.transform);
-		ai.SetActive (false);
 		player.AIscript = ai.AddComponent<AIScript> ();
 		// The bot's perception: a trigger round the player, on a body of its own so what it
 		// senses is not what the player touches.
@@ -425,12 +416,20 @@ public static class MainScene
 		foreach (string held in new[] { "ballGraphics", "stunballGraphics", "beehiveGraphics", "rockGraphics", "stalagRockGraphics",
 			"sausageGraphic", "jellyfishGraphics", "devilBallGraphics", "mushroomGraphics" })
 			typeof (PlayerShoot).GetField (held).SetValue (player.playerShoot, Held (held, player.transform));
+		player.playerShoot.graphics = player.playerShoot.ballGraphics;
 		player.stunnedStars = Held ("StunnedStars", player.transform);
 		player.stunnedStars.AddComponent<StarsScripts> ();
 		Renderers (8, player.stunnedStars.transform);
 
 		player.crossHair = Scene.Object ("Crosshair", player.transform);
 		player.crossHair.AddComponent<CrosshairScript> ().playerMove = player;
+		// What each player shows of its own: the mouse aim, shadows, colour marks, the revive bar,
+		// the spot it is moved out to.
+		foreach (string part in new[] { "mouseObj", "shadow", "ragdollShadow", "colorIndicator", "colorRing", "colorRingStar", "colorRingHasBall",
+			"moveOutObject", "revivedObj", "instanceTransforms" })
+			Scene.OwnPart (player, part);
+		Scene.OwnSounds (player);
+		Scene.OwnSounds (player.playerShoot);
 		return player.gameObject;
 	}
 

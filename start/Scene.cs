@@ -1,9 +1,11 @@
 using System.Collections.Generic;
+using System.Reflection;
 using UnityEngine;
 
 /// <summary>
 /// Shapes the scene builders repeat: an object carrying a script, a prefab (kept under an inactive
-/// holder, so its scripts wake only in the copies Instantiate makes), and sound clips.
+/// holder, so its scripts wake only in the copies Instantiate makes), a script's own parts and
+/// sounds, and sound clips.
 /// </summary>
 public static class Scene
 {
@@ -48,6 +50,28 @@ public static class Scene
 	}
 
 	/// <summary>
+	/// Each SoundScript field the builder left empty gets a SoundScript on a child of its own (the
+	/// placeholder rule would hand it the scene's first SoundScript, some other object's sound).
+	/// </summary>
+	public static void OwnSounds (MonoBehaviour script)
+	{
+		foreach (FieldInfo field in script.GetType ().GetFields ())
+			if (field.FieldType == typeof (SoundScript) && field.GetValue (script) == null)
+				field.SetValue (script, Add<SoundScript> (field.Name, script.transform));
+	}
+
+	/// <summary>
+	/// The object, transform or component a field names, on a child of the script's own (the
+	/// placeholder would be one object that every copy of a prefab shares).
+	/// </summary>
+	public static void OwnPart (MonoBehaviour script, string field)
+	{
+		FieldInfo info = script.GetType ().GetField (field);
+		GameObject part = Object (field, script.transform);
+		info.SetValue (script, info.FieldType == typeof (GameObject) ? part : info.FieldType == typeof (Transform) ? (object)part.transform : part.AddComponent (info.FieldType));
+	}
+
+	/// <summary>
 	/// The options with their language manager: every scene that reads texts holds them.
 	/// </summary>
 	public static void AddOptions ()
@@ -57,8 +81,8 @@ public static class Scene
 	}
 
 	/// <summary>
-	/// The music manager (its sources are found by name among its children): menu, level, win,
-	/// boss and dialog music.
+	/// The music manager (its sources are found by name among its children): menu, level, win
+	/// (the fourth a story challenge's defeat), boss and dialog music.
 	/// </summary>
 	public static MusicManager AddMusic (GameObject go)
 	{
@@ -70,7 +94,7 @@ public static class Scene
 		music.level4Audio = Clips (2);
 		music.level5Audio = Clips (2);
 		music.finalbossAudio = Clips (4);
-		music.winAudio = Clips (3);
+		music.winAudio = Clips (4);
 		music.dialogAudioClips = Clips (5);
 		return music;
 	}

@@ -62,11 +62,11 @@ public class MatchPlayTests
 
 	/// <summary>
 	/// The arena's harassment that the eliminated player 1 turns his crosshair to player 2 and
-	/// fires, steering it toward him where it is steered: the waxer, the swan, the land shark,
+	/// fires, steering it toward him where it is steered: the streaker, the swan, the land shark,
 	/// the lightning, the cannon.
 	/// </summary>
 	[Theory]
-	[InlineData (0, 0)]
+	[InlineData (0, 1)]
 	[InlineData (1, 0)]
 	[InlineData (2, 2)]
 	[InlineData (3, 1)]
@@ -99,7 +99,7 @@ public class MatchPlayTests
 		EngineHost.Run (0.8f);
 		Stick (0, "LSH", 0);
 		Stick (0, "LSV", 0);
-		WaitFor (() => target.ragdoll || target.semiStunned, 10);
+		WaitFor (() => target.ragdoll || target.semiStunned || target.inStreaker, 10);
 		Shown ();
 	}
 

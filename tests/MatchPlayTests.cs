@@ -233,7 +233,9 @@ public class MatchPlayTests
 		WalkTo (0, player, () => -other.transform.position.normalized * 20, 1);
 		Throw (1, other, player);
 		WaitFor (() => {
-			Stick (0, "LT", Object.FindObjectsOfType<BallScript> ().Any (b => b.sender == other && Vector3.Distance (b.transform.position, player.transform.position) < 25) ? 1 : 0);
+			// LT as the ball is a fifth of a second away.
+			Stick (0, "LT", Object.FindObjectsOfType<BallScript> ().Any (b => b.sender == other
+				&& Vector3.Distance (b.transform.position, player.transform.position) < b.GetComponent<Rigidbody> ().velocity.magnitude * 0.2f) ? 1 : 0);
 			return player.playerShoot.hasBall || player.ragdoll;
 		}, 3);
 		Stick (0, "LT", 0);

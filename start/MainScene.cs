@@ -393,7 +393,7 @@ public static partial class MainScene
 		Transform pelvis = player.ragdollObj.transform.FindChild ("Human_Pelvis");
 		pelvis.gameObject.AddComponent<Rigidbody> ();
 		pelvis.gameObject.AddComponent<SphereCollider> ();
-		player.ragdollSpline = pelvis.FindChild ("Human_Spine").FindChild ("Human_Spine1");
+		player.ragdollSpline = pelvis.FindChild ("Human_Spine1").FindChild ("Human_Spine2");
 		// Out of sight, and out of the balls' way, until the player is out.
 		player.ragdollObj.SetActive (false);
 
@@ -501,18 +501,23 @@ public static partial class MainScene
 
 	/// <summary>
 	/// A character rig: its visuals and its bones, named alike in a character and its ragdoll
-	/// (the pose passes between them by name): pelvis, spine, chest, an arm with its hand, and the
-	/// head under the neck (the head tilts with its parent).
+	/// (the pose passes between them by name): the pelvis with the legs and the spine, the chest
+	/// with the arms and, under the neck, the head (it tilts with its parent). A ragdoll's spine is
+	/// the pelvis's Spine1/Spine2, and from there its left hand and its head are found by place.
 	/// </summary>
 	internal static PlayerVisuals Rig (GameObject go)
 	{
 		PlayerVisuals visuals = go.AddComponent<PlayerVisuals> ();
 		EngineHost.LeaveEmpty (visuals, "playerMaterial", "playerTexture", "head", "face", "hair", "glasses");
-		Transform bone = go.transform;
-		foreach (string name in new[] { "Human_Pelvis", "Human_Spine", "Human_Spine1", "Human_Spine2", "Human_Spine3", "Human_Chest" })
+		Transform pelvis = Scene.Object ("Human_Pelvis", go.transform).transform;
+		Transform bone = pelvis;
+		foreach (string name in new[] { "Human_Spine1", "Human_Spine2", "Human_Spine3", "Human_Chest" })
 			bone = Scene.Object (name, bone).transform;
-		Scene.Object ("Human_Hand", Scene.Object ("Human_Arm", bone).transform);
+		Scene.Object ("Human_LArm2", Scene.Object ("Human_LArm1", bone).transform);
 		visuals.headObj = Scene.Object ("Human_Head", Scene.Object ("Human_Neck", bone).transform);
+		Scene.Object ("Human_RArm1", bone);
+		foreach (string side in new[] { "L", "R" })
+			Scene.Object ("Human_" + side + "LegAnkle", Scene.Object ("Human_" + side + "Leg1", pelvis).transform);
 		return visuals;
 	}
 

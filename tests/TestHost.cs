@@ -1,4 +1,7 @@
+using System.Collections;
+using System.Collections.Generic;
 using System.IO;
+using System.Reflection;
 using UnityEngine;
 using Xunit;
 
@@ -14,10 +17,14 @@ public static class TestHost
 	public static string Fresh ()
 	{
 		EngineHost.Reset ();
-		// A fresh program: no match replay kept from an earlier test, and the sounds the reset
-		// dropped without messages forgotten as a new process would have them.
+		// A fresh program: no match replay kept from an earlier test, and the game's static lists
+		// of objects (sounds, balls, crates, puddles, ...) empty as a new process has them.
 		GameManager.replay = null;
-		SoundScript.soundScripts.Clear ();
+		foreach (System.Type type in typeof (GameManager).Assembly.GetTypes ())
+			foreach (FieldInfo field in type.GetFields (BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic))
+				if (field.FieldType.IsGenericType && field.FieldType.GetGenericTypeDefinition () == typeof (List<>)
+					&& typeof (Object).IsAssignableFrom (field.FieldType.GetGenericArguments () [0]))
+					((IList)field.GetValue (null)).Clear ();
 		string folder = Path.Combine (Path.GetTempPath (), "gametests", Path.GetRandomFileName ());
 		Directory.CreateDirectory (folder);
 		EngineHost.dataPath = folder;

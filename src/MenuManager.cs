@@ -117,12 +117,14 @@ public class MenuManager : MonoBehaviour {
 	}
 
 	/// <summary>
-	/// Every menu starts hidden. The language picker opens while no language has been chosen, the
-	/// title screen otherwise; a stored replay opens none, as the match starts straight away.
+	/// Every menu is built and starts hidden. The language picker opens while no language has been
+	/// chosen, the title screen otherwise; a stored replay opens none, as the match starts straight
+	/// away.
 	/// </summary>
 	void Start() {
 		MenuObj[] menus = FindObjectsOfType<MenuObj>();
 		for (int i = 0; i < menus.Length; i++) {
+			menus[i].Build();
 			menus[i].gameObject.SetActive(false);
 		}
 

@@ -88,16 +88,23 @@ public class MenuObj : MonoBehaviour {
 	}
 
 	/// <summary>
-	/// Shows the menu, built on its first showing. The link highlighted when the menu was left
-	/// stays highlighted; the first link otherwise.
+	/// Builds the menu's links once: the menu manager builds every menu at start, as a menu may
+	/// read the parts of another (the level select the level options' panels).
 	/// </summary>
-	public virtual void ActivateMenu() {
-		gameObject.SetActive(true);
-
+	public void Build() {
 		if (!instantiated) {
 			instantiated = true;
 			InstantiateMenu();
 		}
+	}
+
+	/// <summary>
+	/// Shows the menu. The link highlighted when the menu was left stays highlighted; the first
+	/// link otherwise.
+	/// </summary>
+	public virtual void ActivateMenu() {
+		gameObject.SetActive(true);
+		Build();
 
 		if (menuLinks.Count > 0) {
 			if (menuLinks.IndexOf(activeLink) == -1) {

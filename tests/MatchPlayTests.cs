@@ -230,7 +230,7 @@ public class MatchPlayTests
 		WaitFor (() => Object.FindObjectOfType<BallScript> (), 3);
 		WalkTo (1, other, Ball (other), 0);
 		Assert.True (other.playerShoot.hasBall);
-		WalkTo (0, player, () => -other.transform.position.normalized * 20, 1);
+		WalkTo (0, player, () => -other.transform.position.normalized * 26, 1);
 		Throw (1, other, player);
 		WaitFor (() => {
 			// LT as the ball is a fifth of a second away.

@@ -150,9 +150,15 @@ namespace UnityEngine
 				foreach (Collider c in colliders)
 				{
 					if (c.isTrigger || !Live(c) || ReferenceEquals(c.attachedRigidbody, body)) continue;
+					PhysicsShape other = c.Shape().Grown(shape.radius);
 					float d;
 					Vector3 normal;
-					if (c.Shape().Grown(shape.radius).Raycast(start, dir, nearest, out d, out normal)) nearest = d;
+					// Touching it already (a sphere grown by its scale), it stops at once if it moves in.
+					if (other.Contains(start))
+					{
+						if (Vector3.Dot(other.CoreClosest(start) - start, dir) > 0f) nearest = 0f;
+					}
+					else if (other.Raycast(start, dir, nearest, out d, out normal)) nearest = d;
 				}
 				if (nearest < distance)
 				{

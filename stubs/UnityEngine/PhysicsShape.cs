@@ -65,7 +65,7 @@ namespace UnityEngine
 		}
 
 		// The point of the core nearest to p.
-		Vector3 CoreClosest(Vector3 p)
+		public Vector3 CoreClosest(Vector3 p)
 		{
 			switch (kind)
 			{

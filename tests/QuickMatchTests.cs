@@ -163,6 +163,8 @@ public class QuickMatchTests
 	{
 		StartMatch (2, 3);
 		Eliminate (Human ());
+		// The round's end plays the level-end tune.
+		Assert.Same (Game.musicManager.winAudio [0], Game.musicManager.transform.FindChild ("WinAudio1").GetComponent<AudioSource> ().clip);
 		Assert.Equal (1, Game.currentLevel.playerScores [2].score);
 		Assert.Equal (0, Game.currentLevel.playerScores [1].score);
 		Assert.False (Game.gameWon);

@@ -201,6 +201,11 @@ public static partial class MainScene
 			t.localPosition = new Vector3 (0, 0, 22);
 			typeof (ChallengeG01Tutorial).GetField (mark).SetValue (g01, t);
 		}
+		// The match's opponents wait beside the coach until they walk in toward the middle.
+		g01.opponent1Pos = Scene.Object ("opponent1Pos", g01.transform).transform;
+		g01.opponent1Pos.localPosition = new Vector3 (-10, 0, 26);
+		g01.opponent2Pos = Scene.Object ("opponent2Pos", g01.transform).transform;
+		g01.opponent2Pos.localPosition = new Vector3 (10, 0, 26);
 		return g01.gameObject;
 	}
 

@@ -51,13 +51,17 @@ public static class Scene
 
 	/// <summary>
 	/// Each SoundScript field the builder left empty gets a SoundScript on a child of its own (the
-	/// placeholder rule would hand it the scene's first SoundScript, some other object's sound).
+	/// placeholder rule would hand it the scene's first SoundScript, some other object's sound),
+	/// with that many clips.
 	/// </summary>
-	public static void OwnSounds (MonoBehaviour script)
+	public static void OwnSounds (MonoBehaviour script, int clips = 0)
 	{
 		foreach (FieldInfo field in script.GetType ().GetFields ())
-			if (field.FieldType == typeof (SoundScript) && field.GetValue (script) == null)
-				field.SetValue (script, Add<SoundScript> (field.Name, script.transform));
+			if (field.FieldType == typeof (SoundScript) && field.GetValue (script) == null) {
+				SoundScript sound = Add<SoundScript> (field.Name, script.transform);
+				sound.audioClips = Clips (clips);
+				field.SetValue (script, sound);
+			}
 	}
 
 	/// <summary>

@@ -144,12 +144,7 @@ public static partial class MainScene
 			challenge.objectives.Add (new BaseChallenge.Objective { archived = System.Array.IndexOf (kept, i) >= 0 });
 		for (int i = 0; i < 3; i++)
 			challenge.levelHazardsEnable.Add (new BaseChallenge.HazardActivation ());
-		foreach (System.Reflection.FieldInfo field in typeof (T).GetFields ())
-			if (field.FieldType == typeof (SoundScript)) {
-				SoundScript sound = Scene.Add<SoundScript> (field.Name, challenge.transform);
-				sound.audioClips = Scene.Clips (1);
-				field.SetValue (challenge, sound);
-			}
+		Scene.OwnSounds (challenge, 1);
 		return challenge;
 	}
 

@@ -174,6 +174,8 @@ public static partial class MainScene
 		// Chapters open as the story unlocks them (unlockAll opens every one on the first slot);
 		// the build's lock on chapters 6 to 12 stays as the code has it.
 		chapters.unlockAll = false;
+		// A finished chapter's marker pops in as its letters do.
+		chapters.chapterCompletePrefab = Scene.Prefab<Menu3DPop> ("ChapterComplete").gameObject;
 		menus.chapterSelect = chapters;
 		Menu2DSelectDifficulty difficulty = Scene.Add<Menu2DSelectDifficulty> ("SelectDifficulty");
 		difficulty.menuNames = new List<MenuObj.MenuLink> { Link ("Difficulty") };

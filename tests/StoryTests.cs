@@ -105,7 +105,7 @@ public class StoryTests
 	}
 
 	/// <summary>
-	/// The tutorial won with its first daisy: the win screen and the character it opens, the gym's
+	/// The tutorial won with its three daisies: the win screen and the character it opens, the gym's
 	/// cutscene after it (skipped from the pause menu), and the chapter select with chapter 2
 	/// open, saved.
 	/// </summary>
@@ -115,7 +115,8 @@ public class StoryTests
 		NewGame ();
 		Game.StartStory (0, false);
 		WaitForChallenge ();
-		Game.challengeManager.SetChallengeAchievement (0);
+		for (int i = 0; i < 3; i++)
+			Game.challengeManager.SetChallengeAchievement (i);
 		Challenge.EndChallenge (true);
 		EngineHost.Run (6f);
 		Assert.Contains ("Complete", Shown ());
@@ -137,8 +138,7 @@ public class StoryTests
 		EngineHost.Step ();
 		Assert.False (Slot.locked [1]);
 		Assert.True (Slot.locked [2]);
-		Assert.True (Slot.HasAchievement (0));
-		Assert.False (Slot.HasAchievement (1));
+		Assert.True (Slot.HasAchievement (0) && Slot.HasAchievement (1) && Slot.HasAchievement (2));
 		Assert.True (MenuManager.menuManager.gameProgression.unlocks [6]);
 	}
 

@@ -45,7 +45,10 @@ public class AIDemonCoach : AIExtension
             }
             else if (holdingBallTime > 0)
             {
-                aiScript.currentStoryOverride = AIScript.StoryOverride.NONE;
+                if (!challenge.charging)
+                {
+                    aiScript.currentStoryOverride = AIScript.StoryOverride.NONE;
+                }
                 holdingBallTime = 0;
                 aiScript.rightTrigger = 0;
             }

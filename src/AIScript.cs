@@ -1804,11 +1804,11 @@ public partial class AIScript : MonoBehaviour {
 					{		
 						//If the static cover is closer
 						if(toCoverDist < coverDistance) {
-							if (hideNearMap || (!hideNearMap && coverDistance < 500))
+							if (hideNearMap || (!hideNearMap && cover.transform.position.sqrMagnitude < 500))
 							{
 								coverDistance = toCoverDist;
+								foundCover = cover;
 							}
-							foundCover = cover;
 						}
 					}
 				}				
@@ -1818,7 +1818,8 @@ public partial class AIScript : MonoBehaviour {
 			if(foundCover != null) {
 				// The found cover is added to nearCover and used on the next call through the
 				// near-cover branch.
-				nearCover.Add(foundCover);
+				nearCover.Remove(foundCover);
+				nearCover.Insert(0, foundCover);
 			}
 			else
 			{
@@ -2715,7 +2716,7 @@ public partial class AIScript : MonoBehaviour {
 				degreeAngle = 30 + CurveAroundAngle((transform.position - otherTarget.position).magnitude);
 			
 			//Get the direction of the shot
-			targetDirection = GetDirection (Quaternion.Euler (new Vector3 (0, degreeAngle, 0)) * target.transform.position);
+			targetDirection = Quaternion.Euler (new Vector3 (0, degreeAngle, 0)) * targetDirection;
 			
 
 			if (difficulty.canCurveBall) {
@@ -2751,7 +2752,7 @@ public partial class AIScript : MonoBehaviour {
 			}
 			
 			//Team pass for cant shoot
-			if (GameManager.gameManager.teamMode && Time.time < reEvaluatePass + 0.4f + AIRandom * 0.1f)
+			if (GameManager.gameManager.teamMode && Time.time > reEvaluatePass + 0.4f + AIRandom * 0.1f)
 			{
 				reEvaluatePass = Time.time;
 				if (ShouldPass(target) && Time.time > lastPass + 4f + AIRandom && rightTrigger == 0)
@@ -2765,7 +2766,7 @@ public partial class AIScript : MonoBehaviour {
 			}
 
 			//Try to shoot at other players if it finds new ones
-			if (Time.time < reEvaluateTarget + 0.3f + AIRandom*0.1f)
+			if (Time.time > reEvaluateTarget + 0.3f + AIRandom*0.1f)
 			{
 				reEvaluateTarget = Time.time;
 				var newEnemy = FindOpponent(true);
@@ -3103,6 +3104,7 @@ public partial class AIScript : MonoBehaviour {
 				if(!mustBeAbleToSee || ( mustBeAbleToSee && CanSeeTarget(lastHitPlayer.transform)))
 				{
 					enemy = lastHitPlayer;
+					return enemy;
 				}
 			}
 		}
@@ -3188,8 +3190,8 @@ public partial class AIScript : MonoBehaviour {
 				
 		if (Physics.Raycast (transform.position + new Vector3(0,2,0), dirToTarget, out hit,75f,layer)) {
 			if ((hit.point - transform.position).sqrMagnitude < distToTargetSqr &&
-			    hit.collider.CompareTag("Cover") && hit.collider.gameObject.GetComponent<PathAvoid>().botCover ||
-			    (hit.collider.CompareTag ("Wall"))) {
+			    (hit.collider.CompareTag("Cover") && hit.collider.gameObject.GetComponent<PathAvoid>().botCover ||
+			    (hit.collider.CompareTag ("Wall")))) {
 				return false; 
 			}
 		}
@@ -3697,7 +3699,7 @@ public partial class AIScript : MonoBehaviour {
 				{
 					// When more than four rocks exist but none are close, the first is taken
 					// anyway.
-					if (_i > 4)
+					if (_i > 4 && challengeG03.rockList[0])
 					{
 						MoveToPosition(challengeG03.rockList[0].transform.position, 0.1f);
 					}
@@ -3898,8 +3900,8 @@ public partial class AIScript : MonoBehaviour {
 				// Within about 3.2 units of the wind the bot slides towards (-17, 0, -11).
 				if ((challengeG07.windMovement.transform.position - playerMove.transform.position).sqrMagnitude < 10 && !dodging)
 				{
-					Vector3 blindStart = GetDirection2D(new Vector3(-17,0,-11));
-					DodgeDirection(new Vector2(blindStart.x,blindStart.z));
+					Vector2 blindStart = GetDirection2D(new Vector3(-17,0,-11));
+					DodgeDirection(new Vector2(blindStart.x,blindStart.y));
 				}
 				else if (!hasPushedCrate && GameManager.gameManager.PushableObjects.Count > 0)
 				{

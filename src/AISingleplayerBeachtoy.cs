@@ -65,7 +65,7 @@ public class AISingleplayerBeachtoy : AIExtension {
         if (battlingMiguel)
         {
             battlingMiguel = false;
-            aiScript.difficulty = AIDifficultyManager.instance.difficulties[16];
+            aiScript.difficulty = GameManager.gameManager.storyDifficulty == BaseChallenge.ChallengeDifficulty.CASUAL ? AIDifficultyManager.instance.difficulties[28] : AIDifficultyManager.instance.difficulties[16];
             aiScript.GetComponent<SphereCollider>().radius = lifeguardReactionRadius;
         }
         // The turf is the half of the beach opposite the human player. A player at negative z

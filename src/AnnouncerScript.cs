@@ -23,18 +23,18 @@ public class AnnouncerScript : MonoBehaviour {
         lastShotWasWorldClass = false;
         // Balls with no caster, or thrown by a special player, are ignored entirely.
         if (b.caster != null && !b.caster.specialPlayer) {
-            if (b.kills == 2 && kill && shootee.playerTeam != b.caster.playerTeam) {
+            if (b.kills == 1 && kill && shootee.playerTeam != b.caster.playerTeam) {
                 announcements.Double(b.caster.playerColor);
                 GameManager.gameManager.currentLevel.Double();
                 if (GameManager.gameManager.challengeManager.currentChallenge) {
                     GameManager.gameManager.challengeManager.currentChallenge.B_DoubleHit(shootee);
                 }
-            } else if (b.kills == 3 && kill && shootee.playerTeam != b.caster.playerTeam) {
+            } else if (b.kills == 2 && kill && shootee.playerTeam != b.caster.playerTeam) {
                 announcements.Triple(b.caster.playerColor);
             }
             // Get Distance. 
             int _dist = (int) (Vector3.Distance(shootee.transform.position, b.casterPos) * 0.6f);
-            if (_dist >= sniperDist && kill && GameManager.gameManager.challengeManager.currentChallenge) {
+            if (_dist >= sniperDist && kill && !(b.cleanShoot && shootee.playerTeam != b.caster.playerTeam) && GameManager.gameManager.challengeManager.currentChallenge) {
                 GameManager.gameManager.challengeManager.currentChallenge.B_LongShot(shootee, _dist);
             }
             if (_dist >= sniperDist && kill && b.cleanShoot && shootee.playerTeam != b.caster.playerTeam) {

@@ -1137,7 +1137,6 @@ public class PlayerShoot : MonoBehaviour {
             PlayerMove sender = ball.GetComponent<BallScript>().sender;
             if (sender != playerMove) {
                 announcer.CheckShot(playerMove, ball.GetComponent<BallInfo>(), true);
-                ball.GetComponent<BallInfo>().kills++;
             }
         }
 

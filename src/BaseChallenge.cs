@@ -151,7 +151,8 @@ public class BaseChallenge : MonoBehaviour {
 	}
 
 	public void BotDie () {
-		botDeath++;
+		if (randomPlayerHazardsInterval - (botDeath + 1) * decreasePrBotDeath > 0)
+			botDeath++;
 	}
 
 

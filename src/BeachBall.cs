@@ -205,6 +205,7 @@ public class BeachBall : MonoBehaviour
     /// </summary>
     public void ForceDie()
     {
+        if (ballDead) return;
         health = 0;
 
         if (_rigidbody == null)

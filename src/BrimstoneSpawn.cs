@@ -8,7 +8,7 @@ public class BrimstoneSpawn : MonoBehaviour {
 
 	void Start () {
 		List<Vector3> movementPoints = new List<Vector3> ();
-		Vector3 start = Random.insideUnitSphere;
+		Vector3 start = Quaternion.Euler (0, Random.Range (0f, 360f), 0) * Vector3.forward;
 		GameObject parentGameObject = gameObject;
 		Vector3 destination = parentGameObject.transform.position + Quaternion.Euler (0, Random.Range (-60f, 60f), 0) * start * Random.Range (6f, 10f);
 		destination.y = 1;

@@ -535,6 +535,8 @@ public class C07 : MonoBehaviour {
 		{
 			beachPublic.beachBus.SetActive(true);
 		}
+
+		StartCoroutine("C07EndDelay");
 	}
 
 	IEnumerator C07EndDelay()

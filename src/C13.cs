@@ -138,8 +138,10 @@ public class C13 : MonoBehaviour
 			hellPublic.cages.SetActive(true);
 		}
 		
-		coach.GetComponent<PlayerVisuals>().hair.GetComponent<MeshFilter>().mesh = orgHair;
-		coach.GetComponent<PlayerVisuals>().face.GetComponent<SkinnedMeshRenderer>().sharedMesh = orgFace;
+		if(orgHair)
+			coach.GetComponent<PlayerVisuals>().hair.GetComponent<MeshFilter>().mesh = orgHair;
+		if(orgFace)
+			coach.GetComponent<PlayerVisuals>().face.GetComponent<SkinnedMeshRenderer>().sharedMesh = orgFace;
 	}	
 	
 	public void C13NextPos01()
@@ -276,7 +278,8 @@ public class C13 : MonoBehaviour
 		
 		coach.GetComponent<Animator>().SetTrigger("nextClip");
 		
-		orgFace = coach.GetComponent<PlayerVisuals>().face.GetComponent<SkinnedMeshRenderer>().sharedMesh = mutantFace;
+		orgFace = coach.GetComponent<PlayerVisuals>().face.GetComponent<SkinnedMeshRenderer>().sharedMesh;
+		coach.GetComponent<PlayerVisuals>().face.GetComponent<SkinnedMeshRenderer>().sharedMesh = mutantFace;
 		
 		coach.GetComponent<PlayerVisuals>().glasses.SetActive(false);
 		
@@ -312,7 +315,8 @@ public class C13 : MonoBehaviour
 		// The horns sound and accessory 34 arrive together with the hair growing back.
 		iTween.ScaleBy(coach.GetComponent<PlayerVisuals>().hair.gameObject, iTween.Hash("amount", new Vector3(2f, 2f, 2f), "easeType", "easeOutElastic", "time", 0.5f)); 
 		
-		orgHair = coach.GetComponent<PlayerVisuals>().hair.GetComponent<MeshFilter>().mesh = mutantHair;
+		orgHair = coach.GetComponent<PlayerVisuals>().hair.GetComponent<MeshFilter>().mesh;
+		coach.GetComponent<PlayerVisuals>().hair.GetComponent<MeshFilter>().mesh = mutantHair;
 	}
 	
 	private IEnumerator CoachBlendBody()

@@ -192,7 +192,7 @@ public class ChallengeG06MatchCaptain : BaseChallenge
         captain.GetComponent<AIMover>().moveToPos = captainEndPos;
         // The captain walks to captainEndPos until within sqrt(15), about 3.9 units, of the first
         // activist, then pushes it.
-        while ((startActivist.transform.position - captain.transform.position).sqrMagnitude > 15)
+        while (startActivist && (startActivist.transform.position - captain.transform.position).sqrMagnitude > 15)
         {
             yield return null;
         }

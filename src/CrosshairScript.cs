@@ -90,7 +90,7 @@ public class CrosshairScript : MonoBehaviour
 		if(active)
 			rumbles = 0;
 		
-		if(active != lastActive)
+		if(active != lastActive || firstTime)
 		{
 			currentActive = active;
 			if(active)

@@ -47,6 +47,7 @@ public class DialogCharacters : MonoBehaviour {
 	}
 
 	public void StartTalking() {
+		StopCoroutine("FadeOutTalk");
 		for(int i=0;i<activePlayers.Count;i++) {
 			if(activePlayers[i].GetComponent<AudioSource>().clip != null) {
 				activePlayers[i].GetComponent<AudioSource>().volume = Options.currentOptions.sound_Dialog;
@@ -57,7 +58,7 @@ public class DialogCharacters : MonoBehaviour {
     }
 
     public void EndTalk() {
-    	StartCoroutine(FadeOutTalk());
+    	StartCoroutine("FadeOutTalk");
     }
 
     IEnumerator FadeOutTalk() {

@@ -849,7 +849,7 @@ public class DialogManager : MonoBehaviour
 		// lengthen the line.
 		for(float t=0; t<dialogTime; t+=Time.deltaTime)
 		{
-			while(t > nextLetter)
+			while(t > nextLetter && nextLetterIndex < newString.Length)
 			{
 				if(newString[nextLetterIndex] == '#')
 				{

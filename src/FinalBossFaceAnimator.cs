@@ -168,7 +168,7 @@ public class FinalBossFaceAnimator : MonoBehaviour {
 
 	public void CloseEyeLB (float amount) {
 		// Keeps the lower left lid between 0 and 45 degrees.
-		eyelidLB.transform.localEulerAngles = new Vector3(Mathf.Clamp(amount, 0.0f, 45.0f), 20.0f, 0.0f);
+		eyelidLB.transform.localEulerAngles = new Vector3(Mathf.Clamp(amount, 0.0f, 45.0f), 340.0f, 0.0f);
 	}
 
 	public void EyelidShake (bool set) {

@@ -128,9 +128,12 @@ public class GymNPCAnimator : MonoBehaviour
 			
 		if (nextTargets.Count > 0) {
 			// prevTarget is removed so the same point is not picked twice in a row; if it was the
-			// only candidate the list becomes empty and Random.Range(0, 0) returns 0, so indexing
-			// it throws.
+			// only candidate the list becomes empty and the NPC is handed to the environment.
 			nextTargets.Remove (prevTarget);
+			if (nextTargets.Count == 0) {
+				environment.ResetNPC (gameObject);
+				yield break;
+			}
 			int selectNewTargetPoint = UnityEngine.Random.Range (0, nextTargets.Count);
 			target = nextTargets [selectNewTargetPoint];		// new target
 			prevTarget = target;
@@ -254,7 +257,7 @@ public class GymNPCAnimator : MonoBehaviour
 
 	void Referee (Collider other)
 	{
-		if (animator != null || refereeInactive == false) {
+		if (animator != null && refereeInactive == false) {
 			if (NPCPaths.GetComponent < Animation > () != null) {
 				NPCPaths.GetComponent<Animation> () ["FullPath"].speed = 0;
 			}

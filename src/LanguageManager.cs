@@ -49,8 +49,9 @@ public class LanguageManager : MonoBehaviour
 	/// </summary>
 	public void StartUp(GameManager.Language language)
 	{
-		if (languageManager){
+		if (languageManager && languageManager != this){
 			Destroy(gameObject);
+			return;
 		}
 		
 		languageManager = this;

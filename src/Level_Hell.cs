@@ -242,7 +242,7 @@ public class Level_Hell : Level {
 			CameraScript.cameraScript.StartShake ( .1f, .8f );
 			
 			s_FireBall.PlaySound(0, false);
-			tempLavaObj.SetActive( true );
+			if( usedlavaObjects.Contains( tempLavaObj ) ) tempLavaObj.SetActive( true );
 			
 			yield return new WaitForSeconds( 1 );
 			

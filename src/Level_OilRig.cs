@@ -456,6 +456,7 @@ public class Level_OilRig : Level
 	}
 	IEnumerator LightningFade(Material shadow)
 	{
+		List<GameObject> fadeShadows = shadows;
 		float t = 0;
 		while (t < 0.2f)
 		{
@@ -475,8 +476,8 @@ public class Level_OilRig : Level
 		}
 
 		// Remove shadows
-		for (int i = 0; i < shadows.Count; i++)
-			ObjectPool.instance.PoolObject(shadows[i]);
+		for (int i = 0; i < fadeShadows.Count; i++)
+			ObjectPool.instance.PoolObject(fadeShadows[i]);
 	}
 
 	public void SpawnCrate(Vector3 position, bool exploiting = false, bool randomWait = true)

@@ -288,7 +288,7 @@ public class Menu2DPause : Menu2D {
 			text3dCamera.localPosition = new Vector3(0f, 0f, 0f);
 
 			offset = false;
-			popUpMenu.GetComponent<Menu2DAreYouSure>().offsetMouse = true;
+			popUpMenu.GetComponent<Menu2DAreYouSure>().offsetMouse = false;
 		}
 
 		// Destroy the title left from the last open before spawning a new one, or the titles would

@@ -267,7 +267,7 @@ public class Menu3DFFASelect : Menu3D
 		{
 			// Each controller is staggered down by 1.9 per index and nudged toward the camera by
 			// one unit per index, so slot 2 sits at y 0.2, z -42.
-			smallControllers[controller].transform.localPosition = link.transform.localPosition + new Vector3(26.6f, 4f - (float)controller * 1.9f, -40 - controller);
+			smallControllers[controller].transform.localPosition = link.transform.localPosition + new Vector3(7.6f, 4f - (float)controller * 1.9f, -40 - controller);
 			return;
 		}
 		LeanTween.cancel(smallControllers[controller]);

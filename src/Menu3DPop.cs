@@ -122,7 +122,7 @@ public class Menu3DPop : MonoBehaviour {
         {
             sharedMaterial.color = Color.Lerp(startColor, newColor, timer / 0.15f);
             yield return 0;
-            timer += Time.deltaTime;
+            timer += Time.unscaledDeltaTime;
         }
 
         sharedMaterial.color = newColor;

@@ -489,6 +489,7 @@ public class Menu3DTeamSelect : Menu3D {
 					UpdateTeamPositions(false, characterObjs[controller]);
 				}
 				SetMenuButtons();
+				return;
 			}
 		}
 		

@@ -102,6 +102,12 @@ public class QuickMatchTests
 		Press ("A");
 		Assert.IsType (team ? typeof (Menu3DTeamSelect) : typeof (Menu3DFFASelect), Menu ());
 		AddFirstBot (team);
+		if (team) {
+			// A click on a team moves the keyboard's player there, and only that.
+			Menu ().PressLinkMouse (0, 0);
+			Assert.Equal (0, ((Menu3DTeamSelect)Menu ()).characterTeam [0]);
+			Menu ().PressLinkMouse (0, 1);
+		}
 		// Y picks the bot for removal and A removes it; the pop-up adds it again.
 		Press ("Y", "A");
 		Assert.Empty (team ? ((Menu3DTeamSelect)Menu ()).bots : ((Menu3DFFASelect)Menu ()).bots);

@@ -213,7 +213,7 @@ public class PlayerEvent_Arm : PlayerEvent {
 		for(int i=0;i<GameManager.gameManager.Characters.Count;i++) {
 			if(GameManager.gameManager.Characters[i]
 			&&!GameManager.gameManager.Characters[i].ragdoll
-			&&GameManager.gameManager.Characters[i].playerTeam != sender.playerTeam) {
+			&&sender&&GameManager.gameManager.Characters[i].playerTeam != sender.playerTeam) {
 				dist = GameManager.gameManager.Characters[i].transform.position-transform.position;
 				dist.y = 0;
 				

@@ -100,6 +100,7 @@ public class PlayerEvent_Swan : MonoBehaviour
                 if (transform.position.sqrMagnitude > 700f && !despawning)
                 {
                     bench = null;
+                    transform.parent.GetComponent<GameInstance>().ended = true;
                     StartCoroutine(Jump());
                     StartCoroutine(Decay(swanAnimator));
                 }

@@ -463,9 +463,9 @@ public class PlayerMove : MonoBehaviour, AutoAimable {
 		colorIndicator.transform.FindChild("PlayerColorIndicator2").GetComponent<Renderer>().material.color = playerColor;
 
 		for (int i = 1; i < 7; i++) {
-			if (i == playerIndex) {
-				colorIndicator.transform.FindChild("PlayerColorIndicator2").FindChild(playerIndex.ToString()).gameObject.SetActive(true);
-				colorIndicator.transform.FindChild("PlayerColorIndicator2").FindChild(playerIndex.ToString()).GetComponent<Renderer>().material = colorIndicator.transform.FindChild("PlayerColorIndicator2").GetComponent<Renderer>().material;
+			if (i == controlIndex) {
+				colorIndicator.transform.FindChild("PlayerColorIndicator2").FindChild(controlIndex.ToString()).gameObject.SetActive(true);
+				colorIndicator.transform.FindChild("PlayerColorIndicator2").FindChild(controlIndex.ToString()).GetComponent<Renderer>().material = colorIndicator.transform.FindChild("PlayerColorIndicator2").GetComponent<Renderer>().material;
 			}
 		}
 

@@ -298,8 +298,9 @@ public class PlayerPublic : MonoBehaviour
 
         ch.clothesColor = c.clothesColor;
 
-        // A texture missing from allPlayerTextures keeps the default 0, which on load points to
-        // the first texture rather than to none.
+        // A texture missing from allPlayerTextures is stored as -1, which on load gives none.
+        ch.uniqueClothes = -1;
+        ch.uniqueNude = -1;
         if (c.uniqueClothes && allPlayerTextures.Contains(c.uniqueClothes))
         {
             ch.uniqueClothes = allPlayerTextures.IndexOf(c.uniqueClothes);

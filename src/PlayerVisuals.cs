@@ -104,7 +104,7 @@ public class PlayerVisuals : MonoBehaviour {
 	/// </summary>
 	public void Instantiate () {
 		if (instantiated) return;
-		bool active = gameObject.activeInHierarchy;
+		bool active = gameObject.activeSelf;
 		gameObject.SetActive(true);
 		FindDictionary();
 

@@ -53,8 +53,8 @@ public class PoelsemandAnimator : MonoBehaviour
 		// Root motion is on only while running so the run clip moves the vendor away from the
 		// cart.
 		animator.applyRootMotion = active;
-		// Each call turns the vendor 90 degrees about y, so calling it twice adds up.
-		transform.Rotate (new Vector3 (0, 90, 0));
+		// Starting a run turns the vendor 90 degrees about y; stopping turns him back by the same amount.
+		transform.Rotate (new Vector3 (0, active ? 90 : -90, 0));
 		leftIkActive = false;
 		rightIkActive = false;
 	}

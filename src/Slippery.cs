@@ -137,6 +137,11 @@ public class Slippery : MonoBehaviour {
 	/// </summary>
 	public IEnumerator Remove (bool removeFromList = true) {
 		if (!removed) {
+			foreach (Slippery n in neighbours) {
+				if (n) {
+					n.neighbours.Remove(this);
+				}
+			}
 			neighbours = new List<Slippery>();
 			if (removeFromList) {
 				if (GameManager.gameManager.currentLevel is Level_OilRig && (GameManager.gameManager.currentLevel as Level_OilRig).addedOil.Contains(this)) {

@@ -70,6 +70,7 @@ public class StunSphere : MonoBehaviour {
     private void ReevaluateTarget()
     {
         float dist = float.MaxValue;
+        target = null;
         for (int i = 0; i < GameManager.gameManager.Characters.Count; i++)
         {
             if (GameManager.gameManager.Characters[i] && !GameManager.gameManager.Characters[i].ragdoll)

@@ -27,7 +27,7 @@ public class randomMove : MonoBehaviour {
 			move += moveSpeed;
 			position = new Vector3(position.x, position.y + move, position.z);
 		}
-		if(position.z > 100){
+		if(position.z > 100 || (moveUp && position.y > 100)){
 			Destroy(gameObject);
 		}
 	}
@@ -42,7 +42,7 @@ public class randomMove : MonoBehaviour {
 			move += moveSpeed;
 			position = new Vector3(position.x, position.y + move, position.z);
 		}
-		if(position.z > 100){
+		if(position.z > 100 || (moveUp && position.y > 100)){
 			Destroy(gameObject);
 		}
 	}

@@ -3,7 +3,7 @@ using UnityEngine;
 using Xunit;
 
 /// <summary>
-/// The arenas as the main scene loads them: the menu arena at start-up (J2), and each arena loaded
+/// The arenas as the main scene loads them: the menu arena at start-up, and each arena loaded
 /// through GameManager.ChangeLevel with the match options' hazards. Through the scene table.
 /// </summary>
 public class ArenaTests

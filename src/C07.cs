@@ -161,13 +161,13 @@ public class C07 : MonoBehaviour {
 		kid.GetComponent<PlayerVisuals>().head.transform.parent.localScale = kidHead;
 
 		//recover bjorn
-		((SkinnedMeshRenderer)bjorn.transform.FindChild("HumanBody").GetComponent<SkinnedMeshRenderer>()).enabled = true;
+		bjorn.transform.FindChild("HumanBody").GetComponent<SkinnedMeshRenderer>().enabled = true;
 		// Show bjorn's and jerome's bodies and heads again, because some beats leave them hidden
 		// when the scene ends.
 		bjorn.GetComponent<PlayerVisuals>().headObj.transform.parent.gameObject.SetActive(true);
 		
 		//recover jerome
-		((SkinnedMeshRenderer)jerome.transform.FindChild("HumanBody").GetComponent<SkinnedMeshRenderer>()).enabled = true;
+		jerome.transform.FindChild("HumanBody").GetComponent<SkinnedMeshRenderer>().enabled = true;
 		jerome.GetComponent<PlayerVisuals>().headObj.transform.parent.gameObject.SetActive(true);
 
 		// A Unity object counts as false when it is missing or destroyed, so the bus is shown
@@ -363,9 +363,9 @@ public class C07 : MonoBehaviour {
 		
 		StoryFunctions.SetDepthOfFieldTarget(miguel.transform);
 
-		((SkinnedMeshRenderer)bjorn.transform.FindChild("HumanBody").GetComponent<SkinnedMeshRenderer>()).enabled = false;
+		bjorn.transform.FindChild("HumanBody").GetComponent<SkinnedMeshRenderer>().enabled = false;
 		bjorn.GetComponent<PlayerVisuals>().headObj.transform.parent.gameObject.SetActive(false);
-		((SkinnedMeshRenderer)jerome.transform.FindChild("HumanBody").GetComponent<SkinnedMeshRenderer>()).enabled = false;
+		jerome.transform.FindChild("HumanBody").GetComponent<SkinnedMeshRenderer>().enabled = false;
 		jerome.GetComponent<PlayerVisuals>().headObj.transform.parent.gameObject.SetActive(false);
 
 		yield return new WaitForSeconds(0.5f);
@@ -389,9 +389,9 @@ public class C07 : MonoBehaviour {
 		bjorn.GetComponent<Animator>().SetTrigger("nextClip");
 		StoryFunctions.SetDepthOfFieldTarget(bjorn.transform);
 
-		((SkinnedMeshRenderer)bjorn.transform.FindChild("HumanBody").GetComponent<SkinnedMeshRenderer>()).enabled = true;
+		bjorn.transform.FindChild("HumanBody").GetComponent<SkinnedMeshRenderer>().enabled = true;
 		bjorn.GetComponent<PlayerVisuals>().headObj.transform.parent.gameObject.SetActive(true);
-		((SkinnedMeshRenderer)jerome.transform.FindChild("HumanBody").GetComponent<SkinnedMeshRenderer>()).enabled = true;
+		jerome.transform.FindChild("HumanBody").GetComponent<SkinnedMeshRenderer>().enabled = true;
 		jerome.GetComponent<PlayerVisuals>().headObj.transform.parent.gameObject.SetActive(true);
 
 		yield return new WaitForSeconds(3.0f);
@@ -421,9 +421,9 @@ public class C07 : MonoBehaviour {
 
 		miguel.GetComponent<Animator>().SetTrigger("nextClip");
 
-		((SkinnedMeshRenderer)bjorn.transform.FindChild("HumanBody").GetComponent<SkinnedMeshRenderer>()).enabled = false;
+		bjorn.transform.FindChild("HumanBody").GetComponent<SkinnedMeshRenderer>().enabled = false;
 		bjorn.GetComponent<PlayerVisuals>().headObj.transform.parent.gameObject.SetActive(false);
-		((SkinnedMeshRenderer)jerome.transform.FindChild("HumanBody").GetComponent<SkinnedMeshRenderer>()).enabled = false;
+		jerome.transform.FindChild("HumanBody").GetComponent<SkinnedMeshRenderer>().enabled = false;
 		jerome.GetComponent<PlayerVisuals>().headObj.transform.parent.gameObject.SetActive(false);
 	}
 
@@ -441,9 +441,9 @@ public class C07 : MonoBehaviour {
 
 		s_HogWhale.PlaySound(0.0f);
 
-		((SkinnedMeshRenderer)bjorn.transform.FindChild("HumanBody").GetComponent<SkinnedMeshRenderer>()).enabled = true;
+		bjorn.transform.FindChild("HumanBody").GetComponent<SkinnedMeshRenderer>().enabled = true;
 		bjorn.GetComponent<PlayerVisuals>().headObj.transform.parent.gameObject.SetActive(true);
-		((SkinnedMeshRenderer)jerome.transform.FindChild("HumanBody").GetComponent<SkinnedMeshRenderer>()).enabled = true;
+		jerome.transform.FindChild("HumanBody").GetComponent<SkinnedMeshRenderer>().enabled = true;
 		jerome.GetComponent<PlayerVisuals>().headObj.transform.parent.gameObject.SetActive(true);
 		
 		characterPos.GetComponent<Animator>().SetTrigger("nextPos");
@@ -493,9 +493,9 @@ public class C07 : MonoBehaviour {
 		miguel.GetComponent<Animator>().SetTrigger("nextClip");
 		jerome.GetComponent<Animator>().SetTrigger("nextClip");
 
-		((SkinnedMeshRenderer)bjorn.transform.FindChild("HumanBody").GetComponent<SkinnedMeshRenderer>()).enabled = false;
+		bjorn.transform.FindChild("HumanBody").GetComponent<SkinnedMeshRenderer>().enabled = false;
 		bjorn.GetComponent<PlayerVisuals>().headObj.transform.parent.gameObject.SetActive(false);
-		((SkinnedMeshRenderer)jerome.transform.FindChild("HumanBody").GetComponent<SkinnedMeshRenderer>()).enabled = false;
+		jerome.transform.FindChild("HumanBody").GetComponent<SkinnedMeshRenderer>().enabled = false;
 		jerome.GetComponent<PlayerVisuals>().headObj.transform.parent.gameObject.SetActive(false);
 
 		yield return new WaitForSeconds(1.6f);
@@ -506,7 +506,7 @@ public class C07 : MonoBehaviour {
 		// The whistle sound plays 0.3 s after that.
 		yield return new WaitForSeconds(1.7f);
 
-		((Transform)miguel.GetComponent<PlayerVisuals>().currentAccessory[1].transform.GetChild(1)).GetComponent<FollowTransform>().target = whistleInHandOffset.transform.GetChild(0);
+		miguel.GetComponent<PlayerVisuals>().currentAccessory[1].transform.GetChild(1).GetComponent<FollowTransform>().target = whistleInHandOffset.transform.GetChild(0);
 		
 		yield return new WaitForSeconds(0.3f);
 

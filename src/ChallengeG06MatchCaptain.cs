@@ -205,7 +205,7 @@ public class ChallengeG06MatchCaptain : BaseChallenge
 
         // Removing the mover and the override hands the captain back to normal AI before activists
         // keep spawning.
-        Destroy(captain.GetComponent<AIMover>() as Component);
+        Destroy(captain.GetComponent<AIMover>());
         captain.AIscript.currentStoryOverride = AIScript.StoryOverride.NONE;
 
         StartCoroutine(SpawnActivists());
@@ -575,8 +575,8 @@ public class ChallengeG06MatchCaptain : BaseChallenge
 
         if (GameManager.gameManager.singlePlayer)
         {
-            Destroy(GameManager.gameManager.Characters[0].gameObject.GetComponent<AISingleplayerMatchCaptain>() as Component);
-            Destroy(GameManager.gameManager.Characters[1].gameObject.GetComponent<AISingleplayerMatchCaptain>() as Component);
+            Destroy(GameManager.gameManager.Characters[0].gameObject.GetComponent<AISingleplayerMatchCaptain>());
+            Destroy(GameManager.gameManager.Characters[1].gameObject.GetComponent<AISingleplayerMatchCaptain>());
         }
     }
 }

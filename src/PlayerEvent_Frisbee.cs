@@ -76,7 +76,7 @@ public class PlayerEvent_Frisbee : PlayerEvent
 			}
 			else
 			{
-				this.playerAnimator.GetComponent<PlayerVisuals>().UpdateColor(this.sender.character, (!GameManager.gameManager.teamMode) ? this.sender.character.uniqueNude : this.sender.character.teamNude[(int)this.sender.playerTeam], true, true);
+				this.playerAnimator.GetComponent<PlayerVisuals>().UpdateColor(this.sender.character, (!GameManager.gameManager.teamMode) ? this.sender.character.uniqueNude : this.sender.character.teamNude[this.sender.playerTeam], true, true);
 			}
 		}
 		this.playerShadow.eulerAngles = new Vector3(270f, 136.267f, 0f);

@@ -535,15 +535,15 @@ public class ChallengeG09DemonCoach : BaseChallenge
 			return;
 		}
 		// The challenge is lost when every challengee is down while the coach still has health.
-		bool flag = true;
-		for (int num = 0; num < challengee.Count; num++)
+		bool allDown = true;
+		for (int i = 0; i < challengee.Count; i++)
 		{
-			if (!challengee[num].ragdoll)
+			if (!challengee[i].ragdoll)
 			{
-				flag = false;
+				allDown = false;
 			}
 		}
-		if (flag && coachHealth > 0f)
+		if (allDown && coachHealth > 0f)
 		{
 			_challengeEnded = true;
 			// Started by name so it can also be stopped by name.
@@ -650,16 +650,16 @@ public class ChallengeG09DemonCoach : BaseChallenge
 			if (Time.time > lastCharge + chargeWait)
 			{
 				float sqrMagnitude = (challengee[i].transform.position - coachObjTransform.position).sqrMagnitude;
-				float num = Vector3.Angle(coachObjTransform.forward, normalized);
+				float angleToTarget = Vector3.Angle(coachObjTransform.forward, normalized);
 				// Melee needs the target within 30° of the coach's facing and within 10 units
 				// (squared distance 100). Puke uses the same cone out to about 17.3 units (squared
 				// distance 300), and never interrupts a spoken line.
-				if (num < 30f && sqrMagnitude < 100f && Time.time > lastMelee + meleeWait)
+				if (angleToTarget < 30f && sqrMagnitude < 100f && Time.time > lastMelee + meleeWait)
 				{
 					aiDemonCoach.AttackMelee(challengee[i]);
 					return;
 				}
-				else if (num < 30f && sqrMagnitude < 300f && Time.time > lastFireBall + fireballWait && !talking)
+				else if (angleToTarget < 30f && sqrMagnitude < 300f && Time.time > lastFireBall + fireballWait && !talking)
 				{
 					aiDemonCoach.AttackPuke(challengee[i]);
 					return;
@@ -682,24 +682,24 @@ public class ChallengeG09DemonCoach : BaseChallenge
 		}
 		if (shotgunFireballs.Contains(fireball.transform))
 		{
-			int num = shotgunFireballs.IndexOf(fireball.transform);
+			int ballIndex = shotgunFireballs.IndexOf(fireball.transform);
 			Vector3 normalized = fireball.transform.position - stalag.transform.position;
 			normalized.y = 0f;
 			normalized.Normalize();
 			stalag.TakeDamage(normalized * 50f);
 			StartCoroutine(DestroyShotgunBall(fireball, false));
 			fireball.GetComponent<FireBall>().StopFissure();
-			// Removing the hit ball shifted the list, so index num now holds its next neighbour
-			// and num-1 its previous one. Neighbours within about 7 units of the pillar (squared
+			// Removing the hit ball shifted the list, so ballIndex now holds its next neighbour and
+			// ballIndex-1 its previous one. Neighbours within about 7 units of the pillar (squared
 			// distance 50) are destroyed too.
-			if (num <= shotgunFireballs.Count - 1 && (stalag.transform.position - shotgunFireballs[num].transform.position).sqrMagnitude < 50f)
+			if (ballIndex <= shotgunFireballs.Count - 1 && (stalag.transform.position - shotgunFireballs[ballIndex].transform.position).sqrMagnitude < 50f)
 			{
-				StartCoroutine(DestroyShotgunBall(shotgunFireballs[num].gameObject, false));
+				StartCoroutine(DestroyShotgunBall(shotgunFireballs[ballIndex].gameObject, false));
 				fireball.GetComponent<FireBall>().StopFissure();
 			}
-			if (num - 1 >= 0 && (stalag.transform.position - shotgunFireballs[num - 1].transform.position).sqrMagnitude < 50f)
+			if (ballIndex - 1 >= 0 && (stalag.transform.position - shotgunFireballs[ballIndex - 1].transform.position).sqrMagnitude < 50f)
 			{
-				StartCoroutine(DestroyShotgunBall(shotgunFireballs[num - 1].gameObject, false));
+				StartCoroutine(DestroyShotgunBall(shotgunFireballs[ballIndex - 1].gameObject, false));
 				fireball.GetComponent<FireBall>().StopFissure();
 			}
 		}
@@ -776,39 +776,39 @@ public class ChallengeG09DemonCoach : BaseChallenge
 	{
 		// The pillar is created below the floor and only moved into place when it appears, so a
 		// delayed spawn stays hidden while the crosshair warns.
-		GameObject gameObject = Object.Instantiate(stalagPrefab, new Vector3(0f, -10f, 0f), Quaternion.identity) as GameObject;
-		gameObject.transform.localScale = new Vector3(4.5f, gameObject.transform.localScale.y, 4.5f);
-		Vector3 vector = Vector3.zero;
-		bool flag = true;
+		GameObject stalag = Object.Instantiate(stalagPrefab, new Vector3(0f, -10f, 0f), Quaternion.identity) as GameObject;
+		stalag.transform.localScale = new Vector3(4.5f, stalag.transform.localScale.y, 4.5f);
+		Vector3 stalagPosition = Vector3.zero;
+		bool tooClose = true;
 		// Up to 15 random spots are tried to keep pillars at least 10 units apart. If all of them
 		// fail, the last spot is used anyway.
-		for (int i = 0; flag && i < 15; i++)
+		for (int i = 0; tooClose && i < 15; i++)
 		{
-			flag = false;
-			vector = GetStalagPosition();
+			tooClose = false;
+			stalagPosition = GetStalagPosition();
 			for (int j = 0; j < PlayerEvent_Stalag.stalags.Count; j++)
 			{
-				Vector3 vector2 = vector - PlayerEvent_Stalag.stalags[j].transform.position;
-				if (vector2.sqrMagnitude < 100f)
+				Vector3 toStalag = stalagPosition - PlayerEvent_Stalag.stalags[j].transform.position;
+				if (toStalag.sqrMagnitude < 100f)
 				{
-					flag = true;
+					tooClose = true;
 					break;
 				}
 			}
 		}
 		if (withCrosshair)
 		{
-			StartCoroutine(WaitForCrossHair(gameObject, vector));
+			StartCoroutine(WaitForCrossHair(stalag, stalagPosition));
 			return;
 		}
-		gameObject.transform.position = vector;
-		gameObject.GetComponent<PlayerEvent_Stalag>().Instantiate();
+		stalag.transform.position = stalagPosition;
+		stalag.GetComponent<PlayerEvent_Stalag>().Instantiate();
 		// The first pillars have their push trigger switched off, unlike pillars dropped later
 		// behind a crosshair.
-		gameObject.GetComponent<PlayerEvent_Stalag>().pushTrigger.gameObject.SetActive(false);
-		gameObject.GetComponent<PlayerEvent_Stalag>().EnableStalagRigidbody();
-		gameObject.GetComponent<PlayerEvent_Stalag>().stalagRigidbodyCollider.challengeG09 = this;
-		gameObject.transform.parent = base.transform;
+		stalag.GetComponent<PlayerEvent_Stalag>().pushTrigger.gameObject.SetActive(false);
+		stalag.GetComponent<PlayerEvent_Stalag>().EnableStalagRigidbody();
+		stalag.GetComponent<PlayerEvent_Stalag>().stalagRigidbodyCollider.challengeG09 = this;
+		stalag.transform.parent = base.transform;
 	}
 
 	private IEnumerator WaitForCrossHair(GameObject instace, Vector3 pos)
@@ -904,12 +904,12 @@ public class ChallengeG09DemonCoach : BaseChallenge
 	/// </summary>
 	private void TakeDamage(Transform hitObj)
 	{
-		float num = 1f;
+		float damage = 1f;
 		if (stunned)
 		{
 			if (hits < maxHitsPrCharge)
 			{
-				num = 10f;
+				damage = 10f;
 			}
 			hits++;
 			if (hits >= 4)
@@ -919,18 +919,18 @@ public class ChallengeG09DemonCoach : BaseChallenge
 		}
 		else if (coachHealth == 1f)
 		{
-			num = 0f;
+			damage = 0f;
 		}
 		if (challengeDifficulty == BaseChallenge.ChallengeDifficulty.CASUAL)
 		{
-			num *= 1.44f;
+			damage *= 1.44f;
 		}
 		// Once health is gone, further hits are ignored so the win coroutine starts only once.
 		if (!(coachHealth > 0f))
 		{
 			return;
 		}
-		coachHealth -= num;
+		coachHealth -= damage;
 		// Mine pressure rises with damage: one mine below 80 health, and two below 60 except on
 		// Easy. The else-if means the step to two happens on a later hit, never the same one.
 		if (coachHealth < 80f && mineCount == 0)
@@ -1046,33 +1046,33 @@ public class ChallengeG09DemonCoach : BaseChallenge
 	public void ShotgunShootFireballs()
 	{
 		s_Spreadshot.PlaySound();
-		int num = 4;
-		float num2 = (float)num * 3f;
+		int fissureCount = 4;
+		float fanStep = fissureCount * 3f;
 		// Four fissures fan out 12° apart, starting 24° left of facing: -24°, -12°, 0° and +12°.
-		Vector3 vector = Quaternion.Euler(0f, (float)(-num) / 2f * num2, 0f) * coachObjTransform.forward;
+		Vector3 firstDirection = Quaternion.Euler(0f, -fissureCount / 2f * fanStep, 0f) * coachObjTransform.forward;
 		CameraScript.cameraScript.StartShake(-0.8f, 0.22f);
-		for (int i = 0; i < num; i++)
+		for (int i = 0; i < fissureCount; i++)
 		{
-			Vector3 vector2 = Quaternion.Euler(0f, (float)i * num2, 0f) * vector;
-			GameObject gameObject = Object.Instantiate(fissurePrefab, vector2 * Random.Range(0.5f, 2f), Quaternion.identity) as GameObject;
-			Transform transform = gameObject.transform;
-			transform.forward = Quaternion.Euler(0f, 90f, 0f) * vector2;
+			Vector3 direction = Quaternion.Euler(0f, i * fanStep, 0f) * firstDirection;
+			GameObject fissure = Object.Instantiate(fissurePrefab, direction * Random.Range(0.5f, 2f), Quaternion.identity) as GameObject;
+			Transform fissureTransform = fissure.transform;
+			fissureTransform.forward = Quaternion.Euler(0f, 90f, 0f) * direction;
 			for (int j = 0; j < 12; j++)
 			{
-				transform.GetChild(j).GetChild(0).localEulerAngles = new Vector3(270f, Random.Range(0f, 360f), 0f);
+				fissureTransform.GetChild(j).GetChild(0).localEulerAngles = new Vector3(270f, Random.Range(0f, 360f), 0f);
 			}
-			gameObject.transform.parent = base.transform;
+			fissure.transform.parent = base.transform;
 			// The fissure animation speed follows fireballSpeed so the visual keeps pace with the
 			// invisible ball.
-			gameObject.GetComponent<Animation>()["Take 001"].speed = fireballSpeed * 1.6f;
-			gameObject.SetActive(true);
-			GameObject gameObject2 = Object.Instantiate(invisibleFireballPrefab, vector2 * Random.Range(0.5f, 2f), Quaternion.identity) as GameObject;
-			gameObject2.transform.parent = base.transform;
+			fissure.GetComponent<Animation>()["Take 001"].speed = fireballSpeed * 1.6f;
+			fissure.SetActive(true);
+			GameObject fireball = Object.Instantiate(invisibleFireballPrefab, direction * Random.Range(0.5f, 2f), Quaternion.identity) as GameObject;
+			fireball.transform.parent = base.transform;
 			// The invisible ball carries the damage and remembers its fissure, so the fissure is
 			// cleaned up when the ball is destroyed.
-			gameObject2.GetComponent<FireBall>().fissure = gameObject;
-			shotgunFireballs.Add(gameObject2.transform);
-			gameObject2.SetActive(true);
+			fireball.GetComponent<FireBall>().fissure = fissure;
+			shotgunFireballs.Add(fireball.transform);
+			fireball.SetActive(true);
 		}
 	}
 

@@ -50,9 +50,9 @@ public class Menu3DFFASelect : Menu3D
 			{
 				// Cloned before any recoloring so each copy starts from the template's untouched
 				// state.
-				GameObject gameObject = Object.Instantiate(smallControllers[0], smallControllers[0].transform.position, smallControllers[0].transform.rotation) as GameObject;
-				gameObject.transform.parent = base.transform;
-				smallControllers.Add(gameObject);
+				GameObject controllerCopy = Object.Instantiate(smallControllers[0], smallControllers[0].transform.position, smallControllers[0].transform.rotation) as GameObject;
+				controllerCopy.transform.parent = base.transform;
+				smallControllers.Add(controllerCopy);
 			}
 			smallControllers[i].transform.localScale = new Vector3(0.6f, 0.6f, 0.6f);
 			smallControllers[i].GetComponent<tk2dSprite>().color = PlayerPublic.playerPublic.controllerColors[i];
@@ -60,18 +60,18 @@ public class Menu3DFFASelect : Menu3D
 				.color = PlayerPublic.playerPublic.controllerColors[i];
 			smallControllers[i].SetActive(false);
 		}
-		GameObject gameObject2 = GameManager.gameManager.text3DManager.SpawnText3D(LanguageManager.languageManager.GetMenuName("Free for all"), MenuManager.menuManager.normal3D, Vector3.zero, 0f, 0.9f, Text3DManager.Text3DAlign.Center, false);
-		gameObject2.AddComponent<Menu3DPop>();
-		gameObject2.transform.parent = base.transform;
-		gameObject2.transform.localPosition = menuLinksAnchor.localPosition + new Vector3(0f, 0f, 0f);
-		gameObject2.transform.localEulerAngles += new Vector3(0f, 0f, 0f);
-		for (int j = 0; j < gameObject2.transform.childCount; j++)
+		GameObject title = GameManager.gameManager.text3DManager.SpawnText3D(LanguageManager.languageManager.GetMenuName("Free for all"), MenuManager.menuManager.normal3D, Vector3.zero, 0f, 0.9f, Text3DManager.Text3DAlign.Center, false);
+		title.AddComponent<Menu3DPop>();
+		title.transform.parent = base.transform;
+		title.transform.localPosition = menuLinksAnchor.localPosition + new Vector3(0f, 0f, 0f);
+		title.transform.localEulerAngles += new Vector3(0f, 0f, 0f);
+		for (int j = 0; j < title.transform.childCount; j++)
 		{
-			gameObject2.transform.GetChild(j).localScale = new Vector3(GameManager.gameManager.text3DManager.normalScale.x, GameManager.gameManager.text3DManager.normalScale.y, 450f);
+			title.transform.GetChild(j).localScale = new Vector3(GameManager.gameManager.text3DManager.normalScale.x, GameManager.gameManager.text3DManager.normalScale.y, 450f);
 		}
 		removeBotObj.GetChild(0).GetComponent<tk2dTextMesh>().text = LanguageManager.languageManager.GetMenuButton("Remove Bot");
 		removeBotObj.GetChild(1).GetComponent<tk2dTextMesh>().text = LanguageManager.languageManager.GetMenuButton("Remove Bot");
-		gameObject2.SetActive(true);
+		title.SetActive(true);
 		AddTeamPositions();
 		skeletonAnimator.GetComponent<PlayerVisuals>().Instantiate();
 		skeletonAnimator.GetComponent<PlayerVisuals>().UpdateOrthographic(0.05f);
@@ -189,14 +189,14 @@ public class Menu3DFFASelect : Menu3D
 			characterObjs[activePlayers[i]].GetComponent<StoryAnimator>().FFAAnimation(i + 1);
 			if (setJersey)
 			{
-				int num = IsBot(activePlayers[i]);
-				if (num == -1)
+				int botListIndex = IsBot(activePlayers[i]);
+				if (botListIndex == -1)
 				{
 					characterObjs[activePlayers[i]].GetComponent<PlayerVisuals>().UpdateColor(PlayerPublic.playerPublic.characters[characterSelect.characterOrder[characterSelect.activeCharacters[activePlayers[i]]]], -1, addAccessory: true);
 				}
 				else
 				{
-					characterObjs[activePlayers[i]].GetComponent<PlayerVisuals>().UpdateColor(PlayerPublic.playerPublic.characters[bots[num].face], -1, addAccessory: true);
+					characterObjs[activePlayers[i]].GetComponent<PlayerVisuals>().UpdateColor(PlayerPublic.playerPublic.characters[bots[botListIndex].face], -1, addAccessory: true);
 				}
 			}
 			// The row index is activePlayers.Count - 1, so activePlayers must never exceed six
@@ -221,17 +221,17 @@ public class Menu3DFFASelect : Menu3D
 		}
 		// IndexOf returns -1 if removeBot is missing; stepping right from there lands on 0 and
 		// left wraps to the last bot.
-		int num = bots.IndexOf(removeBot);
-		num += (int)dirVector.x;
-		if (num < 0)
+		int removeIndex = bots.IndexOf(removeBot);
+		removeIndex += (int)dirVector.x;
+		if (removeIndex < 0)
 		{
-			num = bots.Count - 1;
+			removeIndex = bots.Count - 1;
 		}
-		else if (num > bots.Count - 1)
+		else if (removeIndex > bots.Count - 1)
 		{
-			num = 0;
+			removeIndex = 0;
 		}
-		ChangeRemoveBot(bots[num], Vector3.zero);
+		ChangeRemoveBot(bots[removeIndex], Vector3.zero);
 	}
 
 	public override int UpdateMouse(Vector3 mouseInput)
@@ -245,9 +245,9 @@ public class Menu3DFFASelect : Menu3D
 				rect.height = 18f * MenuManager.mouseScale;
 				// Hit box is centred 10 units above the bot's character, scaled by mouseScale so
 				// it tracks screen resolution.
-				Vector3 vector = MenuManager.menuManager.foregroundCamera.WorldToScreenPoint(characterObjs[bots[i].botIndex].transform.position + new Vector3(0f, 10f, 0f));
-				rect.x = vector.x - rect.width / 2f;
-				rect.y = vector.y - rect.height / 2f;
+				Vector3 screenPos = MenuManager.menuManager.foregroundCamera.WorldToScreenPoint(characterObjs[bots[i].botIndex].transform.position + new Vector3(0f, 10f, 0f));
+				rect.x = screenPos.x - rect.width / 2f;
+				rect.y = screenPos.y - rect.height / 2f;
 				if (rect.Contains(mouseInput))
 				{
 					ChangeRemoveBot(bots[i], Vector3.zero);
@@ -267,11 +267,11 @@ public class Menu3DFFASelect : Menu3D
 		{
 			// Each controller is staggered down by 1.9 per index and nudged toward the camera by
 			// one unit per index, so slot 2 sits at y 0.2, z -42.
-			smallControllers[controller].transform.localPosition = link.transform.localPosition + new Vector3(7.6f, 4f - (float)controller * 1.9f, -40 - controller);
+			smallControllers[controller].transform.localPosition = link.transform.localPosition + new Vector3(7.6f, 4f - controller * 1.9f, -40 - controller);
 			return;
 		}
 		LeanTween.cancel(smallControllers[controller]);
-		LeanTween.moveLocal(smallControllers[controller], link.transform.localPosition + new Vector3(7.6f, 4f - (float)controller * 1.9f, -40 - controller), 0.15f).setIgnoreTimeScale(useUnScaledTime: true).setEase(LeanTweenType.easeOutBack);
+		LeanTween.moveLocal(smallControllers[controller], link.transform.localPosition + new Vector3(7.6f, 4f - controller * 1.9f, -40 - controller), 0.15f).setIgnoreTimeScale(useUnScaledTime: true).setEase(LeanTweenType.easeOutBack);
 	}
 
 	public override void SetMenuButtons()
@@ -315,19 +315,19 @@ public class Menu3DFFASelect : Menu3D
 	/// </summary>
 	private int TotalCharacters()
 	{
-		int num = 0;
+		int total = 0;
 		for (int i = 0; i < characterSelect.activeCharacters.Count; i++)
 		{
 			if (characterSelect.playerJoined[i])
 			{
-				num++;
+				total++;
 			}
 		}
 		for (int j = 0; j < bots.Count; j++)
 		{
-			num++;
+			total++;
 		}
-		return num;
+		return total;
 	}
 
 	private int IsBot(int index)
@@ -401,43 +401,43 @@ public class Menu3DFFASelect : Menu3D
 
 	private int GetRandomBotFace()
 	{
-		List<int> list = new List<int>();
+		List<int> unlockedFaces = new List<int>();
 		for (int i = 0; i < PlayerPublic.playerPublic.characters.Count; i++)
 		{
 			if (!PlayerPublic.playerPublic.characters[i].locked)
 			{
-				list.Add(i);
+				unlockedFaces.Add(i);
 			}
 		}
 		// Rerolls until the face differs from every joined player and bot; if no unlocked face is
 		// free this loop never ends, and with none unlocked the first pick throws.
-		int num = list[Random.Range(0, list.Count)];
-		bool flag = true;
-		while (flag)
+		int face = unlockedFaces[Random.Range(0, unlockedFaces.Count)];
+		bool taken = true;
+		while (taken)
 		{
-			flag = false;
+			taken = false;
 			for (int j = 0; j < characterSelect.activeCharacters.Count; j++)
 			{
-				if (characterSelect.playerJoined[j] && characterSelect.characterOrder[characterSelect.activeCharacters[j]] == num)
+				if (characterSelect.playerJoined[j] && characterSelect.characterOrder[characterSelect.activeCharacters[j]] == face)
 				{
-					flag = true;
+					taken = true;
 					break;
 				}
 			}
 			for (int k = 0; k < bots.Count; k++)
 			{
-				if (bots[k].face == num)
+				if (bots[k].face == face)
 				{
-					flag = true;
+					taken = true;
 					break;
 				}
 			}
-			if (flag)
+			if (taken)
 			{
-				num = list[Random.Range(0, list.Count)];
+				face = unlockedFaces[Random.Range(0, unlockedFaces.Count)];
 			}
 		}
-		return num;
+		return face;
 	}
 
 	public void RemoveBot(Menu3DTeamSelect.Bot bot, bool snap)

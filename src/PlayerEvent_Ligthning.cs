@@ -33,17 +33,16 @@ public class PlayerEvent_Ligthning : PlayerEvent
 	public SoundScript s_electricute;
 	private void Start()
 	{
-		Transform[] componentsInChildren = this.ligthningObj.GetComponentsInChildren<Transform>();
-		Transform[] array = componentsInChildren;
-		for (int i = 0; i < array.Length; i++)
+		Transform[] parts = this.ligthningObj.GetComponentsInChildren<Transform>();
+		for (int i = 0; i < parts.Length; i++)
 		{
-			Transform transform = array[i];
+			Transform part = parts[i];
 			// These named parts are excluded so only the bolt's jitter bones are offset; orgPos
 			// and bones stay index-aligned.
-			if (transform.name != "lightning" && transform.name != "Bone001" && transform.name != "Effect")
+			if (part.name != "lightning" && part.name != "Bone001" && part.name != "Effect")
 			{
-				this.orgPos.Add(transform.localPosition);
-				this.bones.Add(transform);
+				this.orgPos.Add(part.localPosition);
+				this.bones.Add(part);
 			}
 		}
 		this.ligthningObj.SetActive(false);
@@ -112,7 +111,7 @@ public class PlayerEvent_Ligthning : PlayerEvent
 		}
 		else if ((this.sender && (this.sender.RS.magnitude > 0.8f || this.sender.LS.magnitude > 0.8f)) || this.gameInstance.AI)
 		{
-			Vector2 vector = Vector2.zero;
+			Vector2 direction = Vector2.zero;
 			if (this.senderDisabled)
 			{
 				// Once the sender is removed the crosshair stays where it is.
@@ -120,29 +119,29 @@ public class PlayerEvent_Ligthning : PlayerEvent
 			}
 			if (this.gameInstance.AI)
 			{
-				Vector3 vector2 = this.LigthningAI();
-				this.lastAIPos = vector2;
-				vector = new Vector2(vector2.x, vector2.y).normalized;
+				Vector3 aiInput = this.LigthningAI();
+				this.lastAIPos = aiInput;
+				direction = new Vector2(aiInput.x, aiInput.y).normalized;
 			}
 			else
 			{
-				vector = (this.sender.RS + this.sender.LS).normalized;
+				direction = (this.sender.RS + this.sender.LS).normalized;
 			}
 			// Keeps the crosshair within a radius of about 28.3 units of the origin.
-			if ((base.transform.position + new Vector3(vector.x, 0f, vector.y) / 100f * this.speed * Time.timeScale).sqrMagnitude < 800f)
+			if ((base.transform.position + new Vector3(direction.x, 0f, direction.y) / 100f * this.speed * Time.timeScale).sqrMagnitude < 800f)
 			{
 				if (GameManager.gameManager.currentLevel is Level_OilRig)
 				{
 					// A nonzero result replaces the direction, steering the crosshair around
 					// containers.
-					Vector2 vector3 = (GameManager.gameManager.currentLevel as Level_OilRig).ContainerContainsPoint(base.transform.position + new Vector3(vector.x, 0f, vector.y) / 100f * this.speed * Time.timeScale, vector);
-					if (vector3 != Vector2.zero)
+					Vector2 steer = (GameManager.gameManager.currentLevel as Level_OilRig).ContainerContainsPoint(base.transform.position + new Vector3(direction.x, 0f, direction.y) / 100f * this.speed * Time.timeScale, direction);
+					if (steer != Vector2.zero)
 					{
-						vector = vector3;
+						direction = steer;
 					}
 				}
 				// At speed 30 this moves 0.3 units per physics step.
-				base.transform.position += new Vector3(vector.x, 0f, vector.y) / 100f * this.speed * Time.timeScale;
+				base.transform.position += new Vector3(direction.x, 0f, direction.y) / 100f * this.speed * Time.timeScale;
 			}
 		}
 	}
@@ -150,15 +149,15 @@ public class PlayerEvent_Ligthning : PlayerEvent
 	{
 		if (this.oilTarget && this.oilTarget.activeInHierarchy)
 		{
-			Vector3 vector = this.oilTarget.transform.position - base.transform.position;
+			Vector3 toTarget = this.oilTarget.transform.position - base.transform.position;
 			// Within about 1.4 units of the target the input eases toward zero and the reaction
 			// rate is re-rolled.
-			if (vector.sqrMagnitude < 2f)
+			if (toTarget.sqrMagnitude < 2f)
 			{
 				this.AIReaction = UnityEngine.Random.Range(0.05f, 0.1f);
 				return Vector3.Lerp(this.lastAIPos, new Vector3(0f, 0f, 0f), this.AIReaction);
 			}
-			return Vector3.Lerp(this.lastAIPos, new Vector3(vector.x, vector.z, 0f), this.AIReaction);
+			return Vector3.Lerp(this.lastAIPos, new Vector3(toTarget.x, toTarget.z, 0f), this.AIReaction);
 		}
 		else
 		{
@@ -167,15 +166,15 @@ public class PlayerEvent_Ligthning : PlayerEvent
 			if (UnityEngine.Random.Range(0f, 1f) > 0.5f && GameManager.gameManager.currentLevel is Level_OilRig)
 			{
 				Level_OilRig level_OilRig = GameManager.gameManager.currentLevel as Level_OilRig;
-				float num = float.MaxValue;
+				float closestSqrDistance = float.MaxValue;
 				for (int i = 0; i < level_OilRig.addedOil.Count; i++)
 				{
 					if (!level_OilRig.addedOil[i].ignited)
 					{
 						float sqrMagnitude = (level_OilRig.addedOil[i].transform.position - base.transform.position).sqrMagnitude;
-						if (sqrMagnitude < num)
+						if (sqrMagnitude < closestSqrDistance)
 						{
-							num = sqrMagnitude;
+							closestSqrDistance = sqrMagnitude;
 							this.oilTarget = level_OilRig.addedOil[i].gameObject;
 						}
 					}

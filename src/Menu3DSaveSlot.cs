@@ -91,9 +91,9 @@ public class Menu3DSaveSlot : Menu3D
 		joinRect = default(Rect);
 		joinRect.width = joinTransform.localScale.x * MenuManager.mouseScale * MenuManager.mouseRatio;
 		joinRect.height = joinTransform.localScale.y * MenuManager.mouseScale * MenuManager.mouseRatio;
-		Vector3 vector = MenuManager.menuManager.foregroundCamera.WorldToScreenPoint(joinTransform.position);
-		joinRect.x = vector.x - joinRect.width / 2f;
-		joinRect.y = vector.y - joinRect.height / 2f;
+		Vector3 screenPos = MenuManager.menuManager.foregroundCamera.WorldToScreenPoint(joinTransform.position);
+		joinRect.x = screenPos.x - joinRect.width / 2f;
+		joinRect.y = screenPos.y - joinRect.height / 2f;
 	}
 
 	public override int UpdateMouse(Vector3 mouseInput)
@@ -329,22 +329,22 @@ public class Menu3DSaveSlot : Menu3D
 		MenuManager.menuManager.gameProgression.slots[index] = new MenuManager.GameProgression();
 		SetMenuBoxes(index);
 		menuNames[index].link = storyMode;
-		int index2 = menuLinks.IndexOf(activeLink);
-		List<string> newButtons = new List<string> { "Back", string.Empty, string.Empty, string.Empty, (!MenuManager.menuManager.gameProgression.slots[index2].empty) ? "Delete Slot" : string.Empty, (!MenuManager.menuManager.gameProgression.slots[index2].empty) ? "Continue" : "Start New Game" };
+		int activeSlot = menuLinks.IndexOf(activeLink);
+		List<string> newButtons = new List<string> { "Back", string.Empty, string.Empty, string.Empty, (!MenuManager.menuManager.gameProgression.slots[activeSlot].empty) ? "Delete Slot" : string.Empty, (!MenuManager.menuManager.gameProgression.slots[activeSlot].empty) ? "Continue" : "Start New Game" };
 		MenuManager.menuManager.SetMenuButtonsList(newButtons);
 		MenuManager.menuManager.UpdateMenuButtons(false);
 	}
 
 	private string CalculateGameProgression(int index)
 	{
-		float num = 0f;
+		float progress = 0f;
 		// A slot whose locked list is empty makes count zero, so every addition below becomes
 		// infinity or NaN before the cast.
 		int count = MenuManager.menuManager.gameProgression.slots[index].locked.Count;
 		// Each played chapter is worth 1/count of the total, split 60% for having played it and
 		// the remaining 40% across its three achievements.
-		float num2 = 0.6f;
-		float num3 = 1f - num2;
+		float playShare = 0.6f;
+		float achievementShare = 1f - playShare;
 		for (int i = 0; i < MenuManager.menuManager.gameProgression.slots[index].played.Count; i++)
 		{
 			if (MenuManager.menuManager.gameProgression.slots[index].played[i])
@@ -356,31 +356,31 @@ public class Menu3DSaveSlot : Menu3D
 						// Chapters below index 10 only earn their play share once the next chapter
 						// (i + 1) is unlocked, so locked must hold at least played.Count entries
 						// up to i = 10.
-						num += 1f / (float)count * num2;
+						progress += 1f / count * playShare;
 					}
 				}
 				else
 				{
-					num += 1f / (float)count * num2;
+					progress += 1f / count * playShare;
 				}
 				// Achievement ids are three per chapter: chapter i owns i*3, i*3+1 and i*3+2.
 				if (MenuManager.menuManager.gameProgression.slots[index].HasAchievement(i * 3))
 				{
-					num += 1f / (float)count * num3 / 3f;
+					progress += 1f / count * achievementShare / 3f;
 				}
 				if (MenuManager.menuManager.gameProgression.slots[index].HasAchievement(i * 3 + 1))
 				{
-					num += 1f / (float)count * num3 / 3f;
+					progress += 1f / count * achievementShare / 3f;
 				}
 				if (MenuManager.menuManager.gameProgression.slots[index].HasAchievement(i * 3 + 2))
 				{
-					num += 1f / (float)count * num3 / 3f;
+					progress += 1f / count * achievementShare / 3f;
 				}
 			}
 		}
 		// Truncated, not rounded. Example: count 12, one chapter played with the next unlocked and
 		// one achievement gives 0.6/12 + 0.4/36 = 0.0611, shown as "6%".
-		return ((int)(num * 100f)).ToString() + "%";
+		return ((int)(progress * 100f)).ToString() + "%";
 	}
 
 	public override GameObject CreateMenuLink(MenuObj.MenuLink menuLink, Color color)

@@ -319,8 +319,8 @@ public class PlayerEvent_Frisbee : PlayerEvent
 				this.s_hitBoard.PlaySound(0f, false);
 			}
 			// A large turn is 70 to 110 degrees, a small one 20 to 45, to a random side.
-			float num = (!largeTurn) ? UnityEngine.Random.Range(20f, 45f) : UnityEngine.Random.Range(70f, 110f);
-			this.frisbeeForward = Quaternion.Euler(new Vector3(0f, (float)((UnityEngine.Random.Range(0, 2) != 0) ? -1 : 1) * num, 0f)) * this.frisbeeForward;
+			float turnAngle = (!largeTurn) ? UnityEngine.Random.Range(20f, 45f) : UnityEngine.Random.Range(70f, 110f);
+			this.frisbeeForward = Quaternion.Euler(new Vector3(0f, ((UnityEngine.Random.Range(0, 2) != 0) ? -1 : 1) * turnAngle, 0f)) * this.frisbeeForward;
 			this.hitPlayer = true;
 			this.speed -= 5f;
 			// Each hit costs 5 speed but never below 10, so a deflected disc keeps moving.
@@ -355,8 +355,8 @@ public class PlayerEvent_Frisbee : PlayerEvent
 		// Fades from alpha 1 to 0 over one second; shadows fade from 0.5 to 0.
 		while (t < fadeTime)
 		{
-			float num = Mathf.Clamp01(1f - t / fadeTime);
-			shadowColor.a = num;
+			float alpha = Mathf.Clamp01(1f - t / fadeTime);
+			shadowColor.a = alpha;
 			if (this.isSkeleton)
 			{
 				this.skeletonMaterial.color = shadowColor;
@@ -364,10 +364,10 @@ public class PlayerEvent_Frisbee : PlayerEvent
 			}
 			else
 			{
-				pv.UpdateAlpha(num);
+				pv.UpdateAlpha(alpha);
 			}
 			frisbeeMaterial.color = shadowColor;
-			shadowColor.a = num / 2f;
+			shadowColor.a = alpha / 2f;
 			pshadowMaterial.color = shadowColor;
 			fshadowMaterial.color = shadowColor;
 			yield return 0;

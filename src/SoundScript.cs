@@ -105,8 +105,8 @@ public class SoundScript : MonoBehaviour {
 			if(Override || !audioSource.isPlaying){
 				// The int Range upper bound is exclusive, so the last clip in the list is never
 				// picked.
-				int num = Random.Range(0, audioClips.Count - 1);
-				audioSource.clip = audioClips[num];
+				int clipIndex = Random.Range(0, audioClips.Count - 1);
+				audioSource.clip = audioClips[clipIndex];
 				if(delay != 0){
 					audioSource.PlayDelayed(delay);
 				}else{
@@ -114,7 +114,7 @@ public class SoundScript : MonoBehaviour {
 				}
 				// Moving the played clip to the end makes an immediate repeat less likely.
 				if(audioClips.Count > 1){
-					AudioClip newClip = audioClips[num];
+					AudioClip newClip = audioClips[clipIndex];
 					audioClips.Remove(newClip);
 					audioClips.Add(newClip);
 				}

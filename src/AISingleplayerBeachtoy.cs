@@ -10,6 +10,11 @@ public class AISingleplayerBeachtoy : AIExtension {
 
     private float originalRadius;
 
+    /// <summary>
+    /// The lifeguard phase's difficulty as StartExtension picks it, given back when the boss leaves.
+    /// </summary>
+    private AIDifficultyManager.Difficulty lifeguardDifficulty;
+
     private bool battlingMiguel;
 
     ChallengeG05Beachtoy challenge;
@@ -26,6 +31,7 @@ public class AISingleplayerBeachtoy : AIExtension {
         {
             aiScript.difficulty = AIDifficultyManager.instance.difficulties[16];
         }
+        lifeguardDifficulty = aiScript.difficulty;
         aiScript.playerApex.GetComponent<Apex.Units.UnitComponent>().attributes = Apex.Common.AttributeMask.Seeking;
         // The radius is saved before it is enlarged so BattleMiguel and OnDestroy can restore it.
         originalRadius = aiScript.GetComponent<SphereCollider>().radius;
@@ -65,7 +71,7 @@ public class AISingleplayerBeachtoy : AIExtension {
         if (battlingMiguel)
         {
             battlingMiguel = false;
-            aiScript.difficulty = GameManager.gameManager.storyDifficulty == BaseChallenge.ChallengeDifficulty.CASUAL ? AIDifficultyManager.instance.difficulties[28] : AIDifficultyManager.instance.difficulties[16];
+            aiScript.difficulty = lifeguardDifficulty;
             aiScript.GetComponent<SphereCollider>().radius = lifeguardReactionRadius;
         }
         // The turf is the half of the beach opposite the human player. A player at negative z

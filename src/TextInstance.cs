@@ -73,6 +73,8 @@ public class TextInstance : MonoBehaviour {
 	/// units toward that camera.
 	/// </summary>
 	public void InstantiateText (string _text, Color _color, float _fadeTime, bool _flashing, bool _fade, float _fadeDelay, bool _regularText, Camera _mainCamra, Camera _textCamera, Vector3 _startPosition, bool rotate) {
+		// Pops in to the scale the caller gave (one as pooled, smaller for tips).
+		Vector3 scale = transform.localScale;
 		textCamera = _textCamera;
 		mainCamera = _mainCamra;
 		startPosition = _startPosition;
@@ -85,7 +87,7 @@ public class TextInstance : MonoBehaviour {
 		transform.position -= transform.forward*10;
 		transform.localScale = new Vector3(0.1f, 0.1f, 0.1f);
 		// Ignores time scale so pop-ups still animate while the game is paused.
-		LeanTween.scale(gameObject, Vector3.one, 0.25f).setIgnoreTimeScale(true).setEase(LeanTweenType.easeSpring);
+		LeanTween.scale(gameObject, scale, 0.25f).setIgnoreTimeScale(true).setEase(LeanTweenType.easeSpring);
 
 		textColor = _color;
 		UpdateText(_text);
